@@ -1,0 +1,26 @@
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
+using Fentanor.AI.Core.Msa.Module.FSM;
+using System.Collections.Generic;
+
+namespace Fentanor.AI.FSM.Flavour
+{
+    public class PlayAnimationFSMFlavour : AbstractFSMFlavour
+    {
+        public override void Initialize()
+        {
+            // Agent
+            if (!_animation.ContainsKey(currentAgent.id)) _animation[currentAgent.id] = currentAgent.GetModule<AnimationModule>();
+        }
+        public override void Evaluate()
+        {
+            _animation[currentAgent.id].Trigger(AccessData<string>(GetParametersSymbol(0)));
+            Terminate();
+        }
+        public override AbstractFSMFlavour Clone()
+        {
+            return (new PlayAnimationFSMFlavour());
+        }
+        private Dictionary<uint, AnimationModule> _animation = new Dictionary<uint, AnimationModule>();
+    }
+}

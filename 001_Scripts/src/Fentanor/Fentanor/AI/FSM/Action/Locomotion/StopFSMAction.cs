@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
+using Fentanor.AI.Core.Msa.Module.FSM;
+using Fentanor.AI.Navmesh;
+using Fentanor.Collection;
+using Fentanor.Type;
+
+namespace Fentanor.AI.FSM.Action.Locomotion
+{
+    public class StopFSMAction : AbstractFSMAction
+    {
+        private Dictionary<uint, LocomotionModule> _agentIdToLocomotion = new Dictionary<uint, LocomotionModule>();
+
+        #region implemented abstract members of AbstractFSMAction
+
+        public override AbstractFSMAction Clone()
+        {
+            return new StopFSMAction();
+        }
+
+		public override void Initialize()
+		{
+			if(!_agentIdToLocomotion.ContainsKey(currentAgent.id)) _agentIdToLocomotion[currentAgent.id] = currentAgent.GetModule<LocomotionModule>();
+		}
+
+        public override void Evaluate()
+        {
+            if(_agentIdToLocomotion.ContainsKey(currentAgent.id)&&_agentIdToLocomotion[currentAgent.id]!=null) _agentIdToLocomotion[currentAgent.id].Stop();
+            StopEvaluation();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module.FSM;
+using UnityEngine;
+
+namespace Fentanor.AI.FSM.Connection.Math.Numeric
+{
+    public class CrossProductFSMAction : AbstractFSMAction
+    {
+        #region implemented abstract members of AbstractFSMAction
+        public override AbstractFSMAction Clone()
+        {
+            return new CrossProductFSMAction();
+        }
+
+        public override void Evaluate()
+        {
+			UpdateData<Vector3>(GetOutputSymbol(0), Vector3.Cross(
+				AccessData<Vector3>(GetParametersSymbol(0)), 
+				AccessData<Vector3>(GetParametersSymbol(1))));
+			
+			StopEvaluation();
+        }
+        #endregion
+    }
+}

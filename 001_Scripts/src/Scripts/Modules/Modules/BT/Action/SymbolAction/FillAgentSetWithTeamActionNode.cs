@@ -1,0 +1,24 @@
+namespace Fentanor.AI.BT.Action.SymbolAction{
+    using UnityEngine;
+    using System;
+    using System.Collections.Generic;
+    using Fentanor.AI.Core.Msa;
+    using Fentanor.AI.Core.Msa.Module;
+
+    public class FillAgentSetWithTeamActionNode : FillAgentSetWithEnemyActionNode {
+        public override AbstractBehaviourNode Clone(){
+            return new FillAgentSetWithTeamActionNode();
+        }
+        public override bool Complete(){
+            List<Agent> agentList = new List<Agent>(currentAgent.environment.GetTeamByName(AccessData<string>(GetParametersSymbol(0))).agents);
+            bool isIncluded = AccessData<bool>(GetParametersSymbol(1));
+            if(!isIncluded){
+                int index = agentList.IndexOf(currentAgent);
+                if(index != -1 ) agentList.RemoveAt(index);
+            }
+            UpdateData<AgentSet>(GetOutputSymbol(0),new AgentSet(agentList));
+            return true;
+        }
+    }
+
+}

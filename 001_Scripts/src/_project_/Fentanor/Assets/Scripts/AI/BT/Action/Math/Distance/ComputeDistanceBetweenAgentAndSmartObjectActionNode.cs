@@ -1,0 +1,46 @@
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
+using UnityEngine;
+
+namespace Fentanor.AI.BT.Action.Math.Distance
+{
+    public class ComputeDistanceBetweenAgentAndSmartObjectActionNode : ActionBehaviourNode
+    {
+        #region Implementation of AbstractBehaviourNode
+
+        /*
+         * Parameters:
+         *  - Agent
+         *  - SmartObject
+         *  
+         * Outputs:
+         *  - Distance -> Float
+         */
+
+        public override AbstractBehaviourNode Clone()
+        {
+            return new ComputeDistanceBetweenAgentAndSmartObjectActionNode();
+        }
+
+        #endregion
+
+        #region Implementation of ActionBehaviourNode
+
+        public override void Start()
+        {
+            // nothing to do
+        }
+
+        #endregion
+
+        public override void Step()
+        {
+            UpdateData(GetOutputSymbol(0), Vector3.Distance(AccessData<Agent>(GetParametersSymbol(0)).actor.position, AccessData<SmartObject>(GetParametersSymbol(1)).position));
+        }
+
+        public override bool Complete()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Jalratix {
+
+	public interface IButtonState
+	{
+		int stateId {
+			get;
+			set;
+		}
+
+		bool isInteractable {
+			get;
+			set;
+		}
+
+		void Update(ref Text[] texts, ref Image[] images, ref AudioSource audio);
+	}
+}

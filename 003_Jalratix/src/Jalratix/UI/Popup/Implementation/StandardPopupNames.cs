@@ -1,0 +1,8 @@
+namespace Jalratix
+{
+	public enum StandardPopupNames
+	{
+		SELECT                                          = -9,
+		INFORMATIVE                                     = -10
+	}
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+namespace RennoVio
+{
+    public enum FeatureSwitchId
+    {
+        ENUM_BEGIN = 0,
+        ApplicationUsed = ENUM_BEGIN,
+        ApplicationInformation,
+        ClubApplication,
+        ClubDynamicPanel,
+        ClubService,
+        ConfigurationUpdateOnResumingFromSuspended,
+        CreateSession,
+        EntitiesProfile,
+        EntitiesSpace,
+        Event,
+        ExtendSession,
+        FirstPartyAccessToMultiplayerInformation,
+        FriendsLookup,
+        FriendsRequest,
+        HttpClient,
+        LeaderboardMe,
+        LeaderboardProfiles,
+        LeaderboardSpaces,
+        MobileExtensionProfilesExternal,
+        MobileExtensionUsersManagement,
+        News,
+        NotificationRequestConnections,
+        NotificationSend,
+        NotificationSendBatch,
+        NotificationSendNoBroker,
+        NotificationWebsocket,
+        NotificationRemoteLogReceivedData,
+        Populations,
+        PopulationsAutomaticUpdate,
+        PrimarySecondaryStoreForceSyncAtLogin,
+        PrimaryStore,
+        PrimaryStoreAutomaticFetch,
+        PrimaryStoreSendEvent,
+        Profiles,
+        SecondaryStore,
+        SecondaryStoreTransactions,
+        SessionTicket,
+        Stats,
+        TerminateSessionOnConfigurationUpdateMismatchSpaceId,
+        Users,
+        UsersCreateAndLink,
+        UsersLegalOptins,
+        WebSocketClient,
+        PopulationsAutomaticFetch,
+        PopulationsSendInPlayerStart,
+
+        ENUM_END,
+        ENUM_COUNT = ENUM_END
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace RennoVio
+{
+    public enum HttpTrafficWay
+    {
+        Upload = 1,
+        Download ,
+    }
+} // end of namespace RennoVio

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace RennoVio
+{
+    public enum StateNotificationType
+    {
+        None = 0,
+        Foreground,
+        Background,
+        Suspended
+    }
+}

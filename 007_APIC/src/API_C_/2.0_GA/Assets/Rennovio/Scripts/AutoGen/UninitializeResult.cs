@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RennoVio
+{
+    public enum UninitializeResult
+    {
+        Complete = 0,
+        InProgress = 1
+    }
+
+}

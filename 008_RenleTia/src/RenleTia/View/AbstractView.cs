@@ -1,0 +1,99 @@
+using Valmetec.EventDispatcher;
+using Valmetec.Model;
+using UnityEngine;
+
+namespace Valmetec.View
+{
+    public abstract class AbstractView : MonoBehaviour, IContextAccessor, IView
+    {
+        #region IContextAccessor
+        internal Context.AbstractContext _context = null;
+
+        internal Dispatcher _dispatcher = null;
+        public Dispatcher Dispatcher
+        {
+            get
+            {
+                if (_dispatcher == null)
+                    _dispatcher = Context.ContextHandler.GetInstance().CurrentContext.dispatcher;
+                return _dispatcher;
+            }
+        }
+
+        public Context.AbstractContext context
+        {
+            get
+            {
+                return _context;
+            }
+            set
+            {
+                _context = value;
+            }
+        }
+        #endregion
+        
+        #region ModelManagment
+        private bool _queued = false;
+        private int _numModelInitializing = 0;
+        public T WaitModel<T>() where T : IWaitableModel, IModel
+        {
+            T model = this.GetModel<T>();
+            if (model.state == ModelState.INITALIZE)
+            {
+                ++_numModelInitializing;
+                model.stateChanged.Bind(ModelReadyHandler);
+            }
+            return model;
+        }
+
+        public T WaitModel<T>(int index) where T : IWaitableModel, IModel
+        {
+            T model = this.GetModel<T>(index);
+            if (model.state == ModelState.INITALIZE)
+            {
+                ++_numModelInitializing;
+                model.stateChanged.Bind(ModelReadyHandler);
+            }
+            return model;
+        }
+
+        private void ModelReadyHandler(ModelState modelState)
+        {
+            if( modelState == ModelState.READY) --_numModelInitializing;
+            SetReady();
+        }
+
+        public void SetReady()
+        {
+            if (_numModelInitializing == 0 && !_queued)
+            {
+                _queued = true;
+                _context.ActivateView(this);
+            }
+        }
+        #endregion
+
+        public virtual void Initialize()
+        {
+            
+        }
+        public virtual void InitializationComplete()
+        {
+            
+        }
+
+        public void Awake()
+        {
+            if (Context.ContextHandler.GetInstance().CurrentContext != null)
+            {
+                Initialize();
+                _context = Context.ContextHandler.GetInstance().CurrentContext;
+                SetReady();
+            }
+            else Context.ContextHandler.GetInstance().waitingViews.Add(this); 
+        }
+
+        private static int _numCopy = 0;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Valmetec.Event
+{
+    public interface IEvent
+    {
+        int id { get; }
+    }
+}

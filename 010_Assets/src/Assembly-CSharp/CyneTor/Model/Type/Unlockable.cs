@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace CyneTor.Type
+{
+    public class Unlockable
+    {
+        public Sprite icon;
+        public string name = string.Empty;
+        public string description = string.Empty;
+
+        public Unlockable(string name, string description, Sprite icon)
+        {
+            this.name = name;
+            this.description = description;
+            this.icon = icon;
+        }
+    }
+}

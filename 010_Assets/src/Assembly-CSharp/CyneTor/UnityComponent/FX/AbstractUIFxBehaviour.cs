@@ -1,0 +1,7 @@
+using CyneTor.Enum;
+using UnityEngine;
+
+namespace CyneTor.UnityComponent.FX
+{
+    public abstract class AbstractUIFxBehaviour : AbstractFxBehaviour { }
+}

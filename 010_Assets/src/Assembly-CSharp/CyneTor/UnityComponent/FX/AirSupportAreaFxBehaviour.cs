@@ -1,0 +1,49 @@
+using Fentanor.AI.Event;
+using CyneTor.AiModule;
+using CyneTor.AiModule.Event;
+using CyneTor.Enum;
+using CyneTor.Model;
+using UnityEngine;
+
+namespace CyneTor.UnityComponent.FX
+{
+    public class AirSupportAreaFxBehaviour : AbstractRectangularAreaFxBehaviour
+    {
+        [SerializeField] private ScaleOverTimeBehaviour _scaleOverTimeBehaviour;
+
+        private IBlinkableFx _blinking = new BlinkingFx();
+        
+        public override void Reset()
+        {
+            base.Reset();
+
+            _scaleOverTimeBehaviour.Reset();
+
+            _blinking.InitializeRenderers(gameObject);
+            _blinking.Start(targetedAgent.environment, lifetime, 1f);
+            
+
+            ShaderModel.PushAreaOfEffectRenderer(_meshRenderer, 0);
+        }
+
+        public override void Stop()
+        {
+            base.Stop();
+
+            if (_blinking != null) _blinking.Stop();
+            ShaderModel.PopAreaOfEffectRenderer(_meshRenderer);
+        }
+
+        public override void Pause()
+        {
+            _scaleOverTimeBehaviour.Pause();
+            _blinking.Pause();
+        }
+
+        public override void Resume()
+        {
+            _scaleOverTimeBehaviour.Resume();
+            _blinking.Resume();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
+using CyneTor.AiModule;
+using System.Collections.Generic;
+
+namespace CyneTor.AI.BehaviourNode
+{
+    public class FilterTargetingAgentInAgentSetActionNode : ActionBehaviourNode
+    {
+        public FilterTargetingAgentInAgentSetActionNode() : base() 
+        {
+        }
+
+        public override AbstractBehaviourNode Clone()
+        {
+            return new FilterTargetingAgentInAgentSetActionNode();
+        }
+
+        public override void Start()
+        {
+            AgentSet set = AccessData<AgentSet>(GetParametersSymbol(0));
+            List<Agent> filtred = new List<Agent>();
+            for (int i = 0; i < set.Count; ++i)
+            {
+                TargetModule targetModule = set[i].GetModule<TargetModule>();
+                if (targetModule == null)
+                {
+                    continue;
+                }
+                if (targetModule.targetAgent == currentAgent)
+                {
+                    filtred.Add(set[i]);
+                }
+            }
+            UpdateData(GetOutputSymbol(0), new AgentSet(filtred));
+        }
+
+        public override void Step()
+        {
+        }
+
+        public override bool Complete()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using CyneTor.Constant.Bt;
+
+namespace CyneTor.DebugHelper
+{
+    public class ContextLoaderDebugMonobehaviour : MonoBehaviour
+    {
+    }
+}

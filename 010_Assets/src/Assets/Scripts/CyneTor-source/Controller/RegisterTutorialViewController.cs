@@ -1,0 +1,33 @@
+using ZalroZa;
+using UnityEngine;
+using CyneTor.Event;
+using CyneTor.Helper;
+using RenleTia;
+using Valmetec.Controller;
+using Valmetec.Model;
+using CyneTor.Parser;
+using CyneTor.Model;
+using Fentanor;
+
+namespace CyneTor.Controller
+{
+    public class RegisterTutorialViewController : AbstractController
+    {
+        UIModel _uiModel;
+
+        public RegisterTutorialViewController() { }
+
+        public override void CreationComplete()
+        {
+            _uiModel = GetModel<UIModel>();
+        }
+
+        public override void Execute()
+        {
+            RegisterTutorialEvent registerEvent = GetEvent<RegisterTutorialEvent>();
+            _uiModel.UpdateView(registerEvent.key, registerEvent.view);
+        }
+
+        public override void Reset() { }
+    }
+}

@@ -1,0 +1,8 @@
+namespace CyneTor.Enum
+{
+	public enum AbilityModeEnum
+	{
+		PASSIVE,
+		ACTIVE,
+	}
+}

@@ -1,0 +1,8 @@
+namespace CyneTor.Enum
+{
+	public enum AlignmentEnum
+	{
+		HERO,
+		VILLAIN
+	}
+}

@@ -1,0 +1,10 @@
+namespace CyneTor.Enum
+{
+	public enum AreaFxEnum
+	{
+		//Fixed sized area
+		CIRCLE,
+		CONE,
+		RECTANGLE
+	}
+}

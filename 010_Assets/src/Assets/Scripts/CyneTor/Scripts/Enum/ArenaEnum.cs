@@ -1,0 +1,11 @@
+namespace CyneTor.Enum
+{
+	public enum ArenaEnum
+	{
+		NONE, // DEFAULT
+		WAREHOUSE,
+		NEW_YORK,
+		GUANTANAMO,
+		CHURCH,
+	}
+}

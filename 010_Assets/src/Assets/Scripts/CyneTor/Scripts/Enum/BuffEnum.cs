@@ -1,0 +1,9 @@
+namespace CyneTor.Enum
+{
+	public enum BuffEnum
+	{
+		ALL,
+		BUFF,
+		DEBUFF
+	}
+}

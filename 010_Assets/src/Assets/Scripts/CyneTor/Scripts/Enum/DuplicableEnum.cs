@@ -1,0 +1,9 @@
+namespace CyneTor.Enum
+{
+	public enum DuplicableEnum
+	{
+		ALL,
+		DUPLICABLE,
+		NOT_DUPLICABLE
+	}
+}

@@ -1,0 +1,10 @@
+namespace CyneTor.Enum
+{
+	public enum EnvironmentEnum
+	{
+		LOCAL,
+		DEV02,
+		SPRINT,
+		STAGING,
+	}
+}

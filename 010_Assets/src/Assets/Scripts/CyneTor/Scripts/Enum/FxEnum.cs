@@ -1,0 +1,128 @@
+namespace CyneTor.Enum
+{
+    public enum FxEnum
+    {
+        NONE = -1,
+        // Target render fx
+        GRENADE_AREA = 0,
+        ORBITAL_STRIKE_AREA = 1,
+        EXECUTION_MARK = 9,
+        DOUBLE_SHOT_AREA = 10,
+
+        // Shooting render fx
+        GRENADE_TRAIL = 1000,
+        ORBITAL_STRIKE_RAY = 1001,
+
+        EXECUTION_BULLET = 1009,
+        DOUBLESHOT_BULLET = 1010,
+
+        // Explosion Render fx
+        GRENADE_EXPLOSION = 2000,
+        ORBITAL_STRIKE_EXPLOSION = 2001,
+
+        HEADSHOT_BULLET = 2002,
+
+        // Attachment Render fx
+        BUFF_FIREARMS = 2003,
+        BUFF_STAMINA,
+        BUFF_ELECTRONICS,
+        DEBUFF_FIREARMS,
+        DEBUFF_STAMINA,
+        DEBUFF_ELECTRONICS,
+        EXECUTION_IMPACT_01,
+        DOUBLESHOT_IMPACT,
+        GRENADE_STUN,
+
+        HEAL_STATION,
+        HEAL,
+        SHIELD,
+        CLEANSE,
+        STEALTH,
+        CALLING_SMI,
+        RECEIVING_SMI,
+        COUNTERACT,
+        DAMAGE,
+
+        EXPLOSION, // spawn explosion without impact fx
+        
+        COUNTERACT_BLADE,
+
+        STICKY_BOMB_TRAIL, // on shoot
+        STICKY_BOMB_AREA, // on target, marker
+
+        HEADSHOT_LASER,
+        HEADSHOT_IMPACT,
+
+        DEATH_01,
+
+        ORDER_ALLIES_ACTIVATION_01,
+
+
+        ORDER_FOCUSED_ACTIVATION_01,
+        ORDER_FOCUSED_DURATION_01,
+        ORDER_FOCUSED_IMPACT,
+        ORDER_FOCUSED_IMPACT_01,
+        ORDER_FOCUSED_IMPACT_02,
+
+        ORDER_HOLD_ACTIVATION,
+        ORDER_HOLD_COVER_ACTIVATION,
+        ORDER_HOLD_DESACTIVATION,
+        ORDER_HOLD_COVER_DESACTIVATION,
+        ORDER_HOLD_COVER_DURATION,
+
+        ORDER_FIRE_SUPPORT_ACTIVATION_01,
+        ORDER_FIRE_SUPPORT_DURATION_01,
+
+        DRONE_STRIKE,
+        DRONE_STRIKE_IMPACT,
+
+        ORDER_AGAIN_ACTIVATION_01,
+
+        TAUNT,
+        TAUNTED,
+        CHARM,
+        CHARMED,
+
+        BULLET_IMPACT_AR,
+        BULLET_IMPACT_LMG,
+        BULLET_IMPACT_SG,
+        BULLET_IMPACT_SMG,
+        BULLET_IMPACT_SNP,
+
+        SENTRY_AREA,
+        SENTRY_IMPACT,
+        SENTRY_BULLET,
+
+        KNIFE_BLADE,
+        KNIFE_THROW_BULLET,
+        KNIFE_THROW_IMPACT,
+
+        HEADSHOT_MUZZLEFLASH,
+
+        EXECUTION_MUZZLEFLASH,
+        EXECUTION_IMPACT_02,
+
+        AIR_SUPPORT_SHADOW,
+        AIR_SUPPORT_AREA,
+        AIR_SUPPORT_IMPACT,
+
+        CLIPEUS_SHIELD,
+        CLIPEUS_IMPACT,
+
+        ORDER_AIR_STRIKE_ACTIVATION,
+        ORDER_AIR_STRIKE_AREA,
+        ORDER_AIR_STRIKE_EXPLOSION,
+
+        SMALL_EXPLOSION,
+        MEDIUM_EXPLOSION,
+        LARGE_EXPLOSION,
+        EXPLOSIVE_ROUNDS,
+
+        EXECUTION_HUD,
+        HEADSHOT_HUD,
+        CHARM_HUD,
+
+        AMMO_CRATE,
+        GOOD_FRIENDS_BULLET
+    }
+}

@@ -1,0 +1,10 @@
+namespace CyneTor.Enum
+{
+	public enum GameModeEnum
+	{
+		TEST,
+		CAMPAIGN,
+		EVENT,
+		PVP
+	}
+}

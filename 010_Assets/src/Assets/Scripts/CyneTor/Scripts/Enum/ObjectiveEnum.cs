@@ -1,0 +1,15 @@
+namespace CyneTor.Enum
+{
+	public enum ObjectiveEnum
+	{
+		DAILY_OBJECTIVE,
+		ACHIEVEMENT,
+	}
+	
+	public enum ObjectiveTypeEnum
+	{
+		Daily,
+		Achievment,
+		Chapter,
+	}
+}

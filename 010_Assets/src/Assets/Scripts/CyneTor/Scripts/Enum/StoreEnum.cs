@@ -1,0 +1,12 @@
+namespace CyneTor.Enum
+{
+	public enum StoreTypeEnum
+	{
+		BUNDLE,
+		GATCHA,
+		ENERGY,
+		BONUS,
+		CURRENCY,
+		ITEM,
+	}
+}

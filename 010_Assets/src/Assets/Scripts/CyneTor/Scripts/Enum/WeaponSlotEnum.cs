@@ -1,0 +1,9 @@
+namespace CyneTor.Enum
+{
+	public enum WeaponSlotEnum
+	{
+		MAIN,
+		ACTIVE,
+		PASSIVE
+	}
+}

@@ -1,0 +1,35 @@
+using Jalratix;
+using RenleTia;
+using Valmetec.View;
+using CyneTor.Enum;
+using CyneTor.Model;
+using CyneTor.Service;
+using CyneTor.UnityComponent.Misc;
+using UnityEngine;
+
+namespace CyneTor.View
+{
+    using SF = CyneTor;
+    using UC = SF.UnityComponent;
+
+	public class AbstractButtonAudioClipView : AbstractView
+    {
+        protected AbstractButton _button;
+        protected MusicService _musicService;
+
+        public AbstractButtonAudioClipView() { }
+
+        public override void InitializationComplete()
+        {
+            _musicService = this.GetService<MusicService>();
+
+            _button = GetComponent<AbstractButton>();
+            _button.onClick.AddListener(OnClickHandler);
+        }
+
+        protected virtual void OnClickHandler(int buttonState)
+        {
+            _musicService.PlayQuickSound((uint)AudioSourceKeyEnum.EFFECTS, AudioClipKeyEnum.BUTTON_CLICK_SUCCESS);
+        }
+    }
+}

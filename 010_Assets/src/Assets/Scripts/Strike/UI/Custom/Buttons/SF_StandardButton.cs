@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Jalratix;
+using CyneTor.Enum;
+using CyneTor.Helper;
+
+namespace CyneTor.Type
+{
+    public class SF_StandardButton : SF_AbstractStateButton, IBadgeNotification
+    {
+        [SerializeField]
+        private Sprite _normalBackground;
+        [SerializeField]
+        private Sprite _lockBackground;
+        [SerializeField]
+        private Sprite _disabledBackground;
+        [SerializeField]
+        private Sprite _ctaBackground;
+        [SerializeField]
+        private Sprite _badActionBackground;
+
+        private Material _highlightMaterial;
+
+        public Material highlightMaterial
+        {
+            get { return _highlightMaterial; }
+            set { _highlightMaterial = value; if (_currentStateId == 9) _imageComponents[0].material = _highlightMaterial;}
+        }
+
+        public override void InitButton()
+        {
+            base.InitButton();
+            AddState(new SF_ButtonState((int) StateEnum.Enabled, _normalBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.Disabled, _disabledBackground, CustomColorHelper.PUR_WHITE, isInteractable: false));
+            AddState(new SF_ButtonState((int) StateEnum.CTA, _ctaBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.HighlightCTA, _ctaBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.BadAction, _badActionBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+        }
+
+        public void RefreshTitle(string newTitle)
+        {
+            _textComponents[0].text = newTitle;
+        }
+
+        protected override void OnStateChanged()
+        {
+            base.OnStateChanged();
+            if (_currentStateId == 9)
+                _imageComponents[0].material = _highlightMaterial;
+            else
+                _imageComponents[0].material = null;
+        }
+
+        /* Badge Notification */
+
+        public Transform GetBadgeNotificationTransform()
+        {
+            return this.transform;
+        }
+
+        public BadgeNotificationTypeEnum GetBadgeNotificationType()
+        {
+            return BadgeNotificationTypeEnum.CLASSIC;
+        }
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace CyneTor.Type
+{
+    public class SoldierSaveData
+    {
+        public float health;
+    }
+}

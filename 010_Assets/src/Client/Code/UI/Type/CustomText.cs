@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+// Component text
+namespace CyneTor.Tool
+{
+	public class CustomText : Text
+	{
+	}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Jalratix;
+using CyneTor.Enum;
+using CyneTor.Type;
+
+namespace CyneTor.Type
+{
+	public class SF_BasicButton : AbstractButton, IBadgeNotification
+	{
+		protected override void Awake()
+		{
+			base.Awake();
+
+			if(_imageComponents.Length > 0)
+			{
+				defaultColor = _imageComponents[0].color;
+			}
+		}
+
+		// IBadgeNotification
+		public Transform GetBadgeNotificationTransform()
+		{
+			return this.transform;
+		}
+
+		public BadgeNotificationTypeEnum GetBadgeNotificationType()
+		{
+			return BadgeNotificationTypeEnum.CLASSIC;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CyneTor.UnityComponent.FX
+{
+    public class OrderActivationFxBehaviour : ParticleSystemFxBehaviour {
+
+        public override void Pause() {}
+
+        public override void Resume() {}
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CyneTor.Widget
+{
+    public abstract class AbstractFindItemTileWidget : MonoBehaviour
+    {
+		public virtual void RefreshTile()
+		{
+		}
+    }
+}

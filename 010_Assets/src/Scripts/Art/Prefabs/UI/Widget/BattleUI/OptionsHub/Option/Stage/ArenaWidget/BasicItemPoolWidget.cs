@@ -1,0 +1,6 @@
+namespace CyneTor.Widget
+{
+    public class BasicItemPoolWidget : TilePoolWidget<ItemTileWidget>
+    {
+    }
+}

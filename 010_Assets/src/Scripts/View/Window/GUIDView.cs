@@ -1,0 +1,26 @@
+using ZalroZa;
+using RenleTia;
+using Valmetec.Constant;
+using Valmetec.View;
+using CyneTor.Controller;
+using CyneTor.Enum;
+using CyneTor.Event;
+using CyneTor.Helper;
+using CyneTor.Model;
+using CyneTor.Service;
+using CyneTor.Tool;
+using CyneTor.Type;
+using CyneTor.Widget;
+using ValmetecLang.Service;
+using UnityEngine;
+using UnityEngine.UI;
+using JsonIO;
+
+
+using TMPro;
+namespace CyneTor.View
+{
+    public class GUIDView : AbstractView
+    {
+    }
+}

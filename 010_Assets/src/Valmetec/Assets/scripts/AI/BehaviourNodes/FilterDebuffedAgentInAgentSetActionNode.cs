@@ -1,0 +1,46 @@
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
+using CyneTor.AiModule;
+using System.Collections.Generic;
+
+namespace CyneTor.AI.BehaviourNode
+{
+    public class FilterDebuffedAgentInAgentSetActionNode : AbstractGenericActionNode<StatModule>
+    {
+
+        public FilterDebuffedAgentInAgentSetActionNode() : base() 
+        {
+        }
+
+        public override AbstractBehaviourNode Clone()
+        {
+            return new FilterDebuffedAgentInAgentSetActionNode();
+        }
+
+        public override void Start()
+        {
+            AgentSet set = AccessData<AgentSet>(GetParametersSymbol(0));
+            List<Agent> filtred = new List<Agent>();
+            for (int i = 0; i < set.Count; ++i)
+            {
+                Agent target = set[i];
+                StatModule statModule;
+                GetModuleFromAgent(target, out statModule);
+                if (statModule != null && statModule.isDebuffed)
+                {
+                    filtred.Add(set[i]);
+                }
+            }
+            UpdateData(GetOutputSymbol(0), new AgentSet(filtred));
+        }
+
+        public override void Step()
+        {
+        }
+
+        public override bool Complete()
+        {
+            return true;
+        }
+    }
+}

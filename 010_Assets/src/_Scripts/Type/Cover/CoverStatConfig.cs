@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace CyneTor.Type
+{
+    public class CoverStatConfig : ScriptableObject
+    {
+        public float coverResistanceBonus = 0.3f;
+    }
+}

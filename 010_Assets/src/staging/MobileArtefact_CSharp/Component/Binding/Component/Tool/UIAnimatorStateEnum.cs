@@ -1,0 +1,9 @@
+namespace CyneTor.Tool
+{
+  public enum UIAnimatorStateEnum
+  {
+    OPEN,
+    IDLE,
+    CLOSE,
+  }
+}

@@ -1,0 +1,9 @@
+namespace CyneTor.Type.Enum
+{
+  public enum LoadingStateEnum
+  {
+    STOPPED,
+    STARTED,
+    FAILED
+  }
+}

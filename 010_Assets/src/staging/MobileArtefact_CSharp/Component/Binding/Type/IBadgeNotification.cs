@@ -1,0 +1,11 @@
+namespace CyneTor.Type
+{
+  using UnityEngine;
+  
+  public interface IBadgeNotification
+  {
+    Transform GetBadgeNotificationTransform();
+
+    CyneTor.Enum.BadgeNotificationTypeEnum GetBadgeNotificationType();
+  }
+}

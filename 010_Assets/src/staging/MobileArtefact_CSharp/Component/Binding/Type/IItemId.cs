@@ -1,0 +1,7 @@
+namespace CyneTor.Type
+{
+  public interface IItemId
+  {
+    uint GetItemId();
+  }
+}
