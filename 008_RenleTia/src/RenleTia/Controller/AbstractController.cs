@@ -1,3 +1,5 @@
+using Valmetec.Service;
+using Valmetec.Model;
 using RenleTia;
 using Valmetec.Event;
 using UnityEngine;
@@ -46,5 +48,15 @@ namespace Valmetec.Controller
         }
 
         public abstract void Reset();
+
+        public T GetModel<T>() where T : IModel
+        {
+            return AbstractContextAccessor.GetModel<T>(this);
+        }
+
+        public T GetService<T>() where T : AbstractService
+        {
+            return AbstractContextAccessor.GetService<T>(this);
+        }
     }
 }

@@ -86,12 +86,12 @@ namespace Valmetec.EventDispatcher
             _keyToRemoveController[key].Add(controller);
         }
         
-        public void AddHook(int key, Context.AbstractContext.HookCallback callback, Context.AbstractContext.HookSceneFunction fct)
+        public void AddHook(int key, AbstractContext.HookCallback callback, AbstractContext.HookSceneFunction fct)
         {
             if (!_keyToHookcallback.ContainsKey(key))
             {
-                _keyToHookcallback[key] = new List<Context.AbstractContext.HookCallback>();
-                _keyToHookSceneCondition[key] = new List<Context.AbstractContext.HookSceneFunction>();
+                _keyToHookcallback[key] = new List<AbstractContext.HookCallback>();
+                _keyToHookSceneCondition[key] = new List<AbstractContext.HookSceneFunction>();
             }
             _keyToHookcallback[key].Add(callback);
             _keyToHookSceneCondition[key].Add(fct);
@@ -138,7 +138,7 @@ namespace Valmetec.EventDispatcher
                 List<int> removeCallback = new List<int>();
                 for (int i = 0; i < _keyToHookcallback[evt.id].Count; ++i)
                 {
-                    Context.AbstractContext.HookSceneFunction fct = _keyToHookSceneCondition[key][i];
+                    AbstractContext.HookSceneFunction fct = _keyToHookSceneCondition[key][i];
                     bool res = true;
                     if (fct != null) res = fct(evt);
                     if (res)

@@ -29,7 +29,13 @@ namespace Valmetec.Service
         public enum ServiceUpdateMode
         {
             MONITORING, 
-            FRAME_UPDATE
+            FRAME_UPDATE,
+            NONE = MONITORING,
+            DONT_UPDATE = MONITORING,
+            RARELY = MONITORING,
+            MANUAL = MONITORING,
+            NEVER_BUT_TICK = MONITORING,
+            NORMAL = FRAME_UPDATE
         }
 
         private ServiceUpdateMode _updateMode = ServiceUpdateMode.FRAME_UPDATE;
@@ -191,6 +197,16 @@ namespace Valmetec.Service
         public void Resume()
         {
             Resumed();
+        }
+
+        public T GetModel<T>() where T : IModel
+        {
+            return AbstractContextAccessor.GetModel<T>(this);
+        }
+
+        public T GetService<T>() where T : AbstractService
+        {
+            return AbstractContextAccessor.GetService<T>(this);
         }
     }
 }

@@ -1,3 +1,5 @@
+using Valmetec.Service;
+using RenleTia;
 using Valmetec.EventDispatcher;
 using Valmetec.Model;
 using UnityEngine;
@@ -7,7 +9,7 @@ namespace Valmetec.View
     public abstract class AbstractView : MonoBehaviour, IContextAccessor, IView
     {
         #region IContextAccessor
-        internal Context.AbstractContext _context = null;
+        internal RenleTia.AbstractContext _context = null;
 
         internal Dispatcher _dispatcher = null;
         public Dispatcher Dispatcher
@@ -15,12 +17,12 @@ namespace Valmetec.View
             get
             {
                 if (_dispatcher == null)
-                    _dispatcher = Context.ContextHandler.GetInstance().CurrentContext.dispatcher;
+                    _dispatcher = RenleTia.ContextHandler.GetInstance().CurrentContext.dispatcher;
                 return _dispatcher;
             }
         }
 
-        public Context.AbstractContext context
+        public RenleTia.AbstractContext context
         {
             get
             {
@@ -83,15 +85,40 @@ namespace Valmetec.View
             
         }
 
+        public T GetModel<T>() where T : IModel
+        {
+            return AbstractContextAccessor.GetModel<T>(this);
+        }
+
+        public T GetService<T>() where T : AbstractService
+        {
+            return AbstractContextAccessor.GetService<T>(this);
+        }
+
+        public T GetModel<T>(IContextAccessor contextAccessor) where T : IModel
+        {
+            return AbstractContextAccessor.GetModel<T>(contextAccessor);
+        }
+
+        public T GetService<T>(IContextAccessor contextAccessor) where T : AbstractService
+        {
+            return AbstractContextAccessor.GetService<T>(contextAccessor);
+        }
+
+        public bool ModelExists<T>() where T : IModel
+        {
+            return AbstractContextAccessor.ModelExists<T>(this);
+        }
+
         public void Awake()
         {
-            if (Context.ContextHandler.GetInstance().CurrentContext != null)
+            if (RenleTia.ContextHandler.GetInstance().CurrentContext != null)
             {
                 Initialize();
-                _context = Context.ContextHandler.GetInstance().CurrentContext;
+                _context = RenleTia.ContextHandler.GetInstance().CurrentContext;
                 SetReady();
             }
-            else Context.ContextHandler.GetInstance().waitingViews.Add(this); 
+            else RenleTia.ContextHandler.GetInstance().waitingViews.Add(this); 
         }
 
         private static int _numCopy = 0;

@@ -31,6 +31,10 @@ namespace ValmetecHistory.Model {
 			}
 		}
 
+		public void BindStates(int parentStateId, int childStateId) {
+			BindStates(parentStateId, childStateId, true);
+		}
+
 		public void BindStates(int parentStateId, int childStateId, bool isRestorable, bool allowBackButton = false) {
 			ApplicationStateGraph.ApplicationStateGraphNode parentNode = _applicationStateGraph.GetNodeById(parentStateId);
 			ApplicationStateGraph.ApplicationStateGraphNode childNode = _applicationStateGraph.GetNodeById(childStateId);

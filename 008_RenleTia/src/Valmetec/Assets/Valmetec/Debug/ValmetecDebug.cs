@@ -2,7 +2,6 @@ using UnityEngine;
 using Valmetec.EventDispatcher;
 using Valmetec.View;
 using Valmetec.Controller;
-using Valmetec.Command;
 using Valmetec.Event;
 using RenleTia;
 

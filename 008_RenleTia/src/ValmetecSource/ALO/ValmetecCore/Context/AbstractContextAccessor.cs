@@ -2,7 +2,6 @@ using RenleTia;
 using Valmetec.Model;
 using Valmetec.View;
 using Valmetec.Service;
-using Valmetec.State;
 
 namespace RenleTia
 {

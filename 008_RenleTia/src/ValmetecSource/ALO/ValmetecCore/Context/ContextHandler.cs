@@ -4,7 +4,6 @@ using Valmetec.View;
 using Valmetec.Controller;
 using Valmetec.EventDispatcher;
 using Signal;
-using Valmetec.Command;
 using Valmetec.Event;
 using Valmetec.Service;
 using Valmetec.Model;

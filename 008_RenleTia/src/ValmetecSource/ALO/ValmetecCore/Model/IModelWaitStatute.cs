@@ -7,7 +7,14 @@ namespace Valmetec.Model
     {
         INITALIZE,
         READY,
-        DESTROY
+        DESTROY,
+        NONE = INITALIZE,
+        Uninitialized = INITALIZE,
+        INITIALIZED = READY,
+        INITED = READY,
+        Available = READY,
+        ACTIVE = READY,
+        destroyed = DESTROY
     };
 
     public interface IWaitableModel

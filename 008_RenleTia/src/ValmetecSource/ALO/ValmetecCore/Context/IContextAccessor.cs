@@ -1,0 +1,9 @@
+namespace RenleTia
+{
+    /// <summary>
+    /// Marks the classes that reach models and services through AbstractContextAccessor
+    /// </summary>
+    public interface IContextAccessor
+    {
+    }
+}
