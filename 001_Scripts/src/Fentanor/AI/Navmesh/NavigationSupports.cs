@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using Fentanor.Collection;
+using Fentanor.Type.Shape;
+using UnityEngine;
+
+namespace Fentanor.AI.Navmesh
+{
+    /// <summary>
+    /// A navigation mesh: convex polygons bound where they share an edge.
+    /// </summary>
+    public class NavigationMesh : AbstractNavigationSupport
+    {
+        private Graph<Polygon> _graph = null;
+
+        public NavigationMesh(string key, Graph<Polygon> graph)
+        {
+            this.key = key;
+            _graph = graph;
+        }
+
+        public Graph<Polygon> graph { get { return _graph; } }
+
+        public override void CacheInformation()
+        {
+            _graph.SetContainsFunction(NavmeshUtils.NearPolygon);
+            _graph.SetDistanceFunction((a, b) => Vector3.Distance(a.content.center, b.content.center));
+        }
+
+        public override List<Vector3> FindPath(Vector3 from, Vector3 to)
+        {
+            var points = new List<Vector3>();
+            List<GraphNode<Polygon>> path = _graph.ShortestPath(_graph.GetNearestNodeFrom(from), _graph.GetNearestNodeFrom(to));
+            for (int i = 1; i < path.Count - 1; i++) points.Add(path[i].content.center);
+            if (path.Count > 0) points.Add(to);
+            return points;
+        }
+    }
+
+    /// <summary>
+    /// A graph of points (a grid when regular) agents walk from one to the next.
+    /// </summary>
+    public class NavigationGraph : AbstractNavigationSupport
+    {
+        protected Graph<Vector3> _graph = null;
+
+        public NavigationGraph(string key, Graph<Vector3> graph)
+        {
+            this.key = key;
+            _graph = graph;
+        }
+
+        public Graph<Vector3> graph { get { return _graph; } }
+
+        public override void CacheInformation()
+        {
+            _graph.SetContainsFunction((node, position) => Vector3.Distance(node.content, position));
+            _graph.SetDistanceFunction((a, b) => Vector3.Distance(a.content, b.content));
+        }
+
+        public override List<Vector3> FindPath(Vector3 from, Vector3 to)
+        {
+            var points = new List<Vector3>();
+            List<GraphNode<Vector3>> path = _graph.ShortestPath(_graph.GetNearestNodeFrom(from), _graph.GetNearestNodeFrom(to));
+            for (int i = 0; i < path.Count; i++) points.Add(path[i].content);
+            if (path.Count > 0) points.Add(to);
+            return points;
+        }
+    }
+
+    public class NavigationGrid : NavigationGraph
+    {
+        public NavigationGrid(string key, Graph<Vector3> graph) : base(key, graph)
+        {
+        }
+    }
+
+    public static class NavmeshUtils
+    {
+        /// <summary>
+        /// 0 inside the polygon, else the distance to its center.
+        /// </summary>
+        public static float NearPolygon(GraphNode<Polygon> node, Vector3 position)
+        {
+            return node.content.Contains(position) ? 0f : Vector3.Distance(node.content.center, position);
+        }
+    }
+}
