@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop, the part of the engine that a host (Host/, the tests) drives:
 // Boot() runs the [RuntimeInitializeOnLoadMethod] methods once; Step() runs one frame: Start, FixedUpdate,
-// Update, coroutines, LateUpdate, end-of-frame coroutines, then the deferred Destroy calls.
+// Update, coroutines, LateUpdate, the UI layout, end-of-frame coroutines, then the deferred Destroy calls.
 // Focus/Pause/Quit send the application messages. An exception in one call is logged and the loop goes on.
 using System;
 using System.Collections;
@@ -82,6 +82,7 @@ namespace UnityEngine
             SendToStarted(behaviours, "Update");
             ResumeCoroutines(false);
             SendToStarted(behaviours, "LateUpdate");
+            UI.LayoutRebuilder.Rebuild();
             ResumeCoroutines(true);
 
             foreach (KeyValuePair<Object, float> pending in _destroyQueue.ToArray())

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tools;
 using UnityEngine;
 
 public class PriorityQueue<T> where T: IPriorityElement

@@ -1,0 +1,23 @@
+// Stand-in for Unity's UnityEngine.Events: an event keeps its listeners and Invoke calls each of them
+// in the order they were added (listeners added or removed meanwhile take effect on the next Invoke).
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            _listeners.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> listener in _listeners.ToArray()) listener(arg0);
+        }
+    }
+}
