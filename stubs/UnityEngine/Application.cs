@@ -30,6 +30,12 @@ namespace UnityEngine
             get { return Environment.GetEnvironmentVariable("CYNETOR_PERSISTENT_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"); }
         }
 
+        /// <summary>The data folder (see Resources): the asset bundles are its subfolders.</summary>
+        public static string streamingAssetsPath
+        {
+            get { return Resources.folder; }
+        }
+
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL " + url);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop, the part of the engine that a host (Host/, the tests) drives:
 // Boot() runs the [RuntimeInitializeOnLoadMethod] methods once; Step() runs one frame: Start, FixedUpdate,
-// Update, coroutines, LateUpdate, end-of-frame coroutines, then the deferred Destroy calls.
+// Update, coroutines, LateUpdate, end-of-frame coroutines, then the deferred Destroy calls; a scene load
+// asked for takes effect at the start of the next frame.
 // Focus/Pause/Quit send the application messages. An exception in one call is logged and the loop goes on.
 using System;
 using System.Collections;
@@ -21,6 +22,9 @@ namespace UnityEngine
 
         /// <summary>Simulated seconds that one frame lasts.</summary>
         public static float frameDuration = 1f / 60f;
+
+        /// <summary>The build's scene names by build index; the player starts in scene 0.</summary>
+        public static readonly List<string> scenes = new List<string> { "Main" };
 
         /// <summary>Calls every static method marked [RuntimeInitializeOnLoadMethod], once per process.</summary>
         public static void Boot()
@@ -65,6 +69,7 @@ namespace UnityEngine
             Time.unscaledTime += frameDuration;
             Time.deltaTime = frameDuration * Time.timeScale;
             Time.time += Time.deltaTime;
+            SceneManagement.SceneManager.LoadPending();
 
             MonoBehaviour[] behaviours = _behaviours.ToArray();
             foreach (MonoBehaviour behaviour in behaviours)
@@ -124,6 +129,8 @@ namespace UnityEngine
                 if (ReferenceEquals(go.transform._parent, null)) go.DestroyNow();
             }
             _destroyQueue.Clear();
+            SceneManagement.SceneManager.Reset();
+            AssetBundle.UnloadAllAssetBundles(true);
         }
 
         private static void SendToAll(string message, params object[] args)

@@ -86,7 +86,8 @@ namespace ValmetecLang.Type.Enum
 			KO_KR,
 			ZH_CN,
 			RU_RU,
-			FA_UX
+			FA_UX,
+			OT = FA_UX
 		}
 	}
 }

@@ -1,4 +1,4 @@
-namespace CyneTor.Enum
+namespace ZalroZa
 {
 	public enum AssetType
 	{
@@ -8,5 +8,9 @@ namespace CyneTor.Enum
 		MATERIAL_ASSET,
 		SPRITE_ASSET,
 		OBJECT_ASSET,
+		SPRITE = SPRITE_ASSET,
+		Sprite = SPRITE_ASSET,
+		sprite = SPRITE_ASSET,
+		CUSTOM = OBJECT_ASSET,
 	}
 }
