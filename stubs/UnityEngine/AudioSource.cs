@@ -1,7 +1,12 @@
-// Stand-in for Unity's AudioSource: a component the UI holds and hands on; nothing is played.
+// Stand-in for Unity's AudioSource and AudioClip: a component the UI holds and hands on, and a sound
+// asset held by name; nothing is played.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
+    {
+    }
+
+    public class AudioClip : Object
     {
     }
 }

@@ -122,7 +122,7 @@ namespace Fentanor.AI.BT.Action.Animation
 
 			if(this._agentIdToAnimation[this.currentAgent.id].HasAnimationClipEnded(this.AccessData<string>(this.GetParametersSymbol(0)), this.AnimationEndedHandler))
 			{
-				Debug.LogWarningFormat("WaitAnimationClip Fail for agent {0} [{1}] and animation name '{2}'", this.currentAgent.id, this.currentAgent.actor != null && this.currentAgent.actor.gameObject != null ? this.currentAgent.actor.gameObject.name : "Null GameObject", this.AccessData<string>(this.GetParametersSymbol(0)));
+				UnityEngine.Debug.LogWarningFormat("WaitAnimationClip Fail for agent {0} [{1}] and animation name '{2}'", this.currentAgent.id, this.currentAgent.actor != null && this.currentAgent.actor.gameObject != null ? this.currentAgent.actor.gameObject.name : "Null GameObject", this.AccessData<string>(this.GetParametersSymbol(0)));
 
 				this.Fail();
 
@@ -180,7 +180,7 @@ namespace Fentanor.AI.BT.Action.Animation
 
 			if(this._agentIdToAnimation[this.currentAgent.id].HasAnimationClipEnded(this.AccessData<string>(this.GetParametersSymbol(0)), this.AnimationEndedHandler))
 			{
-				Debug.LogWarningFormat("WaitAnimationState Fail for agent {0} [{1}] and animation name '{2}'", this.currentAgent.id, this.currentAgent.actor != null && this.currentAgent.actor.gameObject != null ? this.currentAgent.actor.gameObject.name : "Null GameObject", this.AccessData<string>(this.GetParametersSymbol(0)));
+				UnityEngine.Debug.LogWarningFormat("WaitAnimationState Fail for agent {0} [{1}] and animation name '{2}'", this.currentAgent.id, this.currentAgent.actor != null && this.currentAgent.actor.gameObject != null ? this.currentAgent.actor.gameObject.name : "Null GameObject", this.AccessData<string>(this.GetParametersSymbol(0)));
 
 				this.Fail();
 

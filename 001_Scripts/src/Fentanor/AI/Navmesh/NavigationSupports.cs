@@ -85,3 +85,36 @@ namespace Fentanor.AI.Navmesh
         }
     }
 }
+
+namespace Fentanor.AI.Navmesh
+{
+    /// <summary>
+    /// The content of an edge between two polygons: the rank of the shared edge in each.
+    /// </summary>
+    public class PolygonEdgeConnection : Fentanor.Collections.Graph.IEdgeConnection
+    {
+        public int inputArcId;
+
+        public int outputArcId;
+
+        private Fentanor.Collections.Graph.IEdgeConnection _mirror = null;
+
+        public PolygonEdgeConnection(int inputArcId, int outputArcId)
+        {
+            this.inputArcId = inputArcId;
+            this.outputArcId = outputArcId;
+        }
+
+        public Fentanor.Collections.Graph.IEdgeConnection mirror
+        {
+            get { return _mirror; }
+            set { _mirror = value; }
+        }
+
+        public Fentanor.Collections.Graph.IEdgeConnection Mirror()
+        {
+            if (_mirror == null) _mirror = new PolygonEdgeConnection(outputArcId, inputArcId) { mirror = this };
+            return _mirror;
+        }
+    }
+}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Fentanor.Collection;
 using Fentanor.AI.Controller;
-using Fentanor.Collection.Blackboard;
 
 using System.Reflection;
 using System.Linq;

@@ -116,7 +116,7 @@ namespace Fentanor.AI.Controller
 
             if (logicLayersData.Count > 0)
             {
-                int numMax = logicLayersData.Count;
+                numMax = logicLayersData.Count;
                 for (int index = 0; index < numMax; index++)
                 {
                     if (logicLayersData[index] != null)

@@ -112,7 +112,7 @@ namespace Fentanor.AI.Controller
                     _numcreatedItem++;
 
                     //Check if we created everything, if yes then log it
-                    if (_numcreatedItem == numItem) Debug.LogWarning("Factory created all objets.");
+                    if (_numcreatedItem == numItem) UnityEngine.Debug.LogWarning("Factory created all objets.");
                 }
 
                 _skipFrame = skipFrame;
@@ -124,7 +124,7 @@ namespace Fentanor.AI.Controller
         /// </summary>
         private void CreateObject()
         {
-            Debug.Log("Create instance of " + factoryItem.name);
+            UnityEngine.Debug.Log("Create instance of " + factoryItem.name);
 
             GameObject obj = (GameObject)Instantiate(factoryItem);
 

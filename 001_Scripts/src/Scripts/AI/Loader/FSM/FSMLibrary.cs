@@ -1,5 +1,3 @@
-using Fentanor.AI.Core.Msa.Action;
-using Fentanor.AI.Core.Msa.Flavour;
 using Fentanor.AI.FSM.Action;
 using Fentanor.AI.FSM.Action.Animation;
 using Fentanor.AI.FSM.Action.Control;

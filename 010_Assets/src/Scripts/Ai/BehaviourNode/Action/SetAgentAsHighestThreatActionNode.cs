@@ -1,7 +1,6 @@
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Msa.System;
 using CyneTor.Type;
 using CyneTor.AiModule;
 using System.Collections.Generic;
