@@ -2,6 +2,8 @@
 // else the first 010_Assets/Resources found above the working directory or this assembly): a text asset at
 // path P is the file P.json, P.txt or P.bytes; an asset bundle named X is the subfolder X/; art that ships
 // no file (Sprite, Material) is a blank holder named after its path. Loaded assets are kept until unloaded.
+// Prefabs, which Unity serializes and the data folder does not hold, are built in code by the host and
+// given to Register: they leave the scene and the player loop, and Load returns them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,6 +58,23 @@ namespace UnityEngine
                 if (Directory.Exists(candidate)) return candidate;
             }
             return null;
+        }
+
+        /// <summary>The host's way to provide an asset built in code (a prefab) under a path.</summary>
+        public static void Register(string path, Object asset)
+        {
+            if (asset is GameObject go) MakeAsset(go);
+            _loaded[Path.GetFullPath(Path.Combine(folder, path)) + "|" + asset.GetType().FullName] = asset;
+        }
+
+        private static void MakeAsset(GameObject go)
+        {
+            EngineLoop._gameObjects.Remove(go);
+            foreach (Component component in go._components)
+            {
+                if (component is MonoBehaviour behaviour) EngineLoop._behaviours.Remove(behaviour);
+            }
+            foreach (Transform child in go.transform._children) MakeAsset(child.gameObject);
         }
 
         public static Object Load(string path)

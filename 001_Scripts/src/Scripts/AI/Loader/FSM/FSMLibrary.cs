@@ -142,7 +142,7 @@ namespace Fentanor.AI.FSM
             LoadFSMConnection("Math/Logic/Is True?", new Connection.IsTrueFSMConnection());
             LoadFSMConnection("Math/Logic/Is False?", new Connection.IsFalseFSMConnection());
             LoadFSMConnection("Math/Logic/Equal [bool]", new EqualNumericFSMConnection<bool>());
-            LoadFSMConnection("Math/Logic/!Equal [bool]", new Connection.Math.Numeric.EqualNumericFSMConnection<bool>());
+            LoadFSMConnection("Math/Logic/!Equal [bool]", new Connection.Math.Numeric.NonEqualNumericFSMConnection<bool>());
 
             LoadFSMConnection("Math/Agent - Point/Is Point Infront", new Connection.Math.IsPointInFrontOfAgentFSMConnection());
             LoadFSMConnection("Math/Agent - Point/Is Point Behind", new Connection.Math.IsPointBehindOfAgentFSMConnection());
@@ -156,11 +156,11 @@ namespace Fentanor.AI.FSM
 
             LoadFSMConnection("Math/Numeric/Less Than [int]", new LessThanNumericFSMConnection<int>());
             LoadFSMConnection("Math/Numeric/Equal [int]", new EqualNumericFSMConnection<int>());
-            LoadFSMConnection("Math/Numeric/!Equal [int]", new Connection.Math.Numeric.EqualNumericFSMConnection<int>());
+            LoadFSMConnection("Math/Numeric/!Equal [int]", new Connection.Math.Numeric.NonEqualNumericFSMConnection<int>());
             LoadFSMConnection("Math/Numeric/Greater Than [int]", new GreaterNumericFSMConnection<int>());
             LoadFSMConnection("Math/Numeric/Less Than [float]", new LessThanNumericFSMConnection<float>());
             LoadFSMConnection("Math/Numeric/Equal [float]", new EqualNumericFSMConnection<float>());
-            LoadFSMConnection("Math/Numeric/!Equal [float]", new Connection.Math.Numeric.EqualNumericFSMConnection<float>());
+            LoadFSMConnection("Math/Numeric/!Equal [float]", new Connection.Math.Numeric.NonEqualNumericFSMConnection<float>());
             LoadFSMConnection("Math/Numeric/Greater Than [float]", new GreaterNumericFSMConnection<float>());
 
             LoadFSMConnection("Knowledge/Data Exist [Agent]", new Connection.DataExistFSMConnection<Core.Msa.Agent>());
