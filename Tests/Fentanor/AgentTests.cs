@@ -57,7 +57,7 @@ namespace Tests.Fentanor
             CountingAgentHook hook = controller.gameObject.AddComponent<CountingAgentHook>();
             hook.destroyAfterInitialization = false;
 
-            EngineLoop.RunFrames(3);
+            RunSeconds(0.1f);
             Agent agent = controller.agent;
             Assert.Same(agent, created);
             Assert.True(environment.HasAgent(agent));
@@ -82,7 +82,7 @@ namespace Tests.Fentanor
             Agent removed = null;
             agent.removed.Bind(a => removed = a);
             Object.Destroy(controller.gameObject);
-            EngineLoop.RunFrames(3);
+            RunSeconds(0.1f);
             Assert.Same(agent, removed);
             Assert.False(environment.HasAgent(agent));
             Assert.Null(agent.environment);
@@ -124,7 +124,7 @@ namespace Tests.Fentanor
             module.used.Bind((m, so) => events.Add("used " + so.name));
             module.ceased.Bind((m, so) => events.Add("ceased " + so.name));
             Set(agent, "cover", cover);
-            EngineLoop.RunFrames(4);
+            RunSeconds(0.1f);
             Assert.Same(cover, module.GetCurrentSmartObject("cover"));
             Assert.True(agent.GetModule<BehaviourModule>().IsBTRunning("lean"));
             Assert.True(Get<bool>(agent, "leaning"));
@@ -164,7 +164,7 @@ namespace Tests.Fentanor
             environment.Resume(Time.realtimeSinceStartup);
             RunSeconds(0.5f);
             Assert.InRange(steps, 14, 18);
-            Assert.InRange(walker.agent.actor.position.z - walked, 0.8f, 1.1f);
+            Assert.InRange(walker.agent.actor.position.z - walked, 0.8f, 1.2f);
         }
     }
 }

@@ -79,15 +79,15 @@ namespace Fentanor.AI.Core.Msa.Module
             try
             {
                 if (run.current == null) Enter(root, agent, run);
-                else if (IsInterrupted(run.current, agent))
-                {
-                    Interrupt(agent);
-                    return;
-                }
                 run.yield = false;
                 for (int guard = nodes.Count * 4 + 8; run.current != null && !run.yield && guard > 0; guard--)
                 {
                     ActionBehaviourNode node = run.current;
+                    if (IsInterrupted(node, agent))
+                    {
+                        Interrupt(agent);
+                        return;
+                    }
                     node.currentAgent = agent;
                     if (node.state == BehaviourState.RUNNING)
                     {
