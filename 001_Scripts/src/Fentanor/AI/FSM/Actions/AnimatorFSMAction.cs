@@ -60,7 +60,7 @@ namespace Fentanor.AI.FSM.Action.Animation {
         }
 
         public override void Evaluate() {
-            _agentIdToAnimationModule[currentAgent.id].SetFloat(AccessData<string>(GetParametersSymbol(0)), (float)AccessData<int>(GetParametersSymbol(1)));
+            _agentIdToAnimationModule[currentAgent.id].SetInteger(AccessData<string>(GetParametersSymbol(0)), AccessData<int>(GetParametersSymbol(1)));
         }
     }
 

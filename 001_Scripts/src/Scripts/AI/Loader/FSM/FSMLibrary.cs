@@ -89,8 +89,8 @@ namespace Fentanor.AI.FSM
             LoadFSMAction("Knowledge/AgentSet/Filter/Filter [Job]", new FilterAgentSetByJobFSMAction());
             LoadFSMAction("Knowledge/AgentSet/Filter/Filter [Distance]", new FilterAgentSetDistanceFSMAction());
             LoadFSMAction("Knowledge/AgentSet/Select/Pick [First]", new PickFirstAgentInAgentSetFSMAction());
-            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Last]", new PickFirstAgentInAgentSetFSMAction());
-            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Random]", new PickFirstAgentInAgentSetFSMAction());
+            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Last]", new PickLastAgentInAgentSetFSMAction());
+            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Random]", new PickRandomAgentInAgentSetFSMAction());
 
             LoadFSMAction("SmartObject/Use", new UseSmartObjectFSMAction());
             LoadFSMAction("SmartObject/Cease", new CeaseSmartObjectFSMAction());

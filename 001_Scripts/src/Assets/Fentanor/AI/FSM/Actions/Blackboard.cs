@@ -27,7 +27,7 @@ namespace Fentanor.AI.FSM.Action.Data {
 
         public override void Evaluate() {
             Agent agent = AccessData<Agent>(GetParametersSymbol(0));
-            _agentIdToBlackboardModule[currentAgent.id].data.Set<T>(AccessData<string>(GetParametersSymbol(1)), AccessData<T>(GetParametersSymbol(2)));
+            agent.GetModule<BlackboardModule>().data.Set<T>(AccessData<string>(GetParametersSymbol(1)), AccessData<T>(GetParametersSymbol(2)));
         }
     }
 

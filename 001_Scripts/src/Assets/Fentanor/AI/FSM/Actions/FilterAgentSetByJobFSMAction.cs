@@ -10,7 +10,7 @@ namespace Fentanor.AI.FSM.Action.Data {
         public override void Evaluate() {
             AgentSet agentSet = AccessData<AgentSet>(GetParametersSymbol(0));
 
-            Job job = currentAgent.environment.GetJobByName(GetParametersSymbol(0).name);
+            Job job = currentAgent.environment.GetJobByName(AccessData<string>(GetParametersSymbol(1)));
 
             if(agentSet.where != null)
             {

@@ -18,7 +18,7 @@ namespace Fentanor.AI.FSM.Action.Data
         public override void Evaluate()
         {
             var agentSet = AccessData<AgentSet>(GetParametersSymbol(0));
-            var team = currentAgent.environment.GetTeamByName(GetParametersSymbol(0).name);
+            var team = currentAgent.environment.GetTeamByName(AccessData<string>(GetParametersSymbol(1)));
 
             if(agentSet.where!=null)
             {
