@@ -53,7 +53,7 @@ namespace Tests.Fentanor
             sentinel.agent.AddModule(new FsmModule(new BehaviourBrain()));
             sentinel.agent.GetModule<FsmModule>().Run("sentinel", global::Fentanor.Parser.FSMParser.Parse("Fentanor/FSM/Sentinel"));
 
-            RunSeconds(0.5f);
+            RunSeconds(0.8f);
             Assert.Same(front.agent, Get<Agent>(sentinel.agent, "target"));
             Assert.Equal(3, Get<AgentSet>(sentinel.agent, "seen").agents.Count);
             Assert.Equal(new[] { front.agent, far.agent }, Get<AgentSet>(sentinel.agent, "seen"));

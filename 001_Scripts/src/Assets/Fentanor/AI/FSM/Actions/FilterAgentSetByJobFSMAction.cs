@@ -12,9 +12,10 @@ namespace Fentanor.AI.FSM.Action.Data {
 
             Job job = currentAgent.environment.GetJobByName(AccessData<string>(GetParametersSymbol(1)));
 
+            var where = agentSet.where;
             if(agentSet.where != null)
             {
-                agentSet.Where(x => agentSet.where(x) && x.job == job);
+                agentSet.Where(x => where(x) && x.job == job);
             }
             else
             {

@@ -9,9 +9,10 @@ namespace Fentanor.AI.FSM.Action.Data {
             AgentSet agentSet = AccessData<AgentSet>(GetParametersSymbol(0));
             float maxDist = AccessData<float>(GetParametersSymbol(1));
 
+            var where = agentSet.where;
             if(agentSet.where != null)
             {
-                agentSet.Where(x => agentSet.where(x) && agentSet.GetDistance(x) < maxDist);
+                agentSet.Where(x => where(x) && agentSet.GetDistance(x) < maxDist);
             }
             else
             {

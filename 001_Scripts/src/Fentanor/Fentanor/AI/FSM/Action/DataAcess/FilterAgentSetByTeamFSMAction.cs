@@ -20,11 +20,12 @@ namespace Fentanor.AI.FSM.Action.Data
             var agentSet = AccessData<AgentSet>(GetParametersSymbol(0));
             var team = currentAgent.environment.GetTeamByName(AccessData<string>(GetParametersSymbol(1)));
 
+            var where = agentSet.where;
             if(agentSet.where!=null)
             {
                 agentSet.Where(x =>
                                {
-                                    return agentSet.where(x)&&x.team==team;
+                                    return where(x)&&x.team==team;
                                });
             }
             else
