@@ -69,6 +69,7 @@ namespace Tests.Fentanor
             AgentController thief = CreateAgent("Thief", new Vector3(0, 0, 20), c => c.teamIndex = 2);
             RunSeconds(0.2f);
             Agent agent = guard.agent;
+            Set(agent, "me", agent);
             ArchetypeModule archetype = agent.GetModule<ArchetypeModule>();
             var rules = new List<string>();
             archetype.ruleChanged.Bind((m, rule) => rules.Add(rule.name));
@@ -84,11 +85,14 @@ namespace Tests.Fentanor
             Assert.Equal(5, archetype.currentRule.priority);
             Assert.Equal("alert", Get<string>(agent, "mode"));
             Assert.True(archetype.HasTag("SHOUTED"));
+            Assert.True(archetype.HasTag("WARNED"));
+            Assert.True(Get<bool>(agent, "warned"));
 
             thief.agent.actor.position = new Vector3(0, 0, 20);
             RunSeconds(0.2f);
             Assert.Equal(new[] { "alert", "sleep" }, rules);
             Assert.False(archetype.HasTag("SHOUTED"));
+            Assert.False(archetype.HasTag("WARNED"));
             Assert.Equal("rest", Get<string>(agent, "mode"));
         }
 
