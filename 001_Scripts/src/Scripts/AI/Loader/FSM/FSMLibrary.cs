@@ -1,5 +1,3 @@
-using Fentanor.AI.Core.Msa.Action;
-using Fentanor.AI.Core.Msa.Flavour;
 using Fentanor.AI.FSM.Action;
 using Fentanor.AI.FSM.Action.Animation;
 using Fentanor.AI.FSM.Action.Control;
@@ -91,8 +89,8 @@ namespace Fentanor.AI.FSM
             LoadFSMAction("Knowledge/AgentSet/Filter/Filter [Job]", new FilterAgentSetByJobFSMAction());
             LoadFSMAction("Knowledge/AgentSet/Filter/Filter [Distance]", new FilterAgentSetDistanceFSMAction());
             LoadFSMAction("Knowledge/AgentSet/Select/Pick [First]", new PickFirstAgentInAgentSetFSMAction());
-            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Last]", new PickFirstAgentInAgentSetFSMAction());
-            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Random]", new PickFirstAgentInAgentSetFSMAction());
+            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Last]", new PickLastAgentInAgentSetFSMAction());
+            LoadFSMAction("Knowledge/AgentSet/Select/Pick [Random]", new PickRandomAgentInAgentSetFSMAction());
 
             LoadFSMAction("SmartObject/Use", new UseSmartObjectFSMAction());
             LoadFSMAction("SmartObject/Cease", new CeaseSmartObjectFSMAction());
@@ -144,7 +142,7 @@ namespace Fentanor.AI.FSM
             LoadFSMConnection("Math/Logic/Is True?", new Connection.IsTrueFSMConnection());
             LoadFSMConnection("Math/Logic/Is False?", new Connection.IsFalseFSMConnection());
             LoadFSMConnection("Math/Logic/Equal [bool]", new EqualNumericFSMConnection<bool>());
-            LoadFSMConnection("Math/Logic/!Equal [bool]", new Connection.Math.Numeric.EqualNumericFSMConnection<bool>());
+            LoadFSMConnection("Math/Logic/!Equal [bool]", new Connection.Math.Numeric.NonEqualNumericFSMConnection<bool>());
 
             LoadFSMConnection("Math/Agent - Point/Is Point Infront", new Connection.Math.IsPointInFrontOfAgentFSMConnection());
             LoadFSMConnection("Math/Agent - Point/Is Point Behind", new Connection.Math.IsPointBehindOfAgentFSMConnection());
@@ -158,11 +156,11 @@ namespace Fentanor.AI.FSM
 
             LoadFSMConnection("Math/Numeric/Less Than [int]", new LessThanNumericFSMConnection<int>());
             LoadFSMConnection("Math/Numeric/Equal [int]", new EqualNumericFSMConnection<int>());
-            LoadFSMConnection("Math/Numeric/!Equal [int]", new Connection.Math.Numeric.EqualNumericFSMConnection<int>());
+            LoadFSMConnection("Math/Numeric/!Equal [int]", new Connection.Math.Numeric.NonEqualNumericFSMConnection<int>());
             LoadFSMConnection("Math/Numeric/Greater Than [int]", new GreaterNumericFSMConnection<int>());
             LoadFSMConnection("Math/Numeric/Less Than [float]", new LessThanNumericFSMConnection<float>());
             LoadFSMConnection("Math/Numeric/Equal [float]", new EqualNumericFSMConnection<float>());
-            LoadFSMConnection("Math/Numeric/!Equal [float]", new Connection.Math.Numeric.EqualNumericFSMConnection<float>());
+            LoadFSMConnection("Math/Numeric/!Equal [float]", new Connection.Math.Numeric.NonEqualNumericFSMConnection<float>());
             LoadFSMConnection("Math/Numeric/Greater Than [float]", new GreaterNumericFSMConnection<float>());
 
             LoadFSMConnection("Knowledge/Data Exist [Agent]", new Connection.DataExistFSMConnection<Core.Msa.Agent>());

@@ -10,11 +10,12 @@ namespace Fentanor.AI.FSM.Action.Data {
         public override void Evaluate() {
             AgentSet agentSet = AccessData<AgentSet>(GetParametersSymbol(0));
 
-            Job job = currentAgent.environment.GetJobByName(GetParametersSymbol(0).name);
+            Job job = currentAgent.environment.GetJobByName(AccessData<string>(GetParametersSymbol(1)));
 
+            var where = agentSet.where;
             if(agentSet.where != null)
             {
-                agentSet.Where(x => agentSet.where(x) && x.job == job);
+                agentSet.Where(x => where(x) && x.job == job);
             }
             else
             {
