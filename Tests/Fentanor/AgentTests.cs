@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using Fentanor.AI.Controller;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
+using Fentanor.AI.Core.Msa.Module.FSM;
+using Fentanor.Collection;
+using Fentanor.Type;
 using Fentanor.AI.Core.Msa.SmartObjectComponent;
 using FentanorCore.AI.Core.Msa.Module.Physics;
 using UnityEngine;
@@ -88,6 +91,42 @@ namespace Tests.Fentanor
             Assert.Null(agent.environment);
             Assert.Null(environment.GetAgentByTag("hero"));
             Assert.DoesNotContain(agent, environment.GetTeamByName("Red").agents);
+        }
+
+        [Fact]
+        public void DefinitionFilesAreParsedOnceForAgentsAndSmartObjects()
+        {
+            CreateEnvironment();
+            CreateAgent("Walker", Vector3.zero, null, new[] { "Fentanor/BT/Rest" }, new[] { "Fentanor/FSM/Patrol" });
+            CreateAgent("Guard", Vector3.one, c =>
+            {
+                c.modules |= AgentController.ModulesEnum.Archetype;
+                c.tagCard.archetype = "Fentanor/Archetype/Guard";
+            });
+            EngineLoop.Step();
+            BehaviourTree tree = Provider<BehaviourTree>.instance.Get("Fentanor/BT/Rest");
+            FSMGraph graph = Provider<FSMGraph>.instance.Get("Fentanor/FSM/Patrol");
+            Archetype archetype = Provider<Archetype>.instance.Get("Fentanor/Archetype/Guard");
+
+            Build<SmartObjectController>("Post", c =>
+            {
+                c.components = SmartObjectController.ComponentsEnum.Archetype;
+                c.archetypeProxy.archetype = "Fentanor/Archetype/Guard";
+            });
+            Build<SmartObjectController>("Board", c =>
+            {
+                c.components = SmartObjectController.ComponentsEnum.Behaviour | SmartObjectController.ComponentsEnum.Fsm;
+                c.behaviourOverwritter.bt.Add("Fentanor/BT/Rest");
+                c.behaviourOverwritter.key.Add("rest");
+                c.behaviourOverwritter.launchAtStart.Add(false);
+                c.fsmOverwritter.fsm.Add("Fentanor/FSM/Patrol");
+                c.fsmOverwritter.key.Add("patrol");
+                c.fsmOverwritter.launchAtStart.Add(false);
+            });
+            EngineLoop.Step();
+            Assert.Same(tree, Provider<BehaviourTree>.instance.Get("Fentanor/BT/Rest"));
+            Assert.Same(graph, Provider<FSMGraph>.instance.Get("Fentanor/FSM/Patrol"));
+            Assert.Same(archetype, Provider<Archetype>.instance.Get("Fentanor/Archetype/Guard"));
         }
 
         [Fact]

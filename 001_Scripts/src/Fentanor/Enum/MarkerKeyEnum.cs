@@ -7,7 +7,6 @@ namespace Fentanor.Enum
         NAVMESH,
         LOGICLAYER,
         OCCLUDER,
-        ARCH_TO_PARSE,
         FSM_TO_PARSE
     }
 }

@@ -143,7 +143,7 @@ namespace Fentanor.AI.Controller
             if ((components & ComponentsEnum.Archetype) != 0)
             {
 
-                if (Marker<MarkerKeyEnum, string>.GetInstance(MarkerKeyEnum.ARCH_TO_PARSE).Register(archetypeProxy.archetype))
+                if (Marker<MarkerKeyEnum, string>.GetInstance(MarkerKeyEnum.ARCHETYPE).Register(archetypeProxy.archetype))
                     ArchetypeParser.Parse(archetypeProxy.archetype);
 
 
@@ -202,7 +202,7 @@ namespace Fentanor.AI.Controller
 
                         if (bt != string.Empty)
                         {
-                            if (Marker<MarkerKeyEnum, string>.GetInstance(MarkerKeyEnum.FSM_TO_PARSE).Register(bt))
+                            if (Marker<MarkerKeyEnum, string>.GetInstance(MarkerKeyEnum.BT).Register(bt))
                                 BehaviourParser.Parse(bt);
 
                             brain.btBehaviours.Add(new BehaviourBrain.BtBehaviour()

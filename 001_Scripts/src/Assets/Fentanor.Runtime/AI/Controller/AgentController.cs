@@ -202,7 +202,7 @@ namespace Fentanor.AI.Controller
                         string fsmName = fsm.fsm[index];
                         if (fsmName == string.Empty) continue;
 
-                        if (Marker<MarkerKeyEnum, string>.GetInstance(MarkerKeyEnum.BT).Register(fsmName)) FSMParser.Parse(fsmName);
+                        if (Marker<MarkerKeyEnum, string>.GetInstance(MarkerKeyEnum.FSM_TO_PARSE).Register(fsmName)) FSMParser.Parse(fsmName);
                         brain.fsmBehaviours.Add(new BehaviourBrain.FsmBehaviour() { fsmKey = fsm.key[index], graph = Provider<Fentanor.AI.Core.Msa.Module.FSM.FSMGraph>.instance.Get(fsmName), launchAtStart = fsm.launchAtStart[index] });
                     }
 
