@@ -1,4 +1,4 @@
-// Stand-in for Unity's Matrix4x4: a 4x4 float matrix (column-major fields mRC) with the identity and
+// Stand-in for Unity's Matrix4x4: a 4x4 float matrix (column-major fields mRC) with the identity, TRS and
 // the product.
 namespace UnityEngine
 {
@@ -41,6 +41,18 @@ namespace UnityEngine
                 m.m00 = m.m11 = m.m22 = m.m33 = 1f;
                 return m;
             }
+        }
+
+        /// <summary>The matrix that scales, then rotates, then moves.</summary>
+        public static Matrix4x4 TRS(Vector3 position, Quaternion rotation, Vector3 scale)
+        {
+            Vector3 x = rotation * new Vector3(scale.x, 0f, 0f), y = rotation * new Vector3(0f, scale.y, 0f), z = rotation * new Vector3(0f, 0f, scale.z);
+            Matrix4x4 m = identity;
+            m.m00 = x.x; m.m10 = x.y; m.m20 = x.z;
+            m.m01 = y.x; m.m11 = y.y; m.m21 = y.z;
+            m.m02 = z.x; m.m12 = z.y; m.m22 = z.z;
+            m.m03 = position.x; m.m13 = position.y; m.m23 = position.z;
+            return m;
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

@@ -72,6 +72,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material { get; set; }
+        public Bounds bounds { get; set; }
     }
 
     public class MeshRenderer : Renderer
@@ -100,6 +101,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        public static Camera current { get; set; }
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;

@@ -315,7 +315,7 @@ namespace Fentanor.AI.Controller.Pathfinding
 				default:
 					computing = false;
 					_stopWatch.Stop();
-					Debug.Log("NavMesh generation : " + _stopWatch.Elapsed.Seconds + "." + _stopWatch.Elapsed.Milliseconds + "s");
+					UnityEngine.Debug.Log("NavMesh generation : " + _stopWatch.Elapsed.Seconds + "." + _stopWatch.Elapsed.Milliseconds + "s");
 					break;
 				}
 
