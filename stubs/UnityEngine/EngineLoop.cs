@@ -1,7 +1,7 @@
 // Stand-in for Unity's player loop, the part of the engine that a host (Host/, the tests) drives:
 // Boot() runs the [RuntimeInitializeOnLoadMethod] methods once; Step() runs one frame: Start, FixedUpdate,
-// Update, coroutines, LateUpdate, the UI layout, end-of-frame coroutines, then the deferred Destroy calls; a
-// scene load asked for takes effect at the start of the next frame.
+// Update, coroutines, LateUpdate, the UI layout, OnRenderObject, end-of-frame coroutines, then the deferred
+// Destroy calls; a scene load asked for takes effect at the start of the next frame.
 // Focus/Pause/Quit send the application messages. An exception in one call is logged and the loop goes on.
 using System;
 using System.Collections;
@@ -88,6 +88,7 @@ namespace UnityEngine
             ResumeCoroutines(false);
             SendToStarted(behaviours, "LateUpdate");
             UI.LayoutRebuilder.Rebuild();
+            SendToStarted(behaviours, "OnRenderObject");
             ResumeCoroutines(true);
 
             foreach (KeyValuePair<Object, float> pending in _destroyQueue.ToArray())

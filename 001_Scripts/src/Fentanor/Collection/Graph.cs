@@ -144,8 +144,12 @@ namespace Fentanor.Collection
             return null;
         }
 
+        /// <summary>
+        /// Binds a to b (and b to a when not oriented) unless a is already bound to b.
+        /// </summary>
         public void BindNodes(GraphNode<T> a, GraphNode<T> b, float weight, IEdgeConnection connection = null)
         {
+            if (a.Edges.Exists(edge => edge.endNode == b)) return;
             a.Edges.Add(new GraphEdge<T>(b, weight, connection));
             if (!_oriented) b.Edges.Add(new GraphEdge<T>(a, weight, connection != null ? connection.Mirror() : null));
             _changed.Execute(a.id);

@@ -20,17 +20,33 @@ namespace Fentanor.AI.Navmesh
 
         public Graph<Polygon> graph { get { return _graph; } }
 
+        /// <summary>
+        /// Sets the graph's functions and weighs each edge by the distance between the polygons' centers.
+        /// </summary>
         public override void CacheInformation()
         {
             _graph.SetContainsFunction(NavmeshUtils.NearPolygon);
             _graph.SetDistanceFunction((a, b) => Vector3.Distance(a.content.center, b.content.center));
+            foreach (GraphNode<Polygon> node in _graph.Nodes)
+            {
+                foreach (GraphEdge<Polygon> edge in node.Edges) edge.weight = Vector3.Distance(node.content.center, edge.endNode.content.center);
+            }
         }
 
+        /// <summary>
+        /// The polygons from the one holding from to the one holding to, crossed through the middle of
+        /// their shared edges.
+        /// </summary>
         public override List<Vector3> FindPath(Vector3 from, Vector3 to)
         {
             var points = new List<Vector3>();
             List<GraphNode<Polygon>> path = _graph.ShortestPath(_graph.GetNearestNodeFrom(from), _graph.GetNearestNodeFrom(to));
-            for (int i = 1; i < path.Count - 1; i++) points.Add(path[i].content.center);
+            for (int i = 0; i + 1 < path.Count; i++)
+            {
+                GraphEdge<Polygon> edge = path[i].Edges.Find(e => e.endNode == path[i + 1]);
+                var connection = edge.content as PolygonEdgeConnection;
+                points.Add(connection != null ? path[i].content.GetArcCenter(connection.inputArcId) : path[i + 1].content.center);
+            }
             if (path.Count > 0) points.Add(to);
             return points;
         }
@@ -77,11 +93,11 @@ namespace Fentanor.AI.Navmesh
     public static class NavmeshUtils
     {
         /// <summary>
-        /// 0 inside the polygon, else the distance to its center.
+        /// 0 inside the polygon, else the distance to its outline.
         /// </summary>
         public static float NearPolygon(GraphNode<Polygon> node, Vector3 position)
         {
-            return node.content.Contains(position) ? 0f : Vector3.Distance(node.content.center, position);
+            return node.content.Contains(position) ? 0f : node.content.DistanceToBorder(position);
         }
     }
 }

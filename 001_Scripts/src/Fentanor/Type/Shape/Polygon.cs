@@ -45,19 +45,44 @@ namespace Fentanor.Type.Shape
         }
 
         /// <summary>
-        /// True when the position is inside the polygon, seen from above.
+        /// True when the position is inside the polygon (or on its border), seen from above, whichever its winding.
         /// </summary>
         public bool Contains(Vector3 position)
         {
+            bool left = false, right = false;
             for (int i = 0; i < points.Count; i++)
             {
-                Vector3 a = points[i];
-                Vector3 b = points[(i + 1) % points.Count];
-                Vector3 edge = b - a;
-                Vector3 toPoint = position - a;
-                if (FastMathf.CrossY(ref edge, ref toPoint) < 0f) return false;
+                Vector3 edge = points[(i + 1) % points.Count] - points[i];
+                Vector3 toPoint = position - points[i];
+                float cross = FastMathf.CrossY(ref edge, ref toPoint);
+                if (cross < -1e-5f) left = true;
+                if (cross > 1e-5f) right = true;
             }
-            return points.Count > 2;
+            return points.Count > 2 && !(left && right);
+        }
+
+        /// <summary>
+        /// Horizontal distance from the position to the polygon's outline.
+        /// </summary>
+        public float DistanceToBorder(Vector3 position)
+        {
+            float best = float.PositiveInfinity;
+            for (int i = 0; i < points.Count; i++)
+            {
+                Vector3 a = points[i], b = points[(i + 1) % points.Count];
+                Vector2 ab = new Vector2(b.x - a.x, b.z - a.z), ap = new Vector2(position.x - a.x, position.z - a.z);
+                float t = ab.sqrMagnitude > 0f ? Mathf.Clamp01(Vector2.Dot(ap, ab) / ab.sqrMagnitude) : 0f;
+                best = Mathf.Min(best, Mathf.Sqrt((ap - ab * t).sqrMagnitude));
+            }
+            return best;
+        }
+
+        /// <summary>
+        /// The middle of the edge from point arcId to the next one.
+        /// </summary>
+        public Vector3 GetArcCenter(int arcId)
+        {
+            return (points[arcId % points.Count] + points[(arcId + 1) % points.Count]) / 2f;
         }
 
         /// <summary>

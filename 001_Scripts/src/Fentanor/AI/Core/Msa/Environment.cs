@@ -36,7 +36,7 @@ namespace Fentanor.AI.Core.Msa
 
         private RoomManager _roomManager = new RoomManager();
 
-        private PathManager _pathManager = new PathManager();
+        private PathManager _pathManager = null;
 
         private Dictionary<string, AbstractNavigationSupport> _navigationManager = new Dictionary<string, AbstractNavigationSupport>();
 
@@ -84,6 +84,7 @@ namespace Fentanor.AI.Core.Msa
         {
             _agents = new List<Agent>(initialSize);
             _layer = layer;
+            _pathManager = new PathManager(this);
         }
 
         public int layer { get { return _layer; } }

@@ -116,13 +116,43 @@ namespace Fentanor.AI.Core.Msa
     }
 
     /// <summary>
-    /// The waypoint graphs of an environment, by key, and the graph used as its navigation mesh.
+    /// The waypoint graphs of an environment, by key, and the graph used as its navigation mesh: kept by the
+    /// environment as a NavigationGraph under NAVMESH_KEY, beside its other navigation supports.
     /// </summary>
     public class PathManager
     {
+        public const string NAVMESH_KEY = "navMesh";
+
         private Dictionary<string, Graph<Vector3>> _waypointsGraphs = new Dictionary<string, Graph<Vector3>>();
 
-        public Graph<Vector3> navMesh = null;
+        private Environment _environment;
+
+        public PathManager(Environment environment)
+        {
+            _environment = environment;
+        }
+
+        public Graph<Vector3> navMesh
+        {
+            get
+            {
+                AbstractNavigationSupport support;
+                _environment.navigationManager.TryGetValue(NAVMESH_KEY, out support);
+                return support is NavigationGraph ? ((NavigationGraph)support).graph : null;
+            }
+            set
+            {
+                if (value == null)
+                {
+                    _environment.navigationManager.Remove(NAVMESH_KEY);
+                    return;
+                }
+                var support = new NavigationGraph(NAVMESH_KEY, value);
+                support.environment = _environment;
+                support.CacheInformation();
+                _environment.AddNavigationSupport(support);
+            }
+        }
 
         public void AddWaypointsGraph(string key, Graph<Vector3> graph)
         {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Fentanor.Collection;
 using Fentanor.Type;
 using Signal;
@@ -8,7 +9,9 @@ namespace Fentanor.AI.Core.Msa.Module
     /// <summary>
     /// LocomotionModule moves the actor toward its destination, or along a path node by node, at the
     /// engine's speed (accelerating toward targetSpeed, capped by maxSpeed), turning at angularSpeed.
-    /// Stop() halts it until Restore().
+    /// A path is followed from its first node along the edges (an unlocked one, not back to the node just
+    /// left unless it is the only one, at random among several); a node counts as reached within its
+    /// "navZoneSize" unless it has "breakSmoothness". Stop() halts it until Restore().
     /// </summary>
     public class LocomotionModule : AbstractModule
     {
@@ -22,7 +25,9 @@ namespace Fentanor.AI.Core.Msa.Module
 
         private Graph<Vector3> _currentPath = null;
 
-        private int _pathIndex = 0;
+        private GraphNode<Vector3> _currentNode = null;
+
+        private GraphNode<Vector3> _previousNode = null;
 
         private bool _looking = false;
 
@@ -100,8 +105,9 @@ namespace Fentanor.AI.Core.Msa.Module
         {
             if (path == null || path.Nodes.Count == 0) return;
             _currentPath = path;
-            _pathIndex = path.Nodes.IndexOf(path.First());
-            _destination = _currentPath.Nodes[_pathIndex].content;
+            _currentNode = path.First();
+            _previousNode = null;
+            _destination = _currentNode.content;
             _hasDestination = true;
         }
 
@@ -180,6 +186,11 @@ namespace Fentanor.AI.Core.Msa.Module
                 Arrive();
                 return;
             }
+            if (_currentPath != null && !_currentNode.DataContainer.Get<bool>("breakSmoothness", false) && distance <= _currentNode.DataContainer.Get<float>("navZoneSize", 0f))
+            {
+                Arrive();
+                return;
+            }
             if (_moveLookingAt == null && !_looking) Turn(_destination, 0f, deltaTime);
             actor.position = Grounded(position + way / distance * step);
             _moved.Execute(this);
@@ -189,18 +200,34 @@ namespace Fentanor.AI.Core.Msa.Module
         {
             if (_currentPath != null)
             {
-                GraphNode<Vector3> reached = _currentPath.Nodes[_pathIndex];
+                Graph<Vector3> path = _currentPath;
+                GraphNode<Vector3> reached = _currentNode;
                 _waypointChanged.Execute(this, reached);
-                if (_currentPath != null && _pathIndex + 1 < _currentPath.Nodes.Count)
+                if (_currentPath != path || _currentNode != reached) return;
+                GraphNode<Vector3> next = NextNode(reached);
+                if (next != null)
                 {
-                    _pathIndex++;
-                    _destination = _currentPath.Nodes[_pathIndex].content;
+                    _previousNode = reached;
+                    _currentNode = next;
+                    _destination = next.content;
                     return;
                 }
             }
             _hasDestination = false;
             _currentPath = null;
             _destinationReached.Execute(this);
+        }
+
+        private GraphNode<Vector3> NextNode(GraphNode<Vector3> node)
+        {
+            var candidates = new List<GraphNode<Vector3>>();
+            for (int i = 0; i < node.Edges.Count; i++)
+            {
+                GraphNode<Vector3> end = node.Edges[i].endNode;
+                if (end != null && !end.locked && end != _previousNode && !candidates.Contains(end)) candidates.Add(end);
+            }
+            if (candidates.Count == 0 && _previousNode != null && !_previousNode.locked && node.Edges.Exists(e => e.endNode == _previousNode)) return _previousNode;
+            return candidates.Count == 0 ? null : candidates[Random.Range(0, candidates.Count)];
         }
 
         private Vector3 Grounded(Vector3 position)

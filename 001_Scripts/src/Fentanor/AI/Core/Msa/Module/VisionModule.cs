@@ -5,7 +5,7 @@ namespace Fentanor.AI.Core.Msa.Module
 {
     /// <summary>
     /// VisionModule lists, at each step, the agents within its distance and angle of view that no
-    /// occluder hides, nearest first.
+    /// occluder hides (the one of the agent's room, else the environment's), nearest first.
     /// </summary>
     public class VisionModule : AbstractModule
     {
@@ -47,6 +47,7 @@ namespace Fentanor.AI.Core.Msa.Module
             Vector3 direction = actor.direction;
             float halfAngle = _vision.angle * 0.5f;
             var seen = new List<KeyValuePair<float, uint>>();
+            Navmesh.Occluder occluder = _owner.currentRoom != null && _owner.currentRoom.occluder != null ? _owner.currentRoom.occluder : environment.occluder;
             List<Agent> agents = environment.agents;
             for (int i = 0; i < agents.Count; i++)
             {
@@ -56,7 +57,7 @@ namespace Fentanor.AI.Core.Msa.Module
                 float distance = toOther.magnitude;
                 if (distance > _vision.distance) continue;
                 if (halfAngle < 180f && distance > 0f && Mathf.Acos(Mathf.Clamp(Vector3.Dot(direction.normalized, toOther / distance), -1f, 1f)) * Mathf.Rad2Deg > halfAngle) continue;
-                if (environment.occluder != null && environment.occluder.IsOccluded(position, other.actor.position)) continue;
+                if (occluder != null && occluder.IsOccluded(position, other.actor.position)) continue;
                 seen.Add(new KeyValuePair<float, uint>(distance, other.id));
             }
             seen.Sort((a, b) => a.Key.CompareTo(b.Key));
