@@ -449,7 +449,9 @@ namespace Fentanor.AI.Navmesh
                         long a = starts[edge], b = ends[edge], w = _matrix.width + 1;
                         area += (a % w) * (b / w) - (b % w) * (a / w);
                         int following = -1;
-                        foreach (int candidate in outgoing[b])
+                        List<int> candidates;
+                        if (!outgoing.TryGetValue(b, out candidates)) candidates = new List<int>();
+                        foreach (int candidate in candidates)
                         {
                             if (!used[candidate] || candidate == first)
                             {
