@@ -247,10 +247,10 @@ namespace Tests.Fentanor
             Build<StaticNavigationController>("Crate", s =>
             {
                 s.walkable = false;
-                s.gameObject.AddComponent<MeshRenderer>().bounds = new Bounds(new Vector3(4, 0.5f, 16), new Vector3(2, 1, 2));
+                s.gameObject.AddComponent<MeshRenderer>().bounds = new Bounds { center = new Vector3(4, 0.5f, 16), extents = new Vector3(1, 0.5f, 1) };
             });
             var platform = new GameObject("Platform");
-            platform.AddComponent<MeshRenderer>().bounds = new Bounds(new Vector3(16, 0.1f, 4), new Vector3(4, 0.2f, 4));
+            platform.AddComponent<MeshRenderer>().bounds = new Bounds { center = new Vector3(16, 0.1f, 4), extents = new Vector3(2, 0.1f, 2) };
             Build<GameObjectMapController>("Map", m => m.walkable.Add(platform));
             NavigationMeshGeneratorController generator = Build<NavigationMeshGeneratorController>("Generator", g =>
             {
@@ -266,6 +266,8 @@ namespace Tests.Fentanor
                 g.regionMinSize = 4;
                 g.numBorderTrim = 1;
                 g.maxEdgeDistance = 4;
+                g.mask = new Texture2D(20, 20);
+                for (int j = 15; j < 20; j++) g.mask.SetPixel(16, j, Color.black);
             });
             generator.FindTerrain();
             generator.BuildNavMesh();
@@ -278,7 +280,7 @@ namespace Tests.Fentanor
             var mesh = new NavigationMesh("generated", generator.ComputeNavMesh());
             mesh.CacheInformation();
             environment.AddNavigationSupport(mesh);
-            Assert.False(OnMesh(mesh, new Vector3(10, 0, 10)) || OnMesh(mesh, new Vector3(4, 0, 16)));
+            Assert.False(OnMesh(mesh, new Vector3(10, 0, 10)) || OnMesh(mesh, new Vector3(4, 0, 16)) || OnMesh(mesh, new Vector3(16.5f, 0, 17)));
             OpenSpan platformTop = generator.openHeighfield.matrix[16, 4].spans[0];
             Assert.True(platformTop.walkable && Mathf.Abs(platformTop.floor - 0.2f) < 1e-4f && OnMesh(mesh, new Vector3(16.5f, 0, 4.5f)));
             Assert.All(mesh.graph.Nodes, n => Assert.NotEmpty(mesh.graph.ShortestPath(mesh.graph.Nodes[0], n)));

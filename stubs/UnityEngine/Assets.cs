@@ -23,16 +23,8 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        private System.Collections.Generic.Dictionary<string, Color> _colors = new System.Collections.Generic.Dictionary<string, Color>();
-
         public void SetColor(string name, Color value)
         {
-            _colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            return _colors.TryGetValue(name, out Color value) ? value : Color.black;
         }
     }
 }

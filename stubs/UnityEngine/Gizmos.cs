@@ -1,6 +1,6 @@
 // Stand-in for Unity's Gizmos, LineRenderer, Texture2D, LayerMask and Bounds: gizmos and line renderers are
-// inert holders of what is set on them (nothing is drawn); a Texture2D keeps its pixels; Bounds is a box
-// by its center and extents.
+// inert (nothing is drawn; a line renderer keeps its positions); a Texture2D keeps its pixels; Bounds is a
+// box by its center and extents.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,24 +21,15 @@ namespace UnityEngine
     {
         private List<Vector3> _positions = new List<Vector3>();
 
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
-        public int positionCount { get { return _positions.Count; } }
-
         public void SetVertexCount(int count)
         {
             while (_positions.Count < count) _positions.Add(Vector3.zero);
             if (_positions.Count > count) _positions.RemoveRange(count, _positions.Count - count);
         }
 
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
-        }
+        public void SetWidth(float start, float end) { }
 
         public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-        public Vector3 GetPosition(int index) { return _positions[index]; }
     }
 
     public class Texture2D : Texture
@@ -73,14 +64,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 extents;
-
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            extents = size * 0.5f;
-        }
-
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
 
         public Vector3 min
         {
