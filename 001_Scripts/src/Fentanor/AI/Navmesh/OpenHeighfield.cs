@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Fentanor.Collection;
 using Fentanor.Type.Shape;
 using UnityEngine;
@@ -477,21 +478,10 @@ namespace Fentanor.AI.Navmesh
         {
             foreach (Region region in _regions)
             {
-                var order = new List<int>();
-                for (int k = 0; k < region.contours.Count; k++) order.Add(k);
-                order.Sort((a, b) => region.contourAreas[b].CompareTo(region.contourAreas[a]));
-                var contours = new List<List<OpenSpan>>();
-                var areas = new List<float>();
-                var corners = new List<List<OpenSpan>>();
-                foreach (int k in order)
-                {
-                    contours.Add(region.contours[k]);
-                    areas.Add(region.contourAreas[k]);
-                    corners.Add(region.contourCorners[k]);
-                }
-                region.contours = contours;
-                region.contourAreas = areas;
-                region.contourCorners = corners;
+                List<int> order = Enumerable.Range(0, region.contours.Count).OrderByDescending(k => region.contourAreas[k]).ToList();
+                region.contours = order.Select(k => region.contours[k]).ToList();
+                region.contourAreas = order.Select(k => region.contourAreas[k]).ToList();
+                region.contourCorners = order.Select(k => region.contourCorners[k]).ToList();
             }
         }
 
