@@ -22,5 +22,9 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
+
+        public void SetColor(string name, Color value)
+        {
+        }
     }
 }
