@@ -58,7 +58,6 @@ namespace Tests.Fentanor
         [Fact]
         public void TagsFromWatchersAndNodesSwitchTheRuleThatRuns()
         {
-            new TestWatcherLibrary().Load();
             CreateEnvironment();
             AgentController guard = CreateAgent("Guard", Vector3.zero, c =>
             {

@@ -22,6 +22,7 @@ namespace Tests.Fentanor
         {
             new BTLibrary().Load();
             new FSMLibrary().Load();
+            new TestWatcherLibrary().Load();
             EngineLoop.frameDuration = 1f / 60f;
         }
 
