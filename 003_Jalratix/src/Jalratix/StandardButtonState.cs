@@ -19,6 +19,16 @@ namespace Jalratix
 
 		#endregion
 
+		#region State ids of the popup buttons (the game's button state ids)
+
+		public const int ACTIVE = 0;
+		public const int DISABLED = 2;
+		public const int VALIDATED = 3;
+		public const int VALIDATION = VALIDATED;
+		public const int LEAVE = 11;
+
+		#endregion
+
 		#region IButtonState implementation
 
 		/// <summary>

@@ -9,6 +9,8 @@ using CyneTor.Type;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using MissionObjective = CyneTor.Enum.MissionObjectiveEnum;
+using LogClassification = CyneTor.Enum.LoggerClassifierMask;
 namespace CyneTor.Service{public class SaveBattleRecapService:AbstractService{BattleModel _battleModel;CampaignModel _campaignModel;PlayerModel _playerModel;EventModel _eventModel;GameLoggerModel _gameLoggerModel;
 Environment _environment;readonly int MVP_POINTS_FOR_VICTORY=5;Dictionary<uint,SoldierConfig> _agentIdToSoldierConfig=new Dictionary<uint,SoldierConfig>();Dictionary<uint,int> _agentIdToRecapIndex=new Dictionary<uint,int>();
 List<CharacterRecap> _characterRecaps=new List<CharacterRecap>();float _battleStartedTime;float _battleDuration;bool _isInBattle;public override void Start(){updateMode=ServiceUpdateMode.RARELY;_battleModel=WaitModel<BattleModel>();
@@ -18,7 +20,7 @@ _battleModel.battleStateChanged.Bind(BattleStateChanged);EnvironmentManager.inst
 {_environment.paused.Unbind(OnEnvironmentPaused);_environment.resumed.Unbind(OnEnvironmentResumed);_environment=null;}void PreGameOverHandler(bool a){UpdateAgentIdToSoldierConfig();SaveCharacterRecaps();ComputeMissionObjective();}void UpdateAgentIdToSoldierConfig()
 {_agentIdToSoldierConfig.Clear();_agentIdToRecapIndex.Clear();_characterRecaps.Clear();List<int>l=_gameLoggerModel.data.ClassedData((int)LogClassification.SOLDIER_CONFIG_LOG);for(int i=l.Count,j=0;j<i;j++){SoldierConfigLog
 scl=_gameLoggerModel.data.all[l[j]]as SoldierConfigLog;if(scl==null||scl.isStashed)continue;_agentIdToSoldierConfig.Add(scl.sourceId,scl.config);AddCharacterRecap(scl);}}void AddCharacterRecap(SoldierConfigLog log)
-{if(_agentIdToRecapIndex.ContainsKey(log.sourceId))return;string teamName=log.HasClassifier((int)CyneTor.Enum.Team.Companion_Team)?TeamHelper.BLUE:TeamHelper.RED;int index=_characterRecaps.FindIndex(recap=>recap.soldierConfig.id
+{if(_agentIdToRecapIndex.ContainsKey(log.sourceId))return;string teamName=log.HasClassifier(LoggerClassifierMask.BLUE)?TeamHelper.BLUE:TeamHelper.RED;int index=_characterRecaps.FindIndex(recap=>recap.soldierConfig.id
 ==log.config.id&&recap.teamName==teamName);if(index<0){CharacterRecap recap=new CharacterRecap();recap.soldierConfig=log.config;recap.teamName=teamName;index=_characterRecaps.Count;_characterRecaps.Add(recap);}_agentIdToRecapIndex
 .Add(log.sourceId,index);}void SaveCharacterRecaps(){List<int>l=_gameLoggerModel.data.ClassedData((int)LogClassification.HEALTH_CHANGE_LOG);int length=l==null?0:l.Count;for(int i=0;i<length;i++){HealthChangeLog
 hcl=_gameLoggerModel.data.all[l[i]]as HealthChangeLog;if(!_agentIdToRecapIndex.Keys.Contains(hcl.targetId))continue;if(hcl.healthChange<0){_characterRecaps[_agentIdToRecapIndex[hcl.targetId]].damage+=Mathf.Abs(hcl.healthChange);

@@ -16,6 +16,7 @@ namespace CyneTor.Helper
         public static readonly string DESCRIPTION = "description";
         public static readonly string TIMESTAMP = "timestamp";
         public static readonly string CSV_SEPARATOR = ";";
+        public static readonly int MSG_CONFIG = CyneTor.Enum.LoggerClassifierMask.SOLDIER_CONFIG;
 
         public static string SerializeAgent(uint id, bool isSource, Dictionary<uint, Type.SoldierConfig> configs)
         {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Valmetec.Manager;
 using CyneTor.AI.PostInitController;
-using CyneTor.Manager;
 using UnityEngine;
 
 namespace CyneTor.Helper

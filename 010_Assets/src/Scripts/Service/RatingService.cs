@@ -8,9 +8,14 @@ using Signal;
 using CyneTor.Enum;
 using CyneTor.Model;
 using CyneTor.Type;
+using CyneTor.Type.Enum;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using StandardConfirmationPopup = CyneTor.Type.StandardConfirmationPopup;
+using SequenceEnum = CyneTor.Enum.PopupSequenceEnum;
+using StateStackController = CyneTor.Enum.PopupOverlayEnum;
+using TypeEnum = CyneTor.Enum.PopupEnum;
 
 namespace CyneTor.Service
 {
@@ -90,7 +95,7 @@ namespace CyneTor.Service
 
         void ApplicationStateChangedHandler(int applicationState)
         {
-            if (applicationState == ApplicationStateEnum.NONE)
+            if (applicationState == (int)ApplicationStateEnum.NONE)
             {
                 if (_trackingService.totalRecordedPlaytime + _trackingService.elapsedSecondsSinceSessionStart > TRIGGER_SURVEY_PLAYTIME)
                 {
@@ -141,7 +146,7 @@ namespace CyneTor.Service
             if (PlayerPrefs.GetInt(IN_GAME_QUESTION_PREFIX + trigger, -1) < 0)
             {
                 _currentTrigger = trigger;
-                PopupManager.instance.PushSequence(SequenceEnum.RATING, PopupEnum.IN_GAME_QUESTION_POPUP, StateStackController.STACKED_POPUP, TypeEnum.IN_GAME_QUESTION_POPUP, InGameQuestionPopupStarted);
+                PopupManager.instance.PushSequence((int)SequenceEnum.RATING, (int)PopupEnum.IN_GAME_QUESTION_POPUP, (int)StateStackController.STACKED_POPUP, (int)TypeEnum.IN_GAME_QUESTION_POPUP, InGameQuestionPopupStarted);
             }
         }
 
@@ -169,7 +174,7 @@ namespace CyneTor.Service
 
         public void ShowSurveyPopup(Action callback)
         {
-            PopupManager.instance.PushSequence(SequenceEnum.SURVEY, PopupEnum.STANDARD_CONFIRMATION_POPUP, StateStackController.SEQUENCE_POPUP, TypeEnum.STANDARD_POPUP, SurveyPopupStarted);
+            PopupManager.instance.PushSequence((int)SequenceEnum.SURVEY, (int)PopupEnum.STANDARD_CONFIRMATION_POPUP, (int)StateStackController.SEQUENCE_POPUP, (int)TypeEnum.STANDARD_POPUP, SurveyPopupStarted);
             _surveyCallback = callback;
             _isSurveyTriggered = true;
         }

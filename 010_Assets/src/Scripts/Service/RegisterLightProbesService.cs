@@ -1,6 +1,5 @@
 using RenleTia;
 using Valmetec.Service;
-using ValmetecHistory.Enum;
 using ValmetecHistory.Model;
 using CyneTor.Enum;
 using CyneTor.Event;

@@ -21,7 +21,7 @@ namespace CyneTor.Type
             get
             {
                 return
-                    $"{modifier} applied to {System.Enum.GetName(typeof(Enum.StatEnum), statId)} for a duration of {duration}";
+                    $"{modifier} applied to {System.Enum.GetName(typeof(CyneTor.Enum.StatEnum), statId)} for a duration of {duration}";
             }
         }
 

@@ -6,14 +6,11 @@ using Valmetec.Service;
 using System;
 using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
-using Fentanor.AI.Core.GOAP;
-using CyneTor.Pawn;
 using Fentanor.AI.Behaviour;
 using System.Reflection;
 using Newtonsoft.Json;
 using CyneTor.Writer;
 using CyneTor.Helper;
-using CyneTor.Game;
 using System.IO;
 
 namespace CyneTor.Service

@@ -33,7 +33,7 @@ namespace CyneTor.Type
 				int count = statuses[i].Count;
 				for (int j = 0; j < count; ++j)
 				{
-					if (statuses[i][j] == (int)TeamStatusEnum.BOSS)
+					if (statuses[i][j] == (int)Enum.SoldierStatusEnum.BOSS)
 					{
 						isBossBattle = true;
 						break;

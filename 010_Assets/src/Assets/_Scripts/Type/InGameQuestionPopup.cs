@@ -3,7 +3,6 @@ using Signal;
 using System;
 using CyneTor.Tool;
 using UnityEngine;
-using CyneTor.Health;
 using CyneTor.Widget;
 using UnityEngine.UI;
 using CyneTor.Helper;

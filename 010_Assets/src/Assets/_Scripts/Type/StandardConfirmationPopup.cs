@@ -3,7 +3,6 @@ using Signal;
 using System;
 using CyneTor.Tool;
 using UnityEngine;
-using CyneTor.Health;
 using CyneTor.Widget;
 
 namespace CyneTor.Type 
@@ -19,14 +18,14 @@ namespace CyneTor.Type
 		[SerializeField]
 		SF_StandardButton _cancelButton;
 
-		Signal _confirmed = new Signal();
-		Signal _cancelled = new Signal();
+		Signal.Signal _confirmed = new Signal.Signal();
+		Signal.Signal _cancelled = new Signal.Signal();
 
 		public StandardConfirmationPopup()
 		{
 		}
 
-		public Signal confirmed
+		public Signal.Signal confirmed
 		{
 			get
 			{
@@ -34,7 +33,7 @@ namespace CyneTor.Type
 			}
 		}
 
-		public Signal cancelled 
+		public Signal.Signal cancelled 
 		{
 			get 
 			{ 

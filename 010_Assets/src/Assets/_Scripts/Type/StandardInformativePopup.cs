@@ -3,7 +3,6 @@ using Signal;
 using System;
 using CyneTor.Tool;
 using UnityEngine;
-using CyneTor.Health;
 using CyneTor.Widget;
 
 namespace CyneTor.Type 
@@ -20,13 +19,13 @@ namespace CyneTor.Type
 		[SerializeField]
 		CustomText _buttonValidationTitle;
 
-		Signal _onCloseButtonPressed = new Signal();
+		Signal.Signal _onCloseButtonPressed = new Signal.Signal();
 
 		public StandardInformativePopup()
 		{
 		}
 
-		public Signal onCloseButtonPressed 
+		public Signal.Signal onCloseButtonPressed 
 		{
 			get 
 			{

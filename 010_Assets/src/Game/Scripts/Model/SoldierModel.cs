@@ -1,9 +1,7 @@
 using UnityEngine;
 using CyneTor.Type;
-using CyneTor.Manager;
 using CyneTor.Helper;
 using System;
-using Valmetec.LogSystem;
 using System.Collections.Generic;
 using CyneTor.Enum;
 

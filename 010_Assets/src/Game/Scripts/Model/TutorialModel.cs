@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Signal;
-using Valmetec.LogSystem;
 using CyneTor.Type;
 using CyneTor.View;
 

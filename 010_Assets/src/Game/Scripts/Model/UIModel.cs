@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CyneTor.Enum;
 using CyneTor.View;
 using System;
-using Valmetec.LogSystem;
 using Signal;
 
 namespace CyneTor.Model

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using CyneTor.Enum;
 using CyneTor.Type;
-using CyneTor.Manager;
 
 namespace CyneTor.Model
 {

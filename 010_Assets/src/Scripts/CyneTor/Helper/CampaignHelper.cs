@@ -62,7 +62,7 @@ namespace CyneTor.Helper
 
         public static int GetNbMissionsPossible(PlayerModel playerModel, CampaignModel campaignModel, ItemsModel itemsModel, ConstantModel constantModel, uint missionId)
         {
-            if (campaignModel.chapterIdToChapterConfig[campaignModel.missionIdToMissionConfig[missionId].chapterId].type == ChapterType.STORY)
+            if (campaignModel.chapterIdToChapterConfig[campaignModel.missionIdToMissionConfig[missionId].chapterId].type == MissionTypeEnum.NORMAL)
             {
                 return playerModel.GetItemQuantity(ItemIdHelper.ENERGY_ID) / campaignModel.missionIdToMissionConfig[missionId].entryPrice.amount;
             }

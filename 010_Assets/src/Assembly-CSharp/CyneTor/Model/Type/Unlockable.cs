@@ -8,7 +8,7 @@ namespace CyneTor.Type
         public string name = string.Empty;
         public string description = string.Empty;
 
-        public Unlockable(string name, string description, Sprite icon)
+        public Unlockable(string name, string description, Sprite icon = null)
         {
             this.name = name;
             this.description = description;

@@ -1,4 +1,3 @@
-using Fentanor.AI.Core.Bt;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using System.Collections.Generic;

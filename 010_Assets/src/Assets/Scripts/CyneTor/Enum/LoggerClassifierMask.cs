@@ -19,6 +19,10 @@ namespace CyneTor.Enum
         public const int DEBUG_ANY_BUFF = 0b100000000000;
         public const int ORDER_STATE = 0b1000000000000;
         public const int ALL = 0b01111111111111111111111111111111;
+        public const int SOLDIER_CONFIG_LOG = SOLDIER_CONFIG;
+        public const int HEALTH_CHANGE_LOG = HEALTH_CHANGE;
+        public const int KILL_LOG = KILL;
+        public const int STATUS_LOG = STATUS;
 
         public static string ToString(int value)
         {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
-using CyneTor.Toolbox;
 
 namespace CyneTor.Type
 {

@@ -4,11 +4,38 @@ using UnityEngine.Events;
 using Jalratix;
 using System;
 using CyneTor.Type;
+using CyneTor.Enum;
 
 namespace CyneTor.Type
 {
 	public abstract class SF_AbstractStateButton : AbstractStateButton
 	{
+		// state ids of the SF buttons, the ButtonStateEnum values
+		public enum StateEnum
+		{
+			Enabled = ButtonStateEnum.NORMAL,
+			Locked = ButtonStateEnum.LOCK,
+			Disabled = ButtonStateEnum.DISABLED,
+			CTA = ButtonStateEnum.CALL_TO_ACTION,
+			Selected = ButtonStateEnum.SELECTED,
+			Activated = ButtonStateEnum.COMPLETED,
+			Cooldown = ButtonStateEnum.COOLDOWN,
+			Soon = ButtonStateEnum.SOON,
+			HighlightCTA = ButtonStateEnum.HIGHLIGHT,
+			HighlightCTAPurchasable = ButtonStateEnum.REFRESH,
+			BadAction = ButtonStateEnum.BAD_ACTION,
+			ENABLED = Enabled,
+			DISABLED = Disabled,
+			AVAILABLE = CTA
+		}
+
+		public enum UI_STATE
+		{
+			STANDARD = StateEnum.Enabled,
+			LOCK = StateEnum.Locked,
+			ACTIVATE = StateEnum.CTA
+		}
+
 		protected SF_AbstractStateButton()
 		{
 		}

@@ -8,6 +8,12 @@ namespace CyneTor.Type
 {
 	public class SF_BasicButton : AbstractButton, IBadgeNotification
 	{
+		// state ids of the buttons built from a basic button
+		public enum BUTTONSTATES
+		{
+			UPGRADE = ButtonStateEnum.CALL_TO_ACTION
+		}
+
 		protected override void Awake()
 		{
 			base.Awake();

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Newtonsoft.Json.Linq;
-using CyneTor.Toolbox;
 
 namespace CyneTor.Type
 {

@@ -8,8 +8,8 @@ namespace CyneTor.Model
 		private float _musicVolume;
 		private float _sfxVolume;
 
-		private Signal _musicVolumeChanged = new Signal();
-		private Signal _sfxVolumeChanged = new Signal();
+		private Signal.Signal _musicVolumeChanged = new Signal.Signal();
+		private Signal.Signal _sfxVolumeChanged = new Signal.Signal();
 		
 		public float musicVolume
 		{
@@ -38,7 +38,7 @@ namespace CyneTor.Model
 			state = ModelState.Available;
 		}
 
-		public Signal musicVolumeChanged => _musicVolumeChanged;
-		public Signal sfxVolumeChanged   => _sfxVolumeChanged;
+		public Signal.Signal musicVolumeChanged => _musicVolumeChanged;
+		public Signal.Signal sfxVolumeChanged   => _sfxVolumeChanged;
 	}
 }

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Fentanor.AI.Core.Msa;
 using CyneTor.Asserts;
-using CyneTor.Constant.Bt;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Bt;
 
 namespace CyneTor.Helper
 {

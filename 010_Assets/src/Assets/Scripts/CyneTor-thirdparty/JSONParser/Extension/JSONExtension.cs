@@ -10,7 +10,7 @@ namespace CyneTor.Asserts
         {
         }
 
-        public static void CheckField(this JSON json, string key, Type type)
+        public static void CheckField(this JSON json, string key, System.Type type)
         {
             string value = json.ToString(key);
         }

@@ -4,5 +4,6 @@ namespace CyneTor.Enum
 	{
 		PASSIVE,
 		ACTIVE,
+		TOGGLE,
 	}
 }

@@ -4,6 +4,7 @@ namespace CyneTor.Enum
 	{
 		OFFENSIVE = 1,
 		DEFENSIVE = 1 << 1,
-		ALL = 1 | 1 << 1
+		ALL = 1 | 1 << 1,
+		NON_OFFENSIVE = DEFENSIVE
 	}
 }

@@ -35,6 +35,8 @@ namespace CyneTor.Enum
 		LMG = (uint)WeaponFamilyEnum.LMG,
 		SG = (uint)WeaponFamilyEnum.SG,
 		SMG = (uint)WeaponFamilyEnum.SMG,
-		GUN = (uint)WeaponFamilyEnum.GUN
+		GUN = (uint)WeaponFamilyEnum.GUN,
+		MUSIC = BACKGROUND,
+		EFFECTS = UI
 	}
 }

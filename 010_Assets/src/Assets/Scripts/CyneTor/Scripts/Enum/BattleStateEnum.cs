@@ -10,5 +10,8 @@ namespace CyneTor.Enum
 		END_WAVE,
 		CLEAN_WAVE,
 		BATTLE_END,
+		NONE = OUT_OF_BATTLE,
+		NOT_RUNNING = OUT_OF_BATTLE,
+		EXIT = OUT_OF_BATTLE,
 	}
 }

@@ -14,5 +14,6 @@ namespace CyneTor.Enum
 		HIGHLIGHT,
 		REFRESH,
 		BAD_ACTION,
+		Success = NORMAL,
 	}
 }

@@ -13,5 +13,6 @@ namespace CyneTor.Enum
 		LARGE_NORMAL_NORMAL,        // Large  - FWHHeight  - Normal
 		LARGE_SMALL_NORMAL,         // Large  - HWFHeight  - Normal
 		NORMAL_NORMAL_LARGE,        //                       Normal
+		CASE_1x1 = NORMAL_NORMAL_NORMAL,
 	}
 }

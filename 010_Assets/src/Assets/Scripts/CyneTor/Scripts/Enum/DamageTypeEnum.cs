@@ -7,6 +7,7 @@ namespace CyneTor.Enum
 		NORMAL_CRITICAL, // chance to happen if comes from GunBehaviour
 		HEAL, // result of some heal ability
 		TRUE_DAMAGE, // no defense or attack is taken into account
-		ABILITY_CRITICAL
+		ABILITY_CRITICAL,
+		NORMAL_DAMAGE = NORMAL
 	}
 }

@@ -4,7 +4,10 @@ namespace CyneTor.Enum
 	{
 		CLASSIC_PVE,
 		POINTS,
-		POINTS_LEADERBOARD
+		POINTS_LEADERBOARD,
+		NONE = CLASSIC_PVE,
+		MISSIONS = CLASSIC_PVE,
+		COMPLETION = CLASSIC_PVE
 	}
 	
 	public enum EventResetTypeEnum

@@ -5,6 +5,9 @@ namespace CyneTor.Enum
 		TEST,
 		CAMPAIGN,
 		EVENT,
-		PVP
+		PVP,
+		NONE = TEST,
+		TUTORIAL = TEST,
+		MENU = 1	// the overlay id of the menus
 	}
 }

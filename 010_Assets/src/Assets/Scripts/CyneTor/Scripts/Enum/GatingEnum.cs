@@ -16,6 +16,8 @@ namespace CyneTor.Enum
 	public enum GatingTypeEnum
 	{
 		SOFT,
-		HARD
+		HARD,
+		BUFF = SOFT,	// a bonus for the soldiers that fit
+		CLASS = HARD	// only the soldiers that fit
 	}
 }

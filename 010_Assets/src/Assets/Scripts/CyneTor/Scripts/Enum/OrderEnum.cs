@@ -4,6 +4,8 @@ namespace CyneTor.Enum
 	{
 		COOLDOWN,
 		READY,
+		NONE,
+		DISABLED,
 		INIT = 4,
 		SPLASH,
 		ACTIVE

@@ -41,5 +41,6 @@ namespace CyneTor.Enum
 		TEMPLATE_12C_1,
 
 		count,
+		UNSPECIFIED = none,
 	}
 }

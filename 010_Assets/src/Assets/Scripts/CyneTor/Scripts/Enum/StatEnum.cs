@@ -79,7 +79,11 @@ namespace CyneTor.Enum
         ////////////////////////////
         PS_OFFENSE = 0,    //score in dmg-related skills
         PS_DEFENSE = 13,   //score in hp-related skills
-        PS_SPECIAL = 26    //score in other skills
+        PS_SPECIAL = 26,   //score in other skills
+
+        GLOBAL_STAT_POINT_OFFENSE = PS_OFFENSE,
+        GLOBAL_STAT_POINT_DEFENSE = PS_DEFENSE,
+        GLOBAL_STAT_POINT_SPECIAL = PS_SPECIAL
     }
 
     public enum UlongStatEnum : uint

@@ -4,5 +4,8 @@ namespace CyneTor.Enum
 	{
 		TRAIT,
 		LEADER_PASSIVE,
+		DEFAULT = TRAIT,
+		PLAYER = TRAIT,				// the first trait of a soldier
+		SOLDIER = LEADER_PASSIVE	// the next ones
 	}
 }

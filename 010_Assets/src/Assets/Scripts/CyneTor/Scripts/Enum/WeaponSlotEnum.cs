@@ -4,6 +4,7 @@ namespace CyneTor.Enum
 	{
 		MAIN,
 		ACTIVE,
-		PASSIVE
+		PASSIVE,
+		PRIMARY = MAIN
 	}
 }

@@ -518,7 +518,7 @@ namespace CyneTor.Model
 
         public void UpdateProgression(EventConfig eventConfig, EventMissionConfig mission, int objectives, int dailyCompletion) {
             if ((objectives & 1) != 0) {
-                if (eventConfig.completionResetType != CompletionResetTypeEnum.NONE) {
+                if (eventConfig.completionResetType != EventResetTypeEnum.NONE) {
                     _missionIdToDailyCompletion[mission.missionId] += dailyCompletion;
                     missionDailyCompletionChanged.Execute(mission.missionId, _missionIdToDailyCompletion[mission.missionId]);
                 }

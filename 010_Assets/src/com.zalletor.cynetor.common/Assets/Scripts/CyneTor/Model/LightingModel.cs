@@ -1,9 +1,7 @@
 using Fentanor;
-using FightSequence.Type.Constant;
 using Valmetec.Model;
 using Valmetec.Type;
 using Signal;
-using CyneTor.Config;
 using CyneTor.Type;
 using CyneTor.Type.Enum;
 using CyneTor.Type.Rendering;

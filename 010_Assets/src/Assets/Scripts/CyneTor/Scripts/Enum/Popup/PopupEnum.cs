@@ -30,13 +30,21 @@ namespace CyneTor.Enum
 		
 		SF_INFORMATIVE,	// Information popup that close automatically when you press any button
 		GDPR,
-		SF_CONFIRMATION // Confirmation popup that close automatically when you press any button
+		SF_CONFIRMATION, // Confirmation popup that close automatically when you press any button
+
+		BUY_ITEM_POPUP = BUY_QUICK_ITEM,
+		IN_GAME_QUESTION_POPUP = IN_GAME_QUESTION,
+		STANDARD_CONFIRMATION_POPUP = STANDARD_CONFIRMATION,
+		STANDARD_POPUP = SF_CONFIRMATION,
+		NEW_SOLDIER = NEW_SOLDIER_AVAILABLE
 	}
 	
 	public enum PopupOverlayEnum
 	{
 		DEFAULT, //custom little transparent overlay
-		BLUR //post process ui blur
+		BLUR, //post process ui blur
+		STACKED_POPUP = BLUR,
+		SEQUENCE_POPUP = BLUR
 	}
 
 	public enum PopupBackgroundEnum
@@ -63,7 +71,10 @@ namespace CyneTor.Enum
 		IN_GAME_QUESTION = 13,
 
 		FIRST_TIME_LAUNCH = 14,
-		PRIVACY_SETTINGS = 15
+		PRIVACY_SETTINGS = 15,
+
+		RATING = IN_GAME_QUESTION,
+		SURVEY = SIMPLE_CONFIRMATION
 	}
 
 	public enum PopupSequencePriorityEnum

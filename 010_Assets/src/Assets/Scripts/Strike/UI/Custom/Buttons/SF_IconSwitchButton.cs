@@ -13,8 +13,8 @@ namespace CyneTor.Type
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ColoredIconButtonState((int) StateEnum.Enabled, _background, CustomColorHelper.TURQUOISE, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ColoredIconButtonState((int) StateEnum.Selected, _background, CustomColorHelper.CLEAR_BLUE, CustomColorHelper.PUR_BLACK, isInteractable: false));
+            AddState(new SF_ColoredIconButtonState((int) StateEnum.Enabled, _background, CustomColorHelper.TURQUOISE, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ColoredIconButtonState((int) StateEnum.Selected, _background, CustomColorHelper.CLEAR_BLUE, CustomColorHelper.PUR_BLACK, false));
         }
 
         protected override void Click()

@@ -7,15 +7,22 @@ namespace CyneTor.Type
 {
     public class SF_OnOffButton : SF_AbstractStateButton
     {
+        public enum BUTTONSTATES
+        {
+            NORMAL = StateEnum.Enabled,
+            LOCK_ON = StateEnum.Selected,
+            LOCK = StateEnum.Activated
+        }
+
         [SerializeField]
         protected Sprite _background;
 
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ColoredTextButtonState((int) StateEnum.Enabled, _background, isInteractable: true));
-            AddState(new SF_ColoredTextButtonState((int) StateEnum.Selected, _background, isInteractable: false));
-            AddState(new SF_ColoredTextButtonState((int) StateEnum.Activated, _background, isInteractable: false));
+            AddState(new SF_ColoredTextButtonState((int) StateEnum.Enabled, _background, true));
+            AddState(new SF_ColoredTextButtonState((int) StateEnum.Selected, _background, false));
+            AddState(new SF_ColoredTextButtonState((int) StateEnum.Activated, _background, false));
         }
 
         public bool AddState(IButtonState state)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jalratix;
-using CyneTor.Signal;
 using CyneTor.Helper;
 
 namespace CyneTor.Type

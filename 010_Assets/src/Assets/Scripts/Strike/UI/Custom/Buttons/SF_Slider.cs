@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Jalratix;
 using CyneTor.Tool;
-using CyneTor.Signal;
+using StateEnum = CyneTor.Type.SF_AbstractStateButton.StateEnum;
 
 namespace CyneTor.Type
 {

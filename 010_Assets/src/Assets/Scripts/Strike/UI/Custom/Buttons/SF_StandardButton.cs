@@ -8,6 +8,25 @@ namespace CyneTor.Type
 {
     public class SF_StandardButton : SF_AbstractStateButton, IBadgeNotification
     {
+        public enum BUTTONSTATES
+        {
+            NORMAL = StateEnum.Enabled,
+            ACTIVE = StateEnum.CTA
+        }
+
+        public enum STATE_NAME
+        {
+            LEFT_ENABLED = StateEnum.Enabled,
+            RIGHT_ENABLED = StateEnum.CTA
+        }
+
+        public static class ButtonEnabledStates
+        {
+            public const int CLAIM_EVENT = (int)StateEnum.CTA;
+            public const int GO_LINK = (int)StateEnum.Enabled;
+            public const int DISABLED = (int)StateEnum.Disabled;
+        }
+
         [SerializeField]
         private Sprite _normalBackground;
         [SerializeField]
@@ -30,12 +49,12 @@ namespace CyneTor.Type
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ButtonState((int) StateEnum.Enabled, _normalBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.Disabled, _disabledBackground, CustomColorHelper.PUR_WHITE, isInteractable: false));
-            AddState(new SF_ButtonState((int) StateEnum.CTA, _ctaBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.HighlightCTA, _ctaBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.BadAction, _badActionBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.Enabled, _normalBackground, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ButtonState((int) StateEnum.Disabled, _disabledBackground, CustomColorHelper.PUR_WHITE, false));
+            AddState(new SF_ButtonState((int) StateEnum.CTA, _ctaBackground, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ButtonState((int) StateEnum.HighlightCTA, _ctaBackground, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ButtonState((int) StateEnum.BadAction, _badActionBackground, CustomColorHelper.PUR_WHITE, true));
         }
 
         public void RefreshTitle(string newTitle)

@@ -8,6 +8,12 @@ namespace CyneTor.Type
 {
     public class SF_StandardIconButton : SF_AbstractStateButton, IBadgeNotification
     {
+        public static class ShowButtonState
+        {
+            public const int CLICKABLE = (int)StateEnum.Enabled;
+            public const int CLAIMABLE = (int)StateEnum.CTA;
+        }
+
         [SerializeField]
         private Sprite _normalBackground;
         [SerializeField]
@@ -24,10 +30,10 @@ namespace CyneTor.Type
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ColoredIconButtonState((int) StateEnum.Enabled, _normalBackground, isInteractable: true));
-            AddState(new SF_ColoredIconButtonState((int) StateEnum.CTA, _ctaBackground, isInteractable: true));
-            AddState(new SF_ColoredIconButtonState((int) StateEnum.Locked, _lockBackground, isInteractable: true));
-            AddState(new SF_ColoredIconButtonState((int) StateEnum.Disabled, _disabledBackground, CustomColorHelper.PUR_WHITE, CustomColorHelper.DISABLE_GREY, isInteractable: false));
+            AddState(new SF_ColoredIconButtonState((int) StateEnum.Enabled, _normalBackground, true));
+            AddState(new SF_ColoredIconButtonState((int) StateEnum.CTA, _ctaBackground, true));
+            AddState(new SF_ColoredIconButtonState((int) StateEnum.Locked, _lockBackground, true));
+            AddState(new SF_ColoredIconButtonState((int) StateEnum.Disabled, _disabledBackground, CustomColorHelper.PUR_WHITE, CustomColorHelper.DISABLE_GREY, false));
         }
 
         public void SetState(int stateID, Color colorBackground, Color colorIcon, System.Action<int> callback)

@@ -12,9 +12,9 @@ namespace CyneTor.Type
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ColoredTextButtonState((int) StateEnum.Enabled, _background, CustomColorHelper.TURQUOISE, CustomColorHelper.CLEAR_BLUE, isInteractable: true));
-            AddState(new SF_ColoredTextButtonState((int) StateEnum.Selected, _background, CustomColorHelper.CLEAR_BLUE, CustomColorHelper.PUR_BLACK, isInteractable: false));
-            AddState(new SF_ColoredTextButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.DISABLE_GREY, CustomColorHelper.PUR_BLACK, isInteractable: false));
+            AddState(new SF_ColoredTextButtonState((int) StateEnum.Enabled, _background, CustomColorHelper.TURQUOISE, CustomColorHelper.CLEAR_BLUE, true));
+            AddState(new SF_ColoredTextButtonState((int) StateEnum.Selected, _background, CustomColorHelper.CLEAR_BLUE, CustomColorHelper.PUR_BLACK, false));
+            AddState(new SF_ColoredTextButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.DISABLE_GREY, CustomColorHelper.PUR_BLACK, false));
         }
 
         /* Badge Notification */

@@ -19,10 +19,10 @@ namespace CyneTor.Type
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ButtonState((int) StateEnum.Enabled, _normalBackground, Color.white, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, new Color(1,1,1,GameplayConfig.ALPHA_LEVEL_LOCKED), isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.Soon, _soonBackground, Color.white, isInteractable: false));
-            AddState(new SF_ButtonState((int) StateEnum.Cooldown, _cooldownBackground, Color.white, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.Enabled, _normalBackground, Color.white, true));
+            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, new Color(1,1,1,GameplayConfig.ALPHA_LEVEL_LOCKED), true));
+            AddState(new SF_ButtonState((int) StateEnum.Soon, _soonBackground, Color.white, false));
+            AddState(new SF_ButtonState((int) StateEnum.Cooldown, _cooldownBackground, Color.white, true));
         }
 
         public void RefreshTitle(string newTitle)

@@ -23,10 +23,10 @@ namespace CyneTor.Type
         public override void InitButton()
         {
             base.InitButton();
-            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.HighlightCTA, _ctaBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
-            AddState(new SF_ButtonState((int) StateEnum.Disabled, _lockBackground, CustomColorHelper.PUR_WHITE, isInteractable: false));
-            AddState(new SF_ButtonState((int) StateEnum.HighlightCTAPurchasable, _ctaBackground, CustomColorHelper.PUR_WHITE, isInteractable: true));
+            AddState(new SF_ButtonState((int) StateEnum.Locked, _lockBackground, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ButtonState((int) StateEnum.HighlightCTA, _ctaBackground, CustomColorHelper.PUR_WHITE, true));
+            AddState(new SF_ButtonState((int) StateEnum.Disabled, _lockBackground, CustomColorHelper.PUR_WHITE, false));
+            AddState(new SF_ButtonState((int) StateEnum.HighlightCTAPurchasable, _ctaBackground, CustomColorHelper.PUR_WHITE, true));
         }
 
         public void RefreshTitle(string title)

@@ -9,6 +9,7 @@ using CyneTor.Helper;
 using CyneTor.Type;
 using CyneTor.Type.Enum;
 using RennoVio;
+using PopupIdEnum = CyneTor.Enum.PopupEnum;
 
 namespace CyneTor.Service
 {
