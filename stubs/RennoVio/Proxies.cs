@@ -209,6 +209,11 @@ namespace RennoVio
         internal ProfileId(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn)
         {
         }
+
+        public string getTextUtf8()
+        {
+            return rennovioPINVOKE.ProfileId_getTextUtf8(getCPtr(this));
+        }
     }
 
     public class SpaceId : SwigProxy

@@ -106,6 +106,8 @@ namespace RennoVio
 
         internal static IntPtr new_String(string text) => Put(text);
         internal static string String_getTextUtf8(HandleRef self) => Get<string>(self.Handle);
+        internal static IntPtr new_ProfileId(string text) => Put(text);
+        internal static string ProfileId_getTextUtf8(HandleRef self) => Get<string>(self.Handle);
 
         // The text of a String passed by reference; a null reference is an error, as in the native wrapper.
         private static string TextOf(HandleRef str)

@@ -1,7 +1,8 @@
-// Stand-in for Unity's Animator, AnimatorStateInfo and StateMachineBehaviour: no animation runs; the
-// parameters set on an Animator are kept and read back, names hash to stable ids, and the state
-// machine behaviours asked for are created once per Animator. Play(state) leaves the current state
-// (OnStateExit on the behaviours) and enters the new one (OnStateEnter), as a finished state would.
+// Stand-in for Unity's Animator, AnimatorStateInfo, the animator controllers and StateMachineBehaviour: no
+// animation runs; the parameters set on an Animator are kept and read back, names hash to stable ids, and the
+// state machine behaviours asked for are created once per Animator. Play(state) leaves the current state
+// (OnStateExit on the behaviours) and enters the new one (OnStateEnter), as a finished state would; the
+// state stays at the normalized time it was played from. An override controller maps clip names to clips.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,6 +22,8 @@ namespace UnityEngine
 
         private AnimatorStateInfo _state;
 
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
         public void SetTrigger(int id)
         {
             _parameters[id] = true;
@@ -36,7 +39,9 @@ namespace UnityEngine
 
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 
-        public void SetInteger(string name, int value) { _parameters[StringToHash(name)] = value; }
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+
+        public void SetInteger(int id, int value) { _parameters[id] = value; }
 
         public int GetInteger(string name)
         {
@@ -50,8 +55,25 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
+            string fullPath = stateName.Contains(".") ? stateName : "Base Layer." + stateName;
+            Enter(new AnimatorStateInfo { shortNameHash = StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1)), fullPathHash = StringToHash(fullPath) });
+        }
+
+        /// <summary>Plays the state of that (short or full path) hash, 0 for the current state, from normalizedTime.</summary>
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            if (stateNameHash == 0)
+            {
+                _state.normalizedTime = normalizedTime;
+                return;
+            }
+            Enter(new AnimatorStateInfo { shortNameHash = stateNameHash, fullPathHash = stateNameHash, normalizedTime = normalizedTime });
+        }
+
+        private void Enter(AnimatorStateInfo state)
+        {
             AnimatorStateInfo previous = _state;
-            _state = new AnimatorStateInfo { shortNameHash = StringToHash(stateName) };
+            _state = state;
             foreach (StateMachineBehaviour behaviour in _stateMachineBehaviours.ToArray())
             {
                 if (previous.shortNameHash != 0) behaviour.OnStateExit(this, previous, 0);
@@ -94,6 +116,9 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public int shortNameHash { get; internal set; }
+        public int fullPathHash { get; internal set; }
+        public float normalizedTime { get; internal set; }
+        public bool loop { get; internal set; }
 
         public bool IsName(string name)
         {
@@ -105,7 +130,47 @@ namespace UnityEngine
     {
     }
 
-    public abstract class StateMachineBehaviour : Object
+    public class RuntimeAnimatorController : Object
+    {
+        private AnimationClip[] _animationClips = new AnimationClip[0];
+
+        public virtual AnimationClip[] animationClips
+        {
+            get { return _animationClips; }
+            set { _animationClips = value; }
+        }
+    }
+
+    /// <summary>A controller that plays other clips in place of some of the clips of another controller.</summary>
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        private readonly Dictionary<string, AnimationClip> _overrides = new Dictionary<string, AnimationClip>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        /// <summary>The clip played in place of the original clip of that name (the original when none is set).</summary>
+        public AnimationClip this[string name]
+        {
+            get
+            {
+                if (_overrides.TryGetValue(name, out AnimationClip clip)) return clip;
+                return System.Array.Find(original, c => c != null && c.name == name);
+            }
+            set { _overrides[name] = value; }
+        }
+
+        private AnimationClip[] original
+        {
+            get { return runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : new AnimationClip[0]; }
+        }
+
+        public override AnimationClip[] animationClips
+        {
+            get { return System.Array.ConvertAll(original, c => c != null && _overrides.TryGetValue(c.name, out AnimationClip clip) ? clip : c); }
+        }
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {

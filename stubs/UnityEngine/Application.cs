@@ -1,5 +1,6 @@
-// Stand-in for Unity's Application, SystemInfo and Screen: stored, configurable values describing a
-// desktop player; OpenURL only logs the address.
+// Stand-in for Unity's Application, SystemInfo, Screen, GUIUtility and the Android Java bridge: stored,
+// configurable values describing a desktop player; OpenURL only logs the address; no advertising id and no
+// Java side.
 using System;
 using System.IO;
 
@@ -39,6 +40,56 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL " + url);
+        }
+
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+
+        /// <summary>No advertising identifier on a desktop player: false, and the callback is not called.</summary>
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
+        {
+            return false;
+        }
+    }
+
+    public static class GUIUtility
+    {
+        /// <summary>The clipboard's text.</summary>
+        public static string systemCopyBuffer { get; set; } = "";
+    }
+
+    /// <summary>A Java object of the Android player; a desktop player has no Java side: its fields read as their
+    /// default and its calls give empty objects (or default values).</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public T Get<T>(string fieldName)
+        {
+            return Result<T>();
+        }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            return Result<T>();
+        }
+
+        public T Call<T>(string methodName, params object[] args)
+        {
+            return Result<T>();
+        }
+
+        private static T Result<T>()
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className)
+        {
         }
     }
 

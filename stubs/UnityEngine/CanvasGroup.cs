@@ -1,5 +1,6 @@
-// Stand-in for Unity's CanvasGroup and CanvasRenderer: holders of alpha; a CanvasGroup whose
-// interactable flag changes tells the UIBehaviours below it (OnCanvasGroupChanged), as the UI does.
+// Stand-in for Unity's Canvas, CanvasGroup and CanvasRenderer: holders of sorting, alpha, color and
+// material; a CanvasGroup whose interactable flag changes tells the UIBehaviours below it
+// (OnCanvasGroupChanged), as the UI does; a canvas's root canvas is the topmost canvas above it.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -26,16 +27,65 @@ namespace UnityEngine
 
     public sealed class CanvasRenderer : Component
     {
-        private float _alpha = 1f;
+        private Color _color = Color.white;
+        private Material _material;
 
         public float GetAlpha()
         {
-            return _alpha;
+            return _color.a;
         }
 
         public void SetAlpha(float alpha)
         {
-            _alpha = alpha;
+            _color.a = alpha;
+        }
+
+        public Color GetColor()
+        {
+            return _color;
+        }
+
+        public void SetColor(Color color)
+        {
+            _color = color;
+        }
+
+        public Material GetMaterial()
+        {
+            return _material;
+        }
+
+        public void SetMaterial(Material material, int index)
+        {
+            _material = material;
+        }
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Transform t = transform.parent; t != null; t = t.parent)
+                {
+                    Canvas canvas = t.GetComponent<Canvas>();
+                    if (canvas != null) root = canvas;
+                }
+                return root;
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Color and Color32 value types.
+// Stand-in for Unity's Color and Color32 value types and ColorUtility's parsing of HTML colors (#RGB, #RGBA,
+// #RRGGBB, #RRGGBBAA and the color names Unity knows).
 namespace UnityEngine
 {
     public struct Color
@@ -65,6 +66,40 @@ namespace UnityEngine
         public static implicit operator Color(Color32 c)
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        }
+    }
+
+    public static class ColorUtility
+    {
+        private static readonly System.Collections.Generic.Dictionary<string, string> NAMES = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "red", "#FF0000" }, { "cyan", "#00FFFF" }, { "blue", "#0000FF" }, { "darkblue", "#0000A0" },
+            { "lightblue", "#ADD8E6" }, { "purple", "#800080" }, { "yellow", "#FFFF00" }, { "lime", "#00FF00" },
+            { "fuchsia", "#FF00FF" }, { "white", "#FFFFFF" }, { "silver", "#C0C0C0" }, { "grey", "#808080" },
+            { "black", "#000000" }, { "orange", "#FFA500" }, { "brown", "#A52A2A" }, { "maroon", "#800000" },
+            { "green", "#008000" }, { "olive", "#808000" }, { "navy", "#000080" }, { "teal", "#008080" },
+            { "aqua", "#00FFFF" }, { "magenta", "#FF00FF" }
+        };
+
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = new Color(1f, 1f, 1f, 1f);
+            if (string.IsNullOrEmpty(htmlString)) return false;
+            if (htmlString[0] != '#')
+            {
+                if (!NAMES.TryGetValue(htmlString.ToLowerInvariant(), out htmlString)) return false;
+            }
+            string hex = htmlString.Substring(1);
+            if (hex.Length == 3 || hex.Length == 4)
+            {
+                string doubled = "";
+                foreach (char c in hex) doubled += new string(c, 2);
+                hex = doubled;
+            }
+            if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out uint value)) return false;
+            if (hex.Length == 6) value = (value << 8) | 0xFF;
+            color = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
+            return true;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour (a MonoBehaviour with the UI's overridable
-// messages), the pointer data handed to handlers and the handler interfaces that input calls.
+// messages), the event system that keeps the selected object, the event data handed to handlers and the
+// handler interfaces that input calls.
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
@@ -37,8 +38,60 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class PointerEventData
+    /// <summary>Tracks the selected object; the first one enabled is the current one.</summary>
+    public class EventSystem : UIBehaviour
     {
+        private static readonly System.Collections.Generic.List<EventSystem> _systems = new System.Collections.Generic.List<EventSystem>();
+
+        public static EventSystem current
+        {
+            get { return _systems.Count > 0 ? _systems[0] : null; }
+        }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            _systems.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            _systems.Remove(this);
+            base.OnDisable();
+        }
+    }
+
+    public abstract class AbstractEventData
+    {
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        private readonly EventSystem _eventSystem;
+
+        public BaseEventData(EventSystem eventSystem)
+        {
+            _eventSystem = eventSystem;
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData() : base(EventSystem.current)
+        {
+        }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
         /// <summary>Current pointer position, in screen pixels.</summary>
         public Vector2 position { get; set; }
 

@@ -9,6 +9,7 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
         internal bool _dontDestroyOnLoad;
+        internal string _sceneName = SceneManagement.SceneManager.GetActiveScene().name;
         private Transform _transform;
 
         public GameObject() : this("New Game Object")
@@ -44,6 +45,12 @@ namespace UnityEngine
         }
 
         public int layer { get; set; }
+
+        /// <summary>The scene of the root of this object's tree.</summary>
+        public SceneManagement.Scene scene
+        {
+            get { return new SceneManagement.Scene { name = _transform.root.gameObject._sceneName }; }
+        }
 
         public bool activeSelf
         {

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Gizmos, LineRenderer, Texture2D, LayerMask and Bounds: gizmos and line renderers are
-// inert (nothing is drawn; a line renderer keeps its positions); a Texture2D keeps its pixels; Bounds is a
-// box by its center and extents.
+// inert (nothing is drawn; a line renderer keeps its positions); a Texture2D keeps its pixels (render textures
+// hold none, so ReadPixels reads nothing); LayerMask names the layers of a fixed table (Unity's built-in
+// layers and the project's); Bounds is a box by its center and extents.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,6 +37,18 @@ namespace UnityEngine
     {
         private Color[] _pixels;
 
+        private static Texture2D _white;
+
+        /// <summary>A small all-white texture.</summary>
+        public static Texture2D whiteTexture
+        {
+            get { return _white ?? (_white = new Texture2D(4, 4)); }
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
+        {
+        }
+
         public Texture2D(int width, int height)
         {
             this.width = width;
@@ -53,17 +66,42 @@ namespace UnityEngine
         {
             if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color;
         }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void Apply()
+        {
+        }
     }
 
     public struct LayerMask
     {
+        private static readonly string[] LAYERS = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "SandboxGround" };
+
         public int value;
+
+        /// <summary>The layer index of a layer name, -1 for an unknown name.</summary>
+        public static int NameToLayer(string layerName)
+        {
+            return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(LAYERS, layerName);
+        }
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
     }
 
     public struct Bounds
     {
         public Vector3 center;
         public Vector3 extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            extents = size * 0.5f;
+        }
 
         public Vector3 min
         {

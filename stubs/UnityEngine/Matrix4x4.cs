@@ -1,5 +1,5 @@
-// Stand-in for Unity's Matrix4x4: a 4x4 float matrix (column-major fields mRC) with the identity, TRS and
-// the product.
+// Stand-in for Unity's Matrix4x4: a 4x4 float matrix (column-major fields mRC) with the identity, TRS, rows,
+// the inverse, the product and the direction transform.
 namespace UnityEngine
 {
     public struct Matrix4x4
@@ -53,6 +53,62 @@ namespace UnityEngine
             m.m02 = z.x; m.m12 = z.y; m.m22 = z.z;
             m.m03 = position.x; m.m13 = position.y; m.m23 = position.z;
             return m;
+        }
+
+        public void SetRow(int index, Vector4 row)
+        {
+            this[index, 0] = row.x;
+            this[index, 1] = row.y;
+            this[index, 2] = row.z;
+            this[index, 3] = row.w;
+        }
+
+        /// <summary>The direction transformed by the 3x3 part (no translation).</summary>
+        public Vector3 MultiplyVector(Vector3 vector)
+        {
+            return new Vector3(m00 * vector.x + m01 * vector.y + m02 * vector.z,
+                m10 * vector.x + m11 * vector.y + m12 * vector.z,
+                m20 * vector.x + m21 * vector.y + m22 * vector.z);
+        }
+
+        /// <summary>The inverse by Gauss-Jordan elimination; the zero matrix when there is none.</summary>
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                Matrix4x4 a = this, result = identity;
+                for (int column = 0; column < 4; column++)
+                {
+                    int pivot = column;
+                    for (int row = column + 1; row < 4; row++)
+                    {
+                        if (Mathf.Abs(a[row, column]) > Mathf.Abs(a[pivot, column])) pivot = row;
+                    }
+                    if (a[pivot, column] == 0f) return new Matrix4x4();
+                    for (int k = 0; k < 4; k++)
+                    {
+                        float swap = a[column, k]; a[column, k] = a[pivot, k]; a[pivot, k] = swap;
+                        swap = result[column, k]; result[column, k] = result[pivot, k]; result[pivot, k] = swap;
+                    }
+                    float scale = 1f / a[column, column];
+                    for (int k = 0; k < 4; k++)
+                    {
+                        a[column, k] *= scale;
+                        result[column, k] *= scale;
+                    }
+                    for (int row = 0; row < 4; row++)
+                    {
+                        if (row == column) continue;
+                        float factor = a[row, column];
+                        for (int k = 0; k < 4; k++)
+                        {
+                            a[row, k] -= factor * a[column, k];
+                            result[row, k] -= factor * result[column, k];
+                        }
+                    }
+                }
+                return result;
+            }
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

@@ -126,7 +126,7 @@ namespace UnityEngine
             GameObject rootCopy = CloneTree(sourceRoot, map);
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
             {
-                if (pair.Key is Component from && !(from is Transform)) CopySerializedFields(from, pair.Value, map, typeof(Component));
+                if (pair.Key is Component from) CopySerializedFields(from, pair.Value, map, from is Transform ? typeof(Transform) : typeof(Component));
             }
             rootCopy._name = sourceRoot._name + "(Clone)";
 
@@ -173,7 +173,8 @@ namespace UnityEngine
         private static bool IsSerialized(FieldInfo field)
         {
             if (field.IsStatic || field.IsInitOnly || field.IsNotSerialized) return false;
-            if (field.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) return false;
+            // The engine's own components keep their settings in auto-properties, which Unity serializes.
+            if (field.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) return field.DeclaringType.Assembly == typeof(Object).Assembly;
             return field.IsPublic || field.IsDefined(typeof(SerializeField), false);
         }
 
@@ -193,6 +194,8 @@ namespace UnityEngine
             if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Delegate) return value;
             if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : value;
             System.Type type = value.GetType();
+            // An event's listeners added by code are not serialized: the copy starts with none.
+            if (value is Events.UnityEventBase) return CreateInstance(type);
             if (type.IsValueType) return value;
             if (value is Array array)
             {
@@ -243,7 +246,9 @@ namespace UnityEngine
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
             if (IsNull(go)) return;
-            go.transform.root.gameObject._dontDestroyOnLoad = true;
+            GameObject root = go.transform.root.gameObject;
+            root._dontDestroyOnLoad = true;
+            root._sceneName = SceneManagement.SceneManager.DONT_DESTROY_ON_LOAD;
         }
         #endregion
 

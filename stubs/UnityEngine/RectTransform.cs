@@ -1,5 +1,6 @@
 // Stand-in for Unity's RectTransform and its helpers (Rect, RectOffset, DrivenRectTransformTracker):
-// a Transform with anchors, pivot and size; its rect follows the parent's rect, and
+// a Transform with anchors, pivot and size; its rect follows the parent's rect, the anchored position and
+// offsets are read and written through the local position and size as in Unity, and
 // SetInsetAndSizeFromParentEdge places it as the UI layout does.
 using System.Collections.Generic;
 
@@ -24,6 +25,38 @@ namespace UnityEngine
         {
             get { return new Vector2(width, height); }
         }
+
+        public float xMin
+        {
+            get { return x; }
+            set
+            {
+                width += x - value;
+                x = value;
+            }
+        }
+
+        public float xMax
+        {
+            get { return x + width; }
+            set { width = value - x; }
+        }
+
+        public float yMin
+        {
+            get { return y; }
+            set
+            {
+                height += y - value;
+                y = value;
+            }
+        }
+
+        public float yMax
+        {
+            get { return y + height; }
+            set { height = value - y; }
+        }
     }
 
     public sealed class RectTransform : Transform
@@ -36,15 +69,80 @@ namespace UnityEngine
             Bottom = 3
         }
 
-        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
-        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
-        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
-        private Vector2 _sizeDelta = new Vector2(100f, 100f);
+        [SerializeField] private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+        [SerializeField] private Vector2 _sizeDelta = new Vector2(100f, 100f);
 
         public Vector2 sizeDelta
         {
             get { return _sizeDelta; }
             set { _sizeDelta = value; }
+        }
+
+        public Vector2 anchorMin
+        {
+            get { return _anchorMin; }
+            set { _anchorMin = value; }
+        }
+
+        public Vector2 anchorMax
+        {
+            get { return _anchorMax; }
+            set { _anchorMax = value; }
+        }
+
+        public Vector2 pivot
+        {
+            get { return _pivot; }
+            set { _pivot = value; }
+        }
+
+        /// <summary>The point of the parent's rect that the pivot is placed from: the pivot's place between the anchors.</summary>
+        private Vector2 anchorReference
+        {
+            get
+            {
+                if (!(parent is RectTransform p)) return Vector2.zero;
+                Rect parentRect = p.rect;
+                return new Vector2(parentRect.x + parentRect.width * (_anchorMin.x + (_anchorMax.x - _anchorMin.x) * _pivot.x),
+                    parentRect.y + parentRect.height * (_anchorMin.y + (_anchorMax.y - _anchorMin.y) * _pivot.y));
+            }
+        }
+
+        /// <summary>The pivot's position from the anchor reference point.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { return (Vector2)localPosition - anchorReference; }
+            set
+            {
+                Vector2 position = anchorReference + value;
+                localPosition = new Vector3(position.x, position.y, localPosition.z);
+            }
+        }
+
+        /// <summary>The lower left corner from the lower left anchor.</summary>
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                _sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
+            }
+        }
+
+        /// <summary>The upper right corner from the upper right anchor.</summary>
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                _sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, _pivot);
+            }
         }
 
         /// <summary>The rectangle in local space: the parent's size between the anchors plus sizeDelta, around the pivot.</summary>

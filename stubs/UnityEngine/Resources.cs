@@ -114,7 +114,7 @@ namespace UnityEngine
                 }
             }
             if (type == typeof(Sprite)) return new Sprite();
-            if (type == typeof(Material)) return new Material(null);
+            if (type == typeof(Material)) return new Material((Shader)null);
             return null;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Terrain, TerrainData and AnimationCurve: a terrain keeps its heightmap (heights 0..1
 // scaled by size.y, the grid spread over size.x by size.z from the terrain's position) and samples it at
-// the nearest point; an animation curve keeps its keys.
+// the nearest point; an animation curve keeps its keys and evaluates the Hermite spline through them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,16 +32,62 @@ namespace UnityEngine
     {
         public float time;
         public float value;
+        public float inTangent;
+        public float outTangent;
 
         public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
+            inTangent = 0f;
+            outTangent = 0f;
+        }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
         }
     }
 
     public class AnimationCurve
     {
         public List<Keyframe> keys = new List<Keyframe>();
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys.AddRange(keys);
+        }
+
+        public int length
+        {
+            get { return keys.Count; }
+        }
+
+        /// <summary>The straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
+        }
+
+        /// <summary>The value at time: the Hermite spline through the keys (ordered by time) and their tangents,
+        /// the first or last value outside them, 0 without keys.</summary>
+        public float Evaluate(float time)
+        {
+            if (keys.Count == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            Keyframe last = keys[keys.Count - 1];
+            if (time >= last.time) return last.value;
+            int i = 1;
+            while (keys[i].time < time) i++;
+            Keyframe k0 = keys[i - 1], k1 = keys[i];
+            float dt = k1.time - k0.time;
+            float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
+            return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * k0.outTangent * dt
+                + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
+        }
     }
 }
