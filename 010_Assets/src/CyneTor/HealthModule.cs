@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Msa.Type;
 using Signal;
 using CyneTor.Enum;
 using CyneTor.Type;

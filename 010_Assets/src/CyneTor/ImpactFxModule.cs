@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.Type;
-using Components;
 using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Service;

@@ -6,7 +6,6 @@ using Fentanor.Type;
 using CyneTor.Helper;
 using CyneTor.Type;
 using UnityEngine;
-using Components;
 using System.Collections.Generic;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
-using Fentanor.AI.Core.Msa.Type;
 using UnityEngine;
 using CyneTor.Helper;
 using CyneTor.Type;

@@ -4,10 +4,7 @@ using Fentanor.Loader;
 using Fentanor.AI.FSM;
 using CyneTor.AI.FSM;
 using CyneTor.AiScripts.FsmAction;
-using CyneTor.AI.BT.Composite;
 using CyneTor.AI.Watcher;
-using CyneTor.Component;
-using CyneTor.AI.BT.Node;
 using CyneTor.SymbolEnum;
 
 namespace CyneTor.AI

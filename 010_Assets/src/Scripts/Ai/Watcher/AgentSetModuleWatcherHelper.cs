@@ -1,5 +1,4 @@
 using Fentanor.AI.Core.Msa;
-using Fentanor.AI.Core.Msa.AiModule;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.Collection;
 using Signal;

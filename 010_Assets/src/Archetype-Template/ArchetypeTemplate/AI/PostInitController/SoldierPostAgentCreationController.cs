@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Fentanor.AI.AIModule;
 using Fentanor.AI.Controller;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;

@@ -5,7 +5,6 @@ using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.Parser;
 using Fentanor.Type;
 using Signal;
-using CyneTor.AI.Aggregator;
 using CyneTor.AiModule;
 using CyneTor.AiSmartObject;
 using CyneTor.Enum;

@@ -2,7 +2,6 @@ using Fentanor.AI.Controller;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Signal;
-using CyneTor.AI.Aggregator;
 using CyneTor.AiModule;
 using CyneTor.AiSmartObject;
 using CyneTor.Enum;

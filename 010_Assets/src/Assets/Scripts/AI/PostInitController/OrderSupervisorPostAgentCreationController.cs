@@ -1,6 +1,5 @@
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Controller;
-using Fentanor.AI.Core.Msa.Module.Flowchart;
 using CyneTor.AiModule;
 using CyneTor.Type;
 using CyneTor.Service;

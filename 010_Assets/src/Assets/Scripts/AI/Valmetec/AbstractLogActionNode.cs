@@ -9,6 +9,9 @@ using CyneTor.Type;
 namespace CyneTor.AI.BehaviourNode {
 	public abstract class AbstractLogActionNode : ActionBehaviourNode {
 		protected abstract int classifier { get; }
+		protected const int _TEAM_BLUE_MASK = CyneTor.Enum.LoggerClassifierMask.BLUE;
+		protected const int _TEAM_RED_MASK = CyneTor.Enum.LoggerClassifierMask.RED;
+		protected const int _ABILITY_MASK = CyneTor.Enum.LoggerClassifierMask.ABILITY;
 		
 		protected Environment _environment = default;
 		protected GameLoggerModel _gameLoggerModel;

@@ -4,7 +4,6 @@ using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.Collection;
 using Valmetec;
-using Valmetec.DeviceParams;
 using CyneTor.AI.BehaviourNode;
 using CyneTor.AiModule;
 using CyneTor.Enum;

@@ -1,7 +1,6 @@
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
-using Fentanor.AI.Core.Msa.Module.Unit;
 using CyneTor.Service;
 using CyneTor.Enum;
 using CyneTor.Helper;

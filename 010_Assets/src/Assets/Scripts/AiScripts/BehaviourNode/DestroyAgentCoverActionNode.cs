@@ -4,7 +4,6 @@ using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using CyneTor.AiSmartObject;
 using CyneTor.Helper;
-using CyneTor.Blackboard;
 namespace CyneTor.AI.BehaviourNode
 {
 	public class DestroyAgentCoverActionNode : ActionBehaviourNode

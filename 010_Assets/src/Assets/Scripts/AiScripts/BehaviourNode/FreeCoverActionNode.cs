@@ -3,7 +3,6 @@ using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using CyneTor.AiSmartObject;
 using CyneTor.Helper;
-using CyneTor.Blackboard;
 using UnityEngine;
 
 namespace CyneTor.AI.BehaviourNode

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Fentanor.AI.Core.Msa.Module;
 using CyneTor.AiModule;
 using UnityEngine;
 using Fentanor.AI.Core.Msa;

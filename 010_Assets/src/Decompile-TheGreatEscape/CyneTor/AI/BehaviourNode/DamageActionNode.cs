@@ -1,4 +1,5 @@
 using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
 using CyneTor.AiModule;
 using CyneTor.Enum;
 using CyneTor.Helper;
@@ -88,7 +89,7 @@ namespace CyneTor.AI.BehaviourNode
         {
             this.GetModuleFromAgent(targetAgent, out BlackboardModule module);
             SoldierConfig soldierConfig = module.data.Get<SoldierConfig>(BlackboardHelper.SOLDIER);
-            if (currentStatModule.stat.attackingLayerDamagePercent == 0f || !SoldierLayerHelper.IsSoldierFittingLayer(soldierConfig, currentStatModule.stat.attackingLayerMask))
+            if (currentStatModule.stat.attackingLayerDamagePercent == 0f || !SoldierLayerHelper.IsSoldierFittingLayer(soldierConfig, (uint)currentStatModule.stat.attackingLayerMask))
                 return;
             damage += damage * currentStatModule.stat.attackingLayerDamagePercent;
         }

@@ -1,4 +1,5 @@
 using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
 using CyneTor.AiModule;
 
 namespace CyneTor.AI.BehaviourNode

@@ -1,7 +1,6 @@
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
-using Fentanor.Signal;
 using CyneTor.AiModule;
 using CyneTor.Enum;
 using CyneTor.Type;

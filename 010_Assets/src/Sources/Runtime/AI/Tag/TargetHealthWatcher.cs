@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
-using Fentanor.AI.Core.Msa.Module.Type;
 using Fentanor.Collection;
 using CyneTor.AiModule;
 

@@ -2,11 +2,8 @@ using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.Collection;
-using Fentanor.SDK.Sys.Type.Enum;
 using Signal;
-using Fentanor.AI.Core.Msa.Module.Type;
 
-using AiModuleType = Fentanor.AI.Core.Msa.Module.Type.Module;
 using System.Linq;
 
 namespace CyneTor.AI.Watcher

@@ -1,13 +1,10 @@
-using Fentanor.AI.Core.Msa.Module.Type;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.Type;
 using CyneTor.Type.Enum;
 using Fentanor.AI.Core.Msa;
 using System;
-using Valmetec.Logger;
 using Signal;
 
-using AiModuleType = Fentanor.AI.Core.Msa.Module.Type.Module;
 
 namespace CyneTor.AI.Watcher
 {

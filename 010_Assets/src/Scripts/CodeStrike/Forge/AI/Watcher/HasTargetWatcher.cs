@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.Collection;
 using CyneTor.AiModule;

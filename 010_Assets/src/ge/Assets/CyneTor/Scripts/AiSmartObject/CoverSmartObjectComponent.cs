@@ -5,7 +5,6 @@ using UnityEngine;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.SmartObjectComponent;
-using Fentanor.Common;
 using CyneTor.AiModule;
 using CyneTor.Helper;
 using CyneTor.AI.PostInitController;
@@ -172,7 +171,7 @@ namespace CyneTor.AiSmartObject
             animationModule.SwitchPose(CROUCH);
 
             var statModule = GetModuleFromAgent<StatModule>(agent, _agentIdToStatModule);
-            statModule.AddBuff(_coverBuffId, 44, _coverFlatValue, 0, 0);
+            statModule.AddBuff(_coverBuffId, 44, _coverFlatValue, 0, 0, false, false);
             statModule.coverBuffActivated = true;
 
             var healthModule = GetModuleFromAgent<HealthModule>(agent, _agentIdToHealthModule);

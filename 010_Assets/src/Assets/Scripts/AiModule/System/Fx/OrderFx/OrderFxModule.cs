@@ -1,20 +1,12 @@
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Msa.Module.Bound;
-using Fentanor.AI.Core.Msa.Module.Spatial;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Signal;
-using CyneTor.AI.redux_structure.reducers.unit_state_reducers;
-using CyneTor.ApplicationObject;
-using CyneTor.ApplicationObject.AssetLibrary;
 using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Service;
 using CyneTor.UnityComponent.FX;
-using CyneTor.UnityComponent.FX.DummyHolder;
-using CyneTor.UnityComponent.FX.Spawner;
-using CyneTor.Utils;
 using System;
 using UnityEngine;
 

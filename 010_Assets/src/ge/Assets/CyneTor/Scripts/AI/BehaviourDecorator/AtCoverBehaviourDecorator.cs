@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Msa.Module.Behaviour;
 using FentanorCore.AI.Core.Msa.Module.Behaviour.BehaviourDecorator;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using CyneTor.AiModule;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using CyneTor.AiModule;
-using CyneTor.Data;
 using CyneTor.Helper;
 using CyneTor.Type;
 

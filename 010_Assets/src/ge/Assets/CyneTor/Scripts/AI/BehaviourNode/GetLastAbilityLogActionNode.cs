@@ -5,7 +5,6 @@ using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using CyneTor.AiModule;
-using CyneTor.Data;
 using CyneTor.Helper;
 using CyneTor.SymbolEnum;
 using CyneTor.Type;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Msa.Module.Blackboard;
 using CyneTor.AiModule;
 using CyneTor.Helper;
 using CyneTor.Type;

@@ -2,7 +2,6 @@ using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.Collection;
-using Fentanor.Dispatch;
 using CyneTor.AiModule;
 using CyneTor.Enum;
 using CyneTor.Helper;

@@ -1,6 +1,7 @@
 using Fentanor;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
+using SmartObjectComponent = Fentanor.AI.Core.Msa.SmartObjectComponent;
 using Fentanor.Type;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module.Tag;
 using CyneTor.AiModule;
 using CyneTor.SymbolEnum;
 using CyneTor.Type;
