@@ -51,7 +51,7 @@ namespace CyneTor.Type.FX
             _fxBehaviours.Clear();
         }
 
-        public AbstractInGameFxBehaviour AddFxBehaviour (FxEnum fxType, Agent sourceAgent, Agent targetedAgent, float lifetime, params object[] parameters)
+        public AbstractInGameFxBehaviour AddFxBehaviour (FxEnum fxType, Agent sourceAgent, Agent targetedAgent, float lifetime = 0f, params object[] parameters)
         {
             AbstractInGameFxBehaviour fxBehaviour = _fxService.GetInGameFxBehaviour(fxType, sourceAgent, targetedAgent, lifetime, parameters);
             if (fxBehaviour != null)

@@ -110,7 +110,7 @@ namespace CyneTor.Type
 			InitializeBaseParameters(buffId, statIndex, statFlatValue, percentValue, isRemovable, isDuplicable);
 		}
 
-		public Buff(int statIndex, float statFlatValue, float percentValue, bool isRemovable, bool isDuplicable)
+		public Buff(int statIndex, float statFlatValue, float percentValue, bool isRemovable = true, bool isDuplicable = true)
 		{
 			InitializeBaseParameters(GetNextId(), statIndex, statFlatValue, percentValue, isRemovable, isDuplicable);
 		}

@@ -37,7 +37,7 @@ namespace CyneTor.Type
 			base.Hide();
 		}
 
-		public void SetPopup(uint soldierId, IEvent closePostEvent, IEvent activatePostEvent)
+		public void SetPopup(uint soldierId, IEvent closePostEvent = null, IEvent activatePostEvent = null)
 		{
 			_soldierId = soldierId;
 			_closePostEvent = closePostEvent;

@@ -39,7 +39,7 @@ namespace CyneTor.Type
             base.Hide();
         }
 
-        public void ClosePopup(int a)
+        public void ClosePopup(int a = 0)
         {
             currentSequence.PopView();
             currentSequence.StopSequence();

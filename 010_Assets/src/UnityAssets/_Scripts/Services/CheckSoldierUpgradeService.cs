@@ -64,7 +64,7 @@ namespace CyneTor.Service
             return unlockableSoldierIds;
         }
 
-        public bool AreSoldiersUpgradable(int upgradeMask)
+        public bool AreSoldiersUpgradable(int upgradeMask = (int)UPGRADE_TYPE.ALL)
         {
             bool areUpgradable = false;
 

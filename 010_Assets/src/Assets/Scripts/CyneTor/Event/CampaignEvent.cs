@@ -19,7 +19,7 @@ namespace CyneTor.Event
         
         public uint otherId;
         
-        public CampaignEvent(int id, uint otherId) : base(id)
+        public CampaignEvent(int id, uint otherId = 0) : base(id)
         {
             this.otherId = otherId;
         }

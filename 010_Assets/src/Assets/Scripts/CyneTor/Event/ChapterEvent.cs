@@ -9,7 +9,7 @@ namespace CyneTor.Event
         public uint chapterId;
         public bool  isLookToComplete;
         
-        public SelectChapterEvent(int id, uint chapterId, bool isLookToComplete) : base(id)
+        public SelectChapterEvent(int id, uint chapterId, bool isLookToComplete = false) : base(id)
         {
             this.chapterId = chapterId;
             this.isLookToComplete = isLookToComplete;

@@ -11,10 +11,14 @@ namespace CyneTor.Event
         public List<uint> layerIds;
         public bool filterLock;
         
-        public FilterPlayerSoldiersEvent(int eventId, List<uint> layerIds, bool filterLock) : base(eventId)
+        public FilterPlayerSoldiersEvent(int eventId, List<uint> layerIds = null, bool filterLock = false) : base(eventId)
         {
             this.layerIds = layerIds;
             this.filterLock = filterLock;
+        }
+
+        public FilterPlayerSoldiersEvent(int eventId, uint layerId, bool filterLock) : this(eventId, new List<uint>() { layerId }, filterLock)
+        {
         }
     }
 }

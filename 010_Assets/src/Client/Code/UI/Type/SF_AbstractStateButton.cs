@@ -72,7 +72,7 @@ namespace CyneTor.Type
 			(_states[stateID] as SF_ButtonState).callback = callback;
 		}
 
-		public void SetState(int stateID, string title, Action<int> callback)
+		public void SetState(int stateID, string title, Action<int> callback = null)
 		{
 			SetState(stateID, callback);
 			(_states[stateID] as SF_ButtonState).title = title;

@@ -39,7 +39,7 @@ namespace CyneTor.Type
             return false;
         }
 
-        public void SetState(int stateId, Color backgroundColor, Color secondColor, System.Action<int> callback)
+        public void SetState(int stateId, Color backgroundColor, Color secondColor, System.Action<int> callback = null)
         {
             SetState(stateId, callback);
             (_states[stateId] as SF_ColoredTextButtonState).color = backgroundColor;
