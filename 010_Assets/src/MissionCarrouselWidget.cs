@@ -10,7 +10,7 @@ namespace CyneTor.Widget
         [SerializeField]
         private AbstractMissionTileWidget _missionTilePrefab;
         [SerializeField]
-        private AbstractDetailedMissionTileWidget _detailedMissionTile;
+        private DetailedPVEMissionTileWidget _detailedMissionTile;
         [SerializeField]
         private ScrollRect _carrouselScroll;
 
@@ -34,7 +34,7 @@ namespace CyneTor.Widget
         protected Signal.Signal<int> _onTileClicked = new Signal.Signal<int>();
 
         public Signal.Signal<int> onTileClicked { get { return _onTileClicked; } }
-        public AbstractDetailedMissionTileWidget detailedMissionTile { get { return _detailedMissionTile; } }
+        public DetailedPVEMissionTileWidget detailedMissionTile { get { return _detailedMissionTile; } }
         public int currentMissionIndex { get { return _currentMissionTileIndex; } }
         
 

@@ -1,7 +1,6 @@
 using CyneTor.AiModule;
 using CyneTor.Controller;
 using CyneTor.Enum;
-using CyneTor.Utils;
 using UnityEngine;
 
 namespace CyneTor.UnityComponent.FX
@@ -111,7 +110,7 @@ namespace CyneTor.UnityComponent.FX
         {
             float acc = 0;
             int dist = 0;
-            if (_warpOverTimeBehaviour.warpDirection == WarpDirectionEnum.X)
+            if (_warpOverTimeBehaviour.warpDirection == WarpOverTimeBehaviour.WarpDirection.X)
             {
                 while (acc < _distance)
                 {

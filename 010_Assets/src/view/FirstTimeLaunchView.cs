@@ -6,12 +6,11 @@ using ValmetecHistory.Event;
 using ValmetecHistory.Model;
 using CyneTor.Enum;
 using CyneTor.Event;
-using CyneTor.Event.Popup;
 using CyneTor.Model;
 using CyneTor.Type;
-using CyneTor.Type.Callback;
 using CyneTor.Type.Enum;
 using UnityEngine;
+using StandardInformativePopup = CyneTor.Type.StandardInformativePopup;
 
 namespace CyneTor.View
 {
@@ -58,7 +57,7 @@ namespace CyneTor.View
             if (stateId == (int)(ApplicationStateEnum.FIRST_TIME_LAUNCH))
             {
                 _root.SetActive(true);
-                PopupManager.instance.PushSequence(PopupTypeEnum.GDPR_FIRST_TIME_LAUNCH, 3, 1, PopupViewTypeEnum.GDPR_FIRST_TIME_LAUNCH, OnGDPRPopupStarted);
+                PopupManager.instance.PushSequence(14, 3, 1, 21, OnGDPRPopupStarted);
             }
             else
             {
@@ -76,7 +75,7 @@ namespace CyneTor.View
         {
             _GDPRPopup.currentSequence.PopView();
             _GDPRPopup.onClose.Dispose();
-            _GDPRPopup.currentSequence.PushView(PopupViewTypeEnum.DOWNLOAD_DATA_WARNING, OnDownloadDataWarningPopupShown);
+            _GDPRPopup.currentSequence.PushView(20, OnDownloadDataWarningPopupShown);
         }
 
         private void OnDownloadDataWarningPopupShown(AbstractPopupView popup)

@@ -6,11 +6,9 @@ using Valmetec.View;
 using ValmetecHistory.Model;
 using CyneTor.Event;
 using CyneTor.Helper;
-using CyneTor.Type.Callback;
 using UnityEngine;
 using CyneTor.Enum;
 using CyneTor.Type.Enum;
-using Signal = Valmetec.Type.Signal.Signal;
 
 namespace CyneTor.View
 {

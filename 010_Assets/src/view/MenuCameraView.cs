@@ -3,7 +3,6 @@ using Valmetec.Event;
 using Valmetec.View;
 using ValmetecHistory.Model;
 using CyneTor.Event;
-using CyneTor.Type.Callback;
 using UnityEngine;
 using CyneTor.Enum;
 using CyneTor.Type.Enum;

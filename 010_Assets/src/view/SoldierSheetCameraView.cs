@@ -3,11 +3,9 @@ using Valmetec.Event;
 using Valmetec.View;
 using ValmetecHistory.Model;
 using CyneTor.Event;
-using CyneTor.Type.Callback;
 using UnityEngine;
 using CyneTor.Enum;
 using CyneTor.Type.Enum;
-using Signal = Valmetec.Type.Signal.Signal;
 
 namespace CyneTor.View
 {

@@ -13,6 +13,7 @@ using CyneTor.Type;
 using CyneTor.Type.Enum;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Environment = Fentanor.AI.Core.Msa.Environment;
 
 namespace CyneTor.View
 {
@@ -128,7 +129,7 @@ namespace CyneTor.View
 			_applicationStateHistoryModel.applicationStateChanged.Bind(ApplicationStateChangedHandler);
 			ApplicationStateChangedHandler(_applicationStateHistoryModel.currentStateId);
 
-			_environment = EnvironmentManager.instance.GetEnvironment(EnvironmentID.MAIN_ENVIRONMENT);
+			_environment = EnvironmentManager.instance.GetEnvironment(0);
 
 			_arenaModel.currentArenaEntered.Bind(OnArenaEntered);
 			OnArenaEntered(_arenaModel.currentArena);

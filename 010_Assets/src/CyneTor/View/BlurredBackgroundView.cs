@@ -1,7 +1,6 @@
 using System;
 using RenleTia;
 using Valmetec.View;
-using CyneTor.Assets;
 using CyneTor.Model;
 using CyneTor.Service;
 using CyneTor.Type.Enum;

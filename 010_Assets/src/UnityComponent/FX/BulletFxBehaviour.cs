@@ -2,7 +2,6 @@ using CyneTor.Controller;
 using CyneTor.Enum;
 using CyneTor.Model;
 using CyneTor.View;
-using strange.extensions.mediation.impl;
 using UnityEngine;
 
 namespace CyneTor.UnityComponent.FX

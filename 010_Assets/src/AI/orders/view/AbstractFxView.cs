@@ -65,10 +65,10 @@ namespace CyneTor.View
             _fxCollection = new InGameFxCollection(_fxService, _environment);
         }
         //----------------------------------------------------------------------
-        public void PlayInGameFxBehaviour(FxEnum fxType, Agent sourceAgent, Agent targetAgent, float lifetime,
+        public void PlayInGameFxBehaviour(FxEnum fxType, Agent sourceAgent = null, Agent owner = null, float lifetime = -1f,
             params object[] parameters)
         {
-            AbstractInGameFxBehaviour fxBehaviour = _fxCollection.AddFxBehaviour(fxType, sourceAgent, targetAgent,
+            AbstractInGameFxBehaviour fxBehaviour = _fxCollection.AddFxBehaviour(fxType, sourceAgent, owner,
                 lifetime, parameters);
             if (fxBehaviour != null)
             {

@@ -67,7 +67,7 @@ namespace CyneTor.View
 
         public void RefreshAll()
         {
-            if (_campaignModel.chapterIdToChapterConfig[_campaignModel.selectedChapterId].type == ChapterConfigTypeEnum.NORMAL)
+            if (_campaignModel.chapterIdToChapterConfig[_campaignModel.selectedChapterId].type == MissionTypeEnum.NORMAL)
             {
                 _tabPanelWidget.SwitchTab((int)TabType.NORMAL);
             }

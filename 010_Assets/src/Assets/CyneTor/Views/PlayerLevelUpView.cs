@@ -74,9 +74,9 @@ namespace CyneTor.View
         public override void InitializationComplete()
         {
             _continueButton.InitButton();
-            _continueButton.SetState((int)SFButtonStates.BUTTON_LONG_NO_PRICE,
+            _continueButton.SetState((int)SF_StandardButton.StateEnum.Enabled,
                 _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "CONTINUE").ToUpper(), OnContinueButtonClick);
-            _continueButton.ChangeState((int)SFButtonStates.BUTTON_LONG_NO_PRICE);
+            _continueButton.ChangeState((int)SF_StandardButton.StateEnum.Enabled);
             
             _applicationStateHistoryModel.applicationStateChanged.Bind(ApplicationStateChangedHandler);
             ApplicationStateChangedHandler(_applicationStateHistoryModel.currentStateId);
@@ -164,7 +164,7 @@ namespace CyneTor.View
         private void OnNewSoldierAvailablePopupStarted(AbstractPopupView popup)
         {
             NewSoldierAvailablePopup p = (NewSoldierAvailablePopup)popup;
-            p.SetPopup(_checkSoldierUpgradeService.GetFirstUnlockableSoldierId());
+            p.SetPopup(_checkSoldierUpgradeService.GetFirstUnlockableSoldierId(), new ApplicationStateEvent(ApplicationStateEvent.RESTORE_STATE, 0), null);
         }
 
         private void RefreshTitle()

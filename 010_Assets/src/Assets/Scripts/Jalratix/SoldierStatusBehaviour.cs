@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace CyneTor.UnityComponent.InGame
 {
     using SF = CyneTor;
-    using UC = SF.UnityComponent;
+    using UC = CyneTor.UnityComponent;
 
 	public class SoldierStatusBehaviour : MonoBehaviour
 	{

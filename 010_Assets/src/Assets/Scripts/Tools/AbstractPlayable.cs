@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using CyneTor.Utils;
-using CyneTor.Signal;
 
 namespace CyneTor.Tool
 {

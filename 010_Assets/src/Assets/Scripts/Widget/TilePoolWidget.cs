@@ -29,7 +29,7 @@ namespace CyneTor.Widget {
       (this._tiles[index] as MonoBehaviour).transform.localScale = Vector3.one;
     }
 
-    public virtual void EndOfRefresh(int nbUsedTiles) {
+    public virtual void EndOfRefresh(int nbUsedTiles = 0) {
       for(int i = nbUsedTiles; i < this._tiles.Count; i++) {
         HideTile(i);
       }

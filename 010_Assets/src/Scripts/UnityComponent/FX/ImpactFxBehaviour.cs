@@ -5,6 +5,7 @@ using CyneTor.Type;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SmartObject = Fentanor.AI.Core.Msa.SmartObject;
 
 namespace CyneTor.UnityComponent.FX
 {

@@ -4,7 +4,6 @@ using ValmetecHistory.Model;
 using ValmetecLang.Service;
 using ZalroZa;
 using RenleTia;
-using Valmetec.Enum;
 using Valmetec.Event;
 using Valmetec.View;
 using CyneTor.Enum;
@@ -17,9 +16,9 @@ using CyneTor.Type;
 using CyneTor.Widget;
 using System.Collections.Generic;
 using System.Text;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -194,7 +193,7 @@ namespace CyneTor.View
             int nbr = 0;
             for (int i = 0; i < missionIds.Count; i++)
             {
-                if ((_playerModel.missionIdToObjectives[missionIds[i]] & (uint)MissionObjectiveWeightEnum.DONE) != 0)
+                if ((_playerModel.missionIdToObjectives[missionIds[i]] & (uint)MissionObjectiveEnum.MISSION_COMPLETE) != 0)
                 {
                     nbr += 1;
                 }
@@ -334,11 +333,11 @@ namespace CyneTor.View
                 _PVETileInModification.fightButton.RefreshCurrency(_campaignModel.missionIdToMissionConfig[missionConfig.missionId].entryPrice);
                 if (nbAttempts > 0)
                 {
-                    _PVETileInModification.fightButton.ChangeState((int)StateButtonEnum.AVAILABLE);
+                    _PVETileInModification.fightButton.ChangeState((int)SF_TitlePriceButton.UI_STATE.ACTIVATE);
                 }
                 else
                 {
-                    _PVETileInModification.fightButton.ChangeState((int)StateButtonEnum.HARD_LIMITED);
+                    _PVETileInModification.fightButton.ChangeState((int)SF_TitlePriceButton.UI_STATE.LOCK);
                 }
 
                 _stringBuilder.Length = 0;
@@ -354,11 +353,11 @@ namespace CyneTor.View
                 _PVETileInModification.clearButton.RefreshCurrency(_campaignModel.missionIdToMissionConfig[missionConfig.missionId].simulationPrice);
                 if (CampaignHelper.GetNbAutoWinPossible(_playerModel, _campaignModel, _itemsModel, _constantModel, missionConfig.missionId) > 0)
                 {
-                    _PVETileInModification.clearButton.ChangeState((int)StateButtonEnum.NORMAL);
+                    _PVETileInModification.clearButton.ChangeState((int)SF_TitlePriceButton.UI_STATE.STANDARD);
                 }
                 else
                 {
-                    _PVETileInModification.clearButton.ChangeState((int)StateButtonEnum.HARD_LIMITED);
+                    _PVETileInModification.clearButton.ChangeState((int)SF_TitlePriceButton.UI_STATE.LOCK);
                 }
             }
         }
@@ -399,10 +398,10 @@ namespace CyneTor.View
                     eventConfig);
                 string enterButtonText = _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "ENTER").ToUpper();
                 _eventTileInModification.enterButton.SetState(
-                    (int)StateButtonEnum.AVAILABLE, 
+                    (int)SF_StandardButton.UI_STATE.ACTIVATE, 
                     enterButtonText,
                     (index) => OnSelectEvent(eventConfig.eventId));
-                _eventTileInModification.enterButton.SetState((int)StateButtonEnum.LOCKED, enterButtonText, null);
+                _eventTileInModification.enterButton.SetState((int)SF_StandardButton.UI_STATE.LOCK, enterButtonText, null);
                 _eventTileInModification.infoButton.onClick.AddListener((index) => OnEventInfo(eventConfig.eventId));
                 if (now < eventConfig.startingTime)
                 {
@@ -550,7 +549,7 @@ namespace CyneTor.View
         private void OnSelectEvent(uint eventId)
         {
             Dispatcher.Dispatch(new EventSelectEvent(EventEvent.SELECT_EVENT, eventId));
-            Dispatcher.Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.EVENT));
+            Dispatcher.Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.EVENT_MISSION_CHOICE));
         }
 
         private void OnEventInfo(uint eventId)

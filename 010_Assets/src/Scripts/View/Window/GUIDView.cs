@@ -1,6 +1,5 @@
 using ZalroZa;
 using RenleTia;
-using Valmetec.Constant;
 using Valmetec.View;
 using CyneTor.Controller;
 using CyneTor.Enum;
@@ -14,10 +13,8 @@ using CyneTor.Widget;
 using ValmetecLang.Service;
 using UnityEngine;
 using UnityEngine.UI;
-using JsonIO;
 
 
-using TMPro;
 namespace CyneTor.View
 {
     public class GUIDView : AbstractView

@@ -1,6 +1,4 @@
-using Fentanor.AI.Event;
 using CyneTor.AiModule;
-using CyneTor.AiModule.Event;
 using CyneTor.Enum;
 using CyneTor.Model;
 using UnityEngine;

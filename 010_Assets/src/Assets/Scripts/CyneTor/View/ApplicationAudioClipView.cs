@@ -9,7 +9,7 @@ using UnityEngine;
 namespace CyneTor.View
 {
     using SF = CyneTor;
-    using UC = SF.UnityComponent;
+    using UC = CyneTor.UnityComponent;
 
     [System.Serializable]
 	public class ApplicationAudioClipView : AbstractView

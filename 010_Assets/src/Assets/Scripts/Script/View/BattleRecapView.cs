@@ -13,6 +13,7 @@ namespace CyneTor.View
 	using CyneTor.Type;
 
 	using UnityEngine;
+	using CyneTor.Type.Enum;
 
 	public class BattleRecapView : AbstractView
     {
@@ -46,7 +47,7 @@ namespace CyneTor.View
 
         private void ShowBattleRecap(int a)
         {
-            PopupManager.instance.PushSequence((int)ApplicationStateEnum.PAUSE, (int)PauseApplicationPopupEnum.BATTLE_RECAP, 1, 10, OnBattleRecapPopupStarted);
+            PopupManager.instance.PushSequence((int)ApplicationStateEnum.PAUSE, 3, 1, 10, OnBattleRecapPopupStarted);
         }
 
         private void OnBattleRecapPopupStarted(AbstractPopupView popup)

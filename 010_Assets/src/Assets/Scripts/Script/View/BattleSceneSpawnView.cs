@@ -9,6 +9,7 @@ namespace CyneTor.View
 	using CyneTor.Event;
 	using CyneTor.Helper;
 	using CyneTor.Model;
+	using CyneTor.Type.Enum;
 
 	public class BattleSceneSpawnView : AbstractView
 	{

@@ -15,6 +15,7 @@ using CyneTor.Helper;
 using CyneTor.Extension;
 using System.Collections.Generic;
 using ValmetecLang.Model;
+using CyneTor.Model;
 
 namespace CyneTor.View
 {
@@ -91,7 +92,7 @@ namespace CyneTor.View
 		{
 			_blurService.BlurScreenshot();
 			Dispatcher.Dispatch(new EventSelectEvent(EventEvent.SELECT_EVENT, eventId));
-			Jalratix.PopupManager.instance.PushSequence((int)PopupParent.EVENT_SELECTION, (int)SequencePopupEnum.EVENT_INFO, 1, 14, null);
+			Jalratix.PopupManager.instance.PushSequence(9, 3, 1, 14, null);
 		}
 
 		private void ApplicationStateChangedHandler(int state)

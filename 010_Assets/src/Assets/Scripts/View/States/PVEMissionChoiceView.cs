@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -222,7 +223,7 @@ namespace CyneTor.View
             }
             _currentChapterIndex = chapterIndex;
 
-            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex)));
+            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex), false));
         }
 
         private void SetDifficulty()
@@ -461,7 +462,7 @@ namespace CyneTor.View
 
             if (_playerModel.playMissionProgressionAnimation)
             {
-                Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_PROGRESSION_ANIMATION));
+                Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_PROGRESSION_ANIMATION, 0));
             }
 
             _badgeNotificationService.DisplayBadgeNotification(_chapterCompletion, needBadge);
@@ -584,7 +585,7 @@ namespace CyneTor.View
             currentSoldierLoadoutConfig = _battleModel.soldierLoadoutIdToConfig[_orderedEnemies[0]];
             currentSoldierConfig = _soldiersModel.GetSoldierConfigById(currentSoldierLoadoutConfig.soldierProgression.soldierId);
 
-            if (currentBattleConfig.statuses[_enemyIdToIndex[_orderedEnemies[0]].Key][_enemyIdToIndex[_orderedEnemies[0]].Value] == (int)Enum.BattleConfig.SoldierStatusInBattleConfigEnum.BOSS)
+            if (currentBattleConfig.statuses[_enemyIdToIndex[_orderedEnemies[0]].Key][_enemyIdToIndex[_orderedEnemies[0]].Value] == (int)SoldierStatusEnum.BOSS)
             {
                 assetPath = SoldierConfigHelper.GetGruntPath(currentMissionConfig.arenaId, currentSoldierConfig.portraitSmall);
                 _carrouselWidget.detailedMissionTile.SetBoss(_loadAssetService.LoadAsset(AssetBundlesHelper.UI_ASSETS, assetPath, AssetType.SPRITE) as Sprite);
@@ -605,12 +606,12 @@ namespace CyneTor.View
                     currentTile++;
                     continue;
                 }
-                if (currentBattleConfig.statuses[_enemyIdToIndex[_orderedEnemies[i]].Key][_enemyIdToIndex[_orderedEnemies[i]].Value] != (int)Enum.BattleConfig.SoldierStatusInBattleConfigEnum.BOSS)
+                if (currentBattleConfig.statuses[_enemyIdToIndex[_orderedEnemies[i]].Key][_enemyIdToIndex[_orderedEnemies[i]].Value] != (int)SoldierStatusEnum.BOSS)
                 {
                     currentSoldierLoadoutConfig = _battleModel.soldierLoadoutIdToConfig[_orderedEnemies[i]];
                     currentSoldierConfig = _soldiersModel.GetSoldierConfigById(currentSoldierLoadoutConfig.soldierProgression.soldierId);
                     assetPath = SoldierConfigHelper.GetGruntPath(currentMissionConfig.arenaId, currentSoldierConfig.portraitSmall);
-                    _carrouselWidget.detailedMissionTile.SetEnemy(currentTile, _loadAssetService.LoadAsset(AssetBundlesHelper.UI_ASSETS, assetPath, AssetType.SPRITE) as Sprite, (currentBattleConfig.statuses[_enemyIdToIndex[_orderedEnemies[i]].Key][_enemyIdToIndex[_orderedEnemies[i]].Value] == (int)Enum.BattleConfig.SoldierStatusInBattleConfigEnum.ALIVE_WITH_HELMET),
+                    _carrouselWidget.detailedMissionTile.SetEnemy(currentTile, _loadAssetService.LoadAsset(AssetBundlesHelper.UI_ASSETS, assetPath, AssetType.SPRITE) as Sprite, (currentBattleConfig.statuses[_enemyIdToIndex[_orderedEnemies[i]].Key][_enemyIdToIndex[_orderedEnemies[i]].Value] == (int)SoldierStatusEnum.ELITE),
                         currentSoldierLoadoutConfig.soldierProgression.soldierLevel);
                     currentTile++;
                 }
@@ -694,7 +695,7 @@ namespace CyneTor.View
         {
             _isDifficultyNormal = isDifNormal;
             SetLastChapterUnlocked();
-            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex)));
+            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex), false));
             SetLastMissionUnlock();
 
             RefreshAll();
@@ -713,7 +714,7 @@ namespace CyneTor.View
         private void OnNotEnoughEnergyClick(int a)
         {
             _selectedCurrencyItemId = ItemIdHelper.ENERGY_ID;
-            PopupManager.instance.PushSequence((int)PopupTypeEnum.QUICK_BUY, (int)LayerEnum.POPUPS, (int)GameModeEnum.MENU, (int)PopupTypeEnum.QUICK_BUY, OnQuickBuyPopupStarted);
+            PopupManager.instance.PushSequence(7, 5, 1, 7, OnQuickBuyPopupStarted);
         }
 
         private void OnQuickBuyPopupStarted(AbstractPopupView popup)
@@ -732,7 +733,7 @@ namespace CyneTor.View
         {
             Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, GetMissionId()));
             Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.UPDATE_CHAPTER, GetChapterId(_currentChapterIndex)));
-            PopupManager.instance.PushSequence((int)PopupTypeEnum.CLEAR, (int)LayerEnum.POPUPS, (int)GameModeEnum.MENU, (int)PopupTypeEnum.CLEAR);
+            PopupManager.instance.PushSequence(6, 5, 1, 6);
         }
 
         #endregion Button Callback

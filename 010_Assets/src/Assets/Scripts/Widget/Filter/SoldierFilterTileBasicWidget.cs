@@ -5,7 +5,6 @@ using CyneTor.Tool;
 using CyneTor.Helper;
 using Signal;
 using CyneTor.View;
-using CyneTor.InputManager;
 
 namespace CyneTor.Widget
 {

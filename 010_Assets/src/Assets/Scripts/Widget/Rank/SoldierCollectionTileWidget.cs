@@ -7,7 +7,6 @@ using CyneTor.Helper;
 using System.Text;
 using Signal;
 using System;
-using CyneTor.Store;
 using CyneTor.Enum;
 using CyneTor.Model;
 
@@ -111,8 +110,8 @@ namespace CyneTor.Widget
 
             var button = GameObject.Instantiate(_standardButtonPrefab).GetComponent<SF_StandardButton>();
             button.InitButton();
-            button.SetState(Enum.SF_StandardButtonStateEnum.WHITE, activateKeyword, OnActivateClicked);
-            button.ChangeState(Enum.SF_StandardButtonStateEnum.WHITE);
+            button.SetState((int)SF_StandardButton.StateEnum.Enabled, activateKeyword, OnActivateClicked);
+            button.ChangeState((int)SF_StandardButton.StateEnum.Enabled);
 
             button.transform.SetParent(_activateFeedback.transform);
 			

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Newtonsoft.Json.Linq;
-using CyneTor.Toolbox;
 using CyneTor.Type;
 
 public class SF_ChapterButtonState : SF_ColoredTextButtonState

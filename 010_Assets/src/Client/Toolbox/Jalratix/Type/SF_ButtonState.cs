@@ -3,7 +3,6 @@ using System;
 using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
 using Jalratix;
-using CyneTor.Toolbox;
 
 public class SF_ButtonState : IButtonState
 {

@@ -11,7 +11,6 @@ using Jalratix;
 using UnityEngine;
 using UnityEngine.UI;
 using CyneTor.Tool;
-using Valmetec.Config;
 using CyneTor.Model;
 using CyneTor.Helper;
 using System.Collections.Generic;
@@ -148,12 +147,12 @@ namespace CyneTor.View
             
 
             _continueButton.InitButton();
-            _continueButton.SetState((uint)SF_StandardButton.STATE_NAME.LEFT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "CONTINUE").ToUpper(), (a) => OnRestoreState(a));
-            _continueButton.SetState((uint)SF_StandardButton.STATE_NAME.RIGHT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "CONTINUE").ToUpper(), (a) => OnRestoreState(a));
+            _continueButton.SetState((int)SF_StandardButton.STATE_NAME.LEFT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "CONTINUE").ToUpper(), (a) => OnRestoreState(a));
+            _continueButton.SetState((int)SF_StandardButton.STATE_NAME.RIGHT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "CONTINUE").ToUpper(), (a) => OnRestoreState(a));
 
             _soldierListButton.InitButton();
-            _soldierListButton.SetState((uint)SF_StandardButton.STATE_NAME.LEFT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "SOLDIER_LIST").ToUpper(), (a) => OnSoldierList(a));
-            _soldierListButton.SetState((uint)SF_StandardButton.STATE_NAME.RIGHT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "SOLDIER_LIST").ToUpper(), (a) => OnSoldierList(a));
+            _soldierListButton.SetState((int)SF_StandardButton.STATE_NAME.LEFT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "SOLDIER_LIST").ToUpper(), (a) => OnSoldierList(a));
+            _soldierListButton.SetState((int)SF_StandardButton.STATE_NAME.RIGHT_ENABLED, _langService.GetText(_langService.LoadFileFromName("UI/Generic"), "SOLDIER_LIST").ToUpper(), (a) => OnSoldierList(a));
             
             _missionObjectivesHeader.Init();
 
@@ -334,15 +333,15 @@ namespace CyneTor.View
 
         private void RefreshButtons()
         {
-            _soldierListButton.ChangeState((uint)SF_StandardButton.STATE_NAME.LEFT_ENABLED);
-            _continueButton.ChangeState((uint)SF_StandardButton.STATE_NAME.RIGHT_ENABLED);
+            _soldierListButton.ChangeState((int)SF_StandardButton.STATE_NAME.LEFT_ENABLED);
+            _continueButton.ChangeState((int)SF_StandardButton.STATE_NAME.RIGHT_ENABLED);
             _battleRecapButton.gameObject.SetActive(true);
             _soldierListButton.gameObject.SetActive(true);
             
             if(!_battleModel.battleWon)
             {
-                _soldierListButton.ChangeState((uint)SF_StandardButton.STATE_NAME.RIGHT_ENABLED);
-                _continueButton.ChangeState((uint)SF_StandardButton.STATE_NAME.LEFT_ENABLED);
+                _soldierListButton.ChangeState((int)SF_StandardButton.STATE_NAME.RIGHT_ENABLED);
+                _continueButton.ChangeState((int)SF_StandardButton.STATE_NAME.LEFT_ENABLED);
                 
             }
             _badgeNotificationService.DisplayBadgeNotification(_soldierListButton, _checkSoldierUpgradeService.AreSoldiersUpgradable(1));
@@ -434,11 +433,11 @@ namespace CyneTor.View
                 if (_ratingService.surveyPopup == null)
                 {
 
-                    PopupManager.instance.PushSequence((uint)PopupManager.SEQUENCES.SOLDIER_MENU_ID, (uint)PopupManager.PLAYER_UNLOCKABLES_START_STATE.NEW_LEVEL_ID, (uint)PopupManager.PLAYER_UNLOCKABLES_END_STATE.NEW_SOLDIERS_ID, (uint)PopupManager.SOLDIER_MENU_STATE.SOLDIER_LIST_ID, OnNewSoldierAvailablePopupStarted);
+                    PopupManager.instance.PushSequence(5, 2, 1, 13, OnNewSoldierAvailablePopupStarted);
                 }
                 else
                 {
-                    _ratingService.surveyPopup.currentSequence.PushView((uint)PopupManager.SOLDIER_MENU_STATE.SOLDIER_LIST_ID, OnNewSoldierAvailablePopupStarted);
+                    _ratingService.surveyPopup.currentSequence.PushView(13, OnNewSoldierAvailablePopupStarted);
                 }
             }
             else if (_restoreEvent != null)

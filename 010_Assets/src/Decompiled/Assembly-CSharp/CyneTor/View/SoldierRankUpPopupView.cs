@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Assets.Scripts.GameConst;
 using ZalroZa;
 using RenleTia;
 using Valmetec.Event;
@@ -8,14 +7,11 @@ using Valmetec.View;
 using CyneTor.Controller;
 using CyneTor.Enum;
 using CyneTor.Event;
-using CyneTor.Event.Action;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
 using CyneTor.Type;
-using CyneTor.View.Fragment;
 using CyneTor.Widget;
-using CyneTor.Widget.PopupWidget;
 using ValmetecLang.Model;
 using ValmetecLang.Service;
 using UnityEngine;
@@ -86,7 +82,7 @@ namespace CyneTor.View
 
 		private void OnConfirm(int state)
 		{
-			_popup.ClosePopup();
+			_popup.ClosePopup(state);
 			if (_playerModel.HasSoldier(_playerModel.selectedSoldierId))
 			{
 				base.Dispatcher.Dispatch(new SoldierEvent(SoldierEvent.UPGRADE_SOLDIER_RANK, _soldierConfig.id));
@@ -99,7 +95,7 @@ namespace CyneTor.View
 
 		private void OnFindMore(int state)
 		{
-			_popup.ClosePopup();
+			_popup.ClosePopup(state);
 			base.Dispatcher.Dispatch(new ItemEvent(ItemEvent.FIND_ITEM, _itemModel.soldierIdToTokenId[_soldierConfig.id]));
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Assets.Scripts.GameConst;
 using ZalroZa;
 using RenleTia;
 using Valmetec.Event;
@@ -9,14 +8,11 @@ using Valmetec.View;
 using CyneTor.Controller;
 using CyneTor.Enum;
 using CyneTor.Event;
-using CyneTor.Event.Action;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
 using CyneTor.Type;
-using CyneTor.View.Fragment;
 using CyneTor.Widget;
-using CyneTor.Widget.PopupWidget;
 using ValmetecLang.Model;
 using ValmetecLang.Service;
 using UnityEngine;
@@ -122,7 +118,7 @@ namespace CyneTor.View
 
 		private void OnConfirm(int state)
 		{
-			_popup.ClosePopup();
+			_popup.ClosePopup(state);
 			base.Dispatcher.Dispatch(new SoldierTrainingEvent(SoldierEvent.TRAIN_SOLDIER, _soldierConfig.id, _newLevel));
 		}
 

@@ -4,7 +4,6 @@ using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Timer = Fentanor.AI.Core.Msa.Timer;
 
 namespace CyneTor.UnityComponent.FX {

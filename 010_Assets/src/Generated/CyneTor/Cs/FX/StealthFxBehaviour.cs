@@ -4,9 +4,7 @@ using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Fentanor.AI.Core.Msa;
-using Fentanor.AI.Core.Msa.Element;
 using Fentanor.AI.Core.Msa.Module;
 
 namespace CyneTor.UnityComponent.FX {

@@ -2,7 +2,6 @@ using Fentanor.AI.Core.Msa;
 using CyneTor.AiModule;
 using CyneTor.Enum;
 using CyneTor.UnityComponent;
-using CyneTor.Interface;
 using UnityEngine;
 
 namespace CyneTor.UnityComponent.FX

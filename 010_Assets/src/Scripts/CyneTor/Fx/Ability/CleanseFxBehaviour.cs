@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
-using Fentanor.AI.Core.Msa.Implementation;
 using CyneTor.AiModule;
-using CyneTor.Constant;
 using CyneTor.Type;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CyneTor.Algorithm;
 using Fentanor.AI.Core.Msa;
 using CyneTor.Model;
 using UnityEngine;

@@ -2,6 +2,7 @@ using Fentanor.AI.Core.Msa;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Environment = Fentanor.AI.Core.Msa.Environment;
 
 namespace CyneTor.UnityComponent.FX
 {

@@ -176,13 +176,13 @@ namespace CyneTor.Context
 				if (ApplicationModel.GetFirstSession ())
 				{
 					dispatcher.Dispatch (new InitializeApplicationStatesEvent(InitializeApplicationStatesEvent.INIT_APPLICATION_STATES, ApplicationStateEnum.FIRST_TIME_LAUNCH));
-					dispatcher.Dispatch (new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationSystemEnum.CONNEXION));
+					dispatcher.Dispatch (new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.FIRST_TIME_LAUNCH));
 				}
 				else
 				{
 					dispatcher.Dispatch (new InitializationEvent (InitializationEvent.INIT_NETWORK));
 					dispatcher.Dispatch (new InitializeApplicationStatesEvent(InitializeApplicationStatesEvent.INIT_APPLICATION_STATES, ApplicationStateEnum.NETWORK_CONNECTION));
-					dispatcher.Dispatch (new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationSystemEnum.NETWORK_CONNECTION));
+					dispatcher.Dispatch (new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.NETWORK_CONNECTION));
 				}
 			}
 		}

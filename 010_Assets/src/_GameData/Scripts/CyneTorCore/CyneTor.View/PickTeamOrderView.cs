@@ -3,10 +3,10 @@
 using System.Collections.Generic;
 using System.Text;
 using Assets.Source.Parser;
-using JsonIO;
 using Jalratix;
 using ZalroZa;
 using Valmetec.View;
+using Valmetec.Event;
 using ValmetecHistory.Event;
 using ValmetecHistory.Model;
 using ValmetecLang.Model;
@@ -21,6 +21,7 @@ using CyneTor.Type;
 using CyneTor.Widget;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 #endregion
 
@@ -238,7 +239,7 @@ namespace CyneTor.View
 					leaderIcon,
 					CustomColorHelper.PUR_WHITE,
 					isLeader,
-					_playerModel.soldierIdToTrainable != null && (((_playerModel.soldierIdToTrainable.ContainsKey(currentConfig.id) ? _playerModel.soldierIdToTrainable[currentConfig.id] : false) || _checkSoldierUpgradeService.IsSoldierUpgradable(currentConfig.id, SoldierTrainingTypeEnum.UPGRADE))),
+					_playerModel.soldierIdToTrainable != null && (((_playerModel.soldierIdToTrainable.ContainsKey(currentConfig.id) ? _playerModel.soldierIdToTrainable[currentConfig.id] : false) || _checkSoldierUpgradeService.IsSoldierUpgradable(currentConfig.id, (int)CheckSoldierUpgradeService.UPGRADE_TYPE.ALL))),
 					numberNeeded > 0,
 					numberNeeded > 1 ? CustomColorHelper.SUN_YELLOW : CustomColorHelper.VALID_GREEN
 				);
@@ -332,7 +333,7 @@ namespace CyneTor.View
 
 		private void FilterSoldierListByJob(uint roleId)
 		{
-			Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_PICK_TEAM, roleId, true));
+			Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_PICK_TEAM, new List<uint> { roleId }, true));
 		}
 
 		private void FilterByAll(int a)
@@ -418,7 +419,7 @@ namespace CyneTor.View
 					leaderIcon,
 					CustomColorHelper.PUR_WHITE,
 					isLeader,
-					_playerModel.soldierIdToTrainable != null && (((_playerModel.soldierIdToTrainable.ContainsKey(currentConfig.id) ? _playerModel.soldierIdToTrainable[currentConfig.id] : false) || _checkSoldierUpgradeService.IsSoldierUpgradable(currentConfig.id, SoldierTrainingTypeEnum.UPGRADE))),
+					_playerModel.soldierIdToTrainable != null && (((_playerModel.soldierIdToTrainable.ContainsKey(currentConfig.id) ? _playerModel.soldierIdToTrainable[currentConfig.id] : false) || _checkSoldierUpgradeService.IsSoldierUpgradable(currentConfig.id, (int)CheckSoldierUpgradeService.UPGRADE_TYPE.ALL))),
 					numberNeeded > 0,
 					numberNeeded > 1 ? CustomColorHelper.SUN_YELLOW : CustomColorHelper.VALID_GREEN );
 

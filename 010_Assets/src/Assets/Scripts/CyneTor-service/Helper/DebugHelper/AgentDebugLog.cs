@@ -5,9 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Fentanor.AI.Core.Msa;
 using CyneTor.Asserts;
-using CyneTor.Constant.Bt;
 using Fentanor.AI.Core.Msa.Module;
-using Fentanor.AI.Core.Bt;
 
 namespace CyneTor.DebugHelper
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CyneTor.Constant.Bt;
 
 namespace CyneTor.DebugHelper
 {

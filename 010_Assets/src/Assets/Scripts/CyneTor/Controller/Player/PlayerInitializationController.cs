@@ -142,7 +142,7 @@ namespace CyneTor.Controller
 					{
 						uint chapterId = _campaignModel.missionIdToChapterId[missionCompletion.Key];
 						MissionConfig missionConfig2 = _campaignModel.missionIdToMissionConfig[missionCompletion.Key];
-						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.VICTORY) != 0)
+						if ((missionCompletion.Value & (int)MissionObjectiveEnum.MISSION_COMPLETE) != 0)
 						{
 							_playerModel.chapterIdToObjectivesCount[chapterId]++;
 
@@ -173,11 +173,11 @@ namespace CyneTor.Controller
 								}
 							}
 						}
-						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.OBJECTIVE1) != 0)
+						if ((missionCompletion.Value & (int)MissionObjectiveEnum.SOLDIERS_ALIVE) != 0)
 						{
 							_playerModel.chapterIdToObjectivesCount[chapterId]++;
 						}
-						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.OBJECTIVE2) != 0)
+						if ((missionCompletion.Value & (int)MissionObjectiveEnum.FINSIHED_IN_TIME) != 0)
 						{
 							_playerModel.chapterIdToObjectivesCount[chapterId]++;
 						}
@@ -187,7 +187,7 @@ namespace CyneTor.Controller
 					{
 						EventMissionConfig eventMissionConfig = _eventModel.idToMissionConfig[missionCompletion.Key];
 
-						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.VICTORY) != 0)
+						if ((missionCompletion.Value & (int)MissionObjectiveEnum.MISSION_COMPLETE) != 0)
 						{
 							EventConfig eventConfig = _eventModel.idToEventConfig[eventMissionConfig.eventId];
 							int eventMissionIndex = eventConfig.missionIds.IndexOf(eventMissionConfig.missionId) + 1;

@@ -1,13 +1,12 @@
 using Valmetec.View;
 using CyneTor.Enum;
 using CyneTor.Model;
-using CyneTor.UnityComponent.Battle;
 using UnityEngine;
 
 namespace CyneTor.View
 {
     using SF = CyneTor;
-    using UC = SF.UnityComponent;
+    using UC = CyneTor.UnityComponent;
 
 	public class ArenaSceneView : AbstractView
     {

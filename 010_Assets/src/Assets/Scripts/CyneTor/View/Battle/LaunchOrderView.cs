@@ -6,19 +6,16 @@ using Valmetec.View;
 using CyneTor.Enum;
 using CyneTor.Event;
 using CyneTor.Helper;
-using CyneTor.Helper.Ai;
-using CyneTor.Helper.Battle;
 using CyneTor.Model;
 using CyneTor.Service;
 using CyneTor.Type;
-using CyneTor.UnityComponent.Battle;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace CyneTor.View
 {
     using SF = CyneTor;
-    using UC = SF.UnityComponent;
+    using UC = CyneTor.UnityComponent;
 
 	public class LaunchOrderView : AbstractView
     {
@@ -64,7 +61,7 @@ namespace CyneTor.View
 
         public override void InitializationComplete()
         {
-            _environment = EnvironmentManager.instance.GetEnvironment((int)Layer.AGENT);
+            _environment = EnvironmentManager.instance.GetEnvironment(0);
 
             if (_environment == null)
             {
@@ -259,7 +256,7 @@ namespace CyneTor.View
 
             if (state == OrderStateEnum.INIT)
             {
-                _launchOrderButtons[index].ChangeState(LaunchOrderButtonStateEnum.Splash);
+                _launchOrderButtons[index].ChangeState((int)SF.Type.LaunchOrderButton.ButtonStateEnum.ACTIVE);
                 Dispatcher.Dispatch(new OrderBoolEvent(OrderBoolEvent.ORDER_LOCK, otherIndex, true));
             }
             else if (state == OrderStateEnum.SPLASH)
@@ -313,7 +310,7 @@ namespace CyneTor.View
         private void LockButton(int index)
         {
             _launchOrderButtons[index].Hold(false);
-            _launchOrderButtons[index].ChangeState(LaunchOrderButtonStateEnum.Locked);
+            _launchOrderButtons[index].ChangeState((int)SF.Type.LaunchOrderButton.ButtonStateEnum.LOCKED);
         }
 
         private void UnlockButton(int index)
@@ -324,7 +321,7 @@ namespace CyneTor.View
                 return;
             }
 
-            _launchOrderButtons[index].ChangeState(LaunchOrderButtonStateEnum.Active);
+            _launchOrderButtons[index].ChangeState((int)SF.Type.LaunchOrderButton.ButtonStateEnum.READY);
         }
 
         private void DisplayButton(int buttonIndex)

@@ -4,13 +4,12 @@ using Valmetec.View;
 using CyneTor.Enum;
 using CyneTor.Model;
 using CyneTor.Service;
-using CyneTor.UnityComponent.Misc;
 using UnityEngine;
 
 namespace CyneTor.View
 {
     using SF = CyneTor;
-    using UC = SF.UnityComponent;
+    using UC = CyneTor.UnityComponent;
 
 	public class AbstractButtonAudioClipView : AbstractView
     {

@@ -13,6 +13,7 @@ using CyneTor.Type;
 using ValmetecHistory.Event;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View {
   public class EventHUBEntityView : AbstractHUBEntityView {

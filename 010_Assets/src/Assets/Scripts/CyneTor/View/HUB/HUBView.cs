@@ -16,6 +16,7 @@ using ValmetecLang.Model;
 using ValmetecLang.Service;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View {
   public class HUBView : AbstractView {
@@ -75,7 +76,7 @@ namespace CyneTor.View {
       _soldierButton.SetState(0, OnSoldierButtonClick);
 
       _objectiveButton.InitButton();
-      _objectiveButton.SetState((int) ObjectiveButtonStateEnum.OBJECTIVES_COMPLETED, OnObjectiveButtonClick);
+      _objectiveButton.SetState((int) SF_StandardButton.StateEnum.Enabled, OnObjectiveButtonClick);
 
       _discordButton.InitButton();
       _discordButton.SetState(0, OnDiscordButtonClick);
@@ -100,7 +101,7 @@ namespace CyneTor.View {
     }
 
     void ResetNavigationData() {
-      Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_TARGET_MISSION));
+      Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_TARGET_MISSION, 0));
       Dispatcher.Dispatch(new EventEvent(EventEvent.RESET_TARGET_MISSION));
       Dispatcher.Dispatch(new ValmetecEvent(ItemEvent.RESET_FIND_ITEM));
     }
@@ -112,9 +113,9 @@ namespace CyneTor.View {
         _soldierButton.ChangeState(0);
       }
 
-      _objectiveButton.ChangeState((int) ObjectiveButtonStateEnum.OBJECTIVES_COMPLETED);
+      _objectiveButton.ChangeState((int) SF_StandardButton.StateEnum.Enabled);
 
-      _badgeNotificationService.DisplayBadgeNotification(_soldierButton, _checkSoldierUpgradeService.AreSoldiersUpgradable());
+      _badgeNotificationService.DisplayBadgeNotification(_soldierButton, _checkSoldierUpgradeService.AreSoldiersUpgradable((int)CheckSoldierUpgradeService.UPGRADE_TYPE.ALL));
 
       bool hasCompletedObjectives = _playerModel.completedObjectiveQuantity > 0;
       _badgeNotificationService.DisplayBadgeNotification(_objectiveButton, hasCompletedObjectives);
@@ -125,10 +126,10 @@ namespace CyneTor.View {
     void RefreshHeader() {
       if(_playerModel.newUnlockableSoldierIds.Count != 0) {
         _availableSoldierId = _checkSoldierUpgradeService.GetFirstUnlockableSoldierId();
-        PopupManager.instance.PushSequence((int) PopupTypeEnum.NEW_SOLDIER_AVAILABLE,
-                                            (int) PopupDataEnum.SOLDIER_ID,
-                                            (int) PopupDataEnum.CALLBACK,
-                                            (int) PopupDataEnum.DATA_DICT,
+        PopupManager.instance.PushSequence(5,
+                                            2,
+                                            1,
+                                            13,
                                             OnNewSoldierAvailablePopupStarted);
       }
 
@@ -161,7 +162,7 @@ namespace CyneTor.View {
 
     void OnNewSoldierAvailablePopupStarted(AbstractPopupView popup) {
       NewSoldierAvailablePopup newSoldierPopup = (NewSoldierAvailablePopup) popup;
-      newSoldierPopup.SetPopup(_availableSoldierId);
+      newSoldierPopup.SetPopup(_availableSoldierId, null, null);
     }
   }
 }

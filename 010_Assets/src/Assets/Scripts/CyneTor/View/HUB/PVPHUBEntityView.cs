@@ -11,6 +11,7 @@ namespace CyneTor.View {
     [SerializeField]
     Text _pvpRanking;
 
+    protected override UnlockableTypeEnum   unlockableType      => UnlockableTypeEnum.PVP;
     protected override Color                disabledTitleColor  => new Color(0.39215687f, 0.39215687f, 0.39215687f);
     protected override Color                disabledLabelColor  => new Color(0.39215687f, 0.39215687f, 0.39215687f);
     protected override Color                disabledArrowColor  => new Color(0.39215687f, 0.39215687f, 0.39215687f);

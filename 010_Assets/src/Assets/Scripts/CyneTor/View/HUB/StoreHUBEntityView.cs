@@ -8,6 +8,7 @@ namespace CyneTor.View {
     [SerializeField]
     Text _packTitle;
 
+    protected override UnlockableTypeEnum   unlockableType      => default(UnlockableTypeEnum);
     protected override Color                disabledTitleColor  => new Color(0.39215687f, 0.39215687f, 0.39215687f);
     protected override Color                disabledLabelColor  => new Color(0.39215687f, 0.39215687f, 0.39215687f);
     protected override Color                disabledArrowColor  => new Color(0.39215687f, 0.39215687f, 0.39215687f);

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Fentanor.AI.Core.Msa;
-using Valmetec.AI;
 using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Type;

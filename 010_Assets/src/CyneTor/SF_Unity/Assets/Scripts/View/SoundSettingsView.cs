@@ -1,6 +1,5 @@
 using ZalroZa;
 using RenleTia;
-using Valmetec.Dispatcher;
 using Valmetec.View;
 using UnityEngine;
 using CyneTor.Widget;
@@ -14,7 +13,6 @@ using ValmetecLang.Model;
 using ValmetecHistory.Model;
 using CyneTor.Enum;
 using CyneTor.Type;
-using CyneTor.ValmetecCommand.Event;
 
 namespace CyneTor.View
 {

@@ -1,6 +1,5 @@
 using ZalroZa;
 using RenleTia;
-using Valmetec.Dispatcher;
 using Valmetec.View;
 using UnityEngine;
 using CyneTor.Widget;

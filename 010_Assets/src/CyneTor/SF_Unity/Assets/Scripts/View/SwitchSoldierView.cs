@@ -1,8 +1,5 @@
 using ZalroZa;
-using Valmetec.Cache;
-using Valmetec.Config;
 using RenleTia;
-using Valmetec.Dispatcher;
 using Valmetec.View;
 using CyneTor.Event;
 using CyneTor.Type;

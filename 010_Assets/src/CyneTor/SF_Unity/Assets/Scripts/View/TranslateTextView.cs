@@ -1,5 +1,4 @@
 using System;
-using Valmetec.Config;
 using RenleTia;
 using Valmetec.View;
 using ValmetecLang.Event;

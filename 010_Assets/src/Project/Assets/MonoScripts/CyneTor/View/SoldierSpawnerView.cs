@@ -12,8 +12,6 @@ using CyneTor.AiModule;
 using CyneTor.Model;
 using CyneTor.Helper;
 using CyneTor.Event;
-using CyneTor.UI.Control;
-using CyneTor.AI.Behavior;
 using CyneTor.AI.PostInitController;
 
 using DeviceParams;
@@ -22,7 +20,6 @@ using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
 using Fentanor.AI.Controller;
-using Fentanor.AI.Structure;
 
 namespace CyneTor.View
 {
@@ -526,7 +523,7 @@ namespace CyneTor.View
 						continue;
 					}
 
-					soldierIdToBuff[currentSoldierProgression.soldierId].Add(new Buff((int)StatIdHelper.idToStatEnum[gatingConfig.bonusStatIndex], 0, gatingConfig.bonusStatPercent * 0.01f));
+					soldierIdToBuff[currentSoldierProgression.soldierId].Add(new Buff((int)StatIdHelper.idToStatEnum[gatingConfig.bonusStatIndex], 0, gatingConfig.bonusStatPercent * 0.01f, false, false));
 				}
 			}
 		}

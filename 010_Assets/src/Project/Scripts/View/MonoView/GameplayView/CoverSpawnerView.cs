@@ -3,7 +3,6 @@ using CyneTor.Enum;
 using CyneTor.Model;
 using CyneTor.Service;
 using CyneTor.UnityComponent;
-using Valmetec.Message;
 using Valmetec.Model;
 using Valmetec.View;
 using System.Collections.Generic;

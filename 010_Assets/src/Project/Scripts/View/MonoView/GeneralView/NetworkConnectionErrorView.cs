@@ -1,5 +1,4 @@
 using RenleTia;
-using Valmetec.Message;
 using Valmetec.Network;
 using CyneTor.Enum;
 using CyneTor.Helper;
@@ -13,6 +12,7 @@ using Valmetec.View;
 using UnityEngine;
 
 using Jalratix;
+using StandardInformativePopup = CyneTor.Type.StandardInformativePopup;
 
 namespace CyneTor.View
 {

@@ -1,5 +1,4 @@
 using RenleTia;
-using Valmetec.Message;
 using Valmetec.Network;
 using Valmetec.View;
 using UnityEngine;

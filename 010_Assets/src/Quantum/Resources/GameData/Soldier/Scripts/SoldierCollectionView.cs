@@ -113,7 +113,7 @@ namespace CyneTor.View
 
         private void ResetSoldierCollection()
         {
-            Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_COLLECTION));
+            Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_COLLECTION, null, false));
         }
 
         private void CenterCollection()

@@ -48,7 +48,7 @@ namespace CyneTor.Controller
 				_battleModel.timer.Resume ();
 
 			}
-			_gameLoggerModel.data.Stash (new int[] { (int)GameLoggerEnum.WAVE_ENDED, (int)GameLoggerEnum.NEXT_TURN });
+			_gameLoggerModel.data.Stash (new int[] { LoggerClassifierMask.ABILITY, LoggerClassifierMask.ANY_BUFF });
 			_battleModel.waveScreenEnded.Execute ();
 		}
 	}

@@ -63,7 +63,7 @@ namespace CyneTor.Controller
 			int idChapterIndex = chapterConfigs.Count;
 			for (int i = 0; i < idChapterIndex; i++)
 			{
-				if (chapterConfigs[i].index == 0 && chapterConfigs[i].type == Helper.ChapterTypeHelper.REGULAR)
+				if (chapterConfigs[i].index == 0 && chapterConfigs[i].type == Enum.MissionTypeEnum.NORMAL)
 				{
 					firstChapterIndex = i;
 					break;

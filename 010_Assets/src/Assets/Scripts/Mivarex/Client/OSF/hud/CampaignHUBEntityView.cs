@@ -1,6 +1,5 @@
 using Jalratix;
 using Valmetec.Event;
-using Valmetec.Signal;
 using ValmetecHistory.Event;
 using System;
 using System.Text;

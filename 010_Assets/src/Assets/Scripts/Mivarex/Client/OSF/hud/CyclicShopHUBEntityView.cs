@@ -3,7 +3,6 @@ using ZalroZa;
 using Valmetec.Controller;
 using Valmetec.Event;
 using ValmetecLang.Type;
-using CyneTor.Bag;
 using CyneTor.Enum;
 using CyneTor.Event;
 using CyneTor.Helper;

@@ -3,7 +3,6 @@ using ZalroZa;
 using Valmetec.View;
 using Jalratix;
 using System.Collections.Generic;
-using CyneTor.Click;
 using CyneTor.Enum;
 using CyneTor.Event;
 using CyneTor.Helper;
@@ -289,9 +288,9 @@ namespace CyneTor.View
 
 			PopupManager.instance.PushSequence(
 					(int)PopupEnum.BUY_ITEM_POPUP,
-					(int)PopupTypeEnum.BUY_QUICK_ITEM_POPUP,
-					(int)PopupLayerEnum.LAYER_1,
-					(int)TransitionEnum.FADE,
+					5,
+					1,
+					7,
 					OnQuickBuyPopupStarted
 			);
 		}

@@ -407,7 +407,7 @@ namespace CyneTor.View
 
         private void OnClearButtonClick(int a)
         {
-            PopupManager.instance.PushSequence(PopupDataProperties.POPUPENUM.CI_CONFIRMATION, PopupDataProperties.ACTIONENUM.EVENT_CLEAR, PopupDataProperties.ASSETENUM.BANNER_TICKET, PopupDataProperties.PRIMARYACTIONENUM.SINGLE, null);
+            PopupManager.instance.PushSequence(6, 5, 1, 6, null);
         }
 
         #endregion

@@ -7,7 +7,8 @@ namespace CyneTor.UnityComponent.FX
 
         public enum WarpDirection {
             X_AXIS,
-            Y_AXIS
+            Y_AXIS,
+            X = X_AXIS
         };
 
         [Space][SerializeField]

@@ -2,6 +2,7 @@ using Fentanor.AI.Core.Msa;
 using ZalroZa;
 using RenleTia;
 using CyneTor.AiModule;
+using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Type;
 using CyneTor.UnityComponent.InGame;

@@ -6,6 +6,14 @@ namespace CyneTor.Widget
 {
     public class DetailedPVEMissionTileWidget : AbstractDetailedMissionTileWidget
     {
+        public enum DetailedPVETileStateEnum
+        {
+            FIGHT_OK = (int)SF_AbstractStateButton.StateEnum.HighlightCTA,
+            FIGHT_NOT_OK = (int)SF_AbstractStateButton.StateEnum.Locked,
+            CLEAR = (int)BasicPriceButtonEnum.BASIC,
+            CLEAR_LOCKED = (int)SF_AbstractStateButton.StateEnum.Disabled
+        }
+
         public SF_TitlePriceButton clearButton;
         public TweenScale titletweenScale;
         [SerializeField] private MissionObjectiveBigWidget _missionObjectiveWidget;
