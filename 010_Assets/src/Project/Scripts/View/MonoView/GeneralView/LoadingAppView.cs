@@ -104,19 +104,19 @@ namespace CyneTor.View
         {
             _currentStateEnum = state;
 
-            if(state == ApplicationStateEnum.BOOMKIDS)
+            if(state == (int)ApplicationStateEnum.BOOMKIDS)
             {
                 _progressBarParent.SetActive(true);
                 _loadingText.SetActive(false);
                 _root.SetActive(true);
             }
 
-            else if(state == ApplicationStateEnum.MENU)
+            else if(state == (int)ApplicationStateEnum.MENU)
             {
                 _root.SetActive(false);
             }
 
-            else if(state == ApplicationStateEnum.TUTORIAL_READY)
+            else if(state == (int)ApplicationStateEnum.TUTORIAL_READY)
             {
                 _root.SetActive(true);
                 _loadingText.SetActive(true);
@@ -140,7 +140,7 @@ namespace CyneTor.View
         {
             _loadId = _loadingService.StartLoading();
 
-            if(_currentStateEnum == ApplicationStateEnum.TUTORIAL_READY)
+            if(_currentStateEnum == (int)ApplicationStateEnum.TUTORIAL_READY)
             {
                 return;    
             }
@@ -149,7 +149,7 @@ namespace CyneTor.View
 
             _loadingTime = Time.time;
 
-            if(_currentStateEnum == ApplicationStateEnum.LOADING)
+            if(_currentStateEnum == (int)ApplicationStateEnum.LOADING)
             {
                 _loadingText.SetActive(false);
                 _progressBarParent.SetActive(true);
@@ -185,7 +185,7 @@ namespace CyneTor.View
 
                 if(progress >= 1.0f)
                 {
-                    if(_currentStateEnum == ApplicationStateEnum.LOADING)
+                    if(_currentStateEnum == (int)ApplicationStateEnum.LOADING)
                     {
                         _tapToStartText.gameObject.SetActive(true);
                         _progressBar.SetActive(false);
