@@ -223,7 +223,7 @@ namespace CyneTor.View
             }
             _currentChapterIndex = chapterIndex;
 
-            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex), false));
+            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex)));
         }
 
         private void SetDifficulty()
@@ -462,7 +462,7 @@ namespace CyneTor.View
 
             if (_playerModel.playMissionProgressionAnimation)
             {
-                Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_PROGRESSION_ANIMATION, 0));
+                Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_PROGRESSION_ANIMATION));
             }
 
             _badgeNotificationService.DisplayBadgeNotification(_chapterCompletion, needBadge);
@@ -695,7 +695,7 @@ namespace CyneTor.View
         {
             _isDifficultyNormal = isDifNormal;
             SetLastChapterUnlocked();
-            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex), false));
+            Dispatcher.Dispatch(new SelectChapterEvent(SelectChapterEvent.SELECT_CHAPTER, GetChapterId(_currentChapterIndex)));
             SetLastMissionUnlock();
 
             RefreshAll();

@@ -82,7 +82,7 @@ namespace CyneTor.View
 
 		private void OnConfirm(int state)
 		{
-			_popup.ClosePopup(state);
+			_popup.ClosePopup();
 			if (_playerModel.HasSoldier(_playerModel.selectedSoldierId))
 			{
 				base.Dispatcher.Dispatch(new SoldierEvent(SoldierEvent.UPGRADE_SOLDIER_RANK, _soldierConfig.id));
@@ -95,7 +95,7 @@ namespace CyneTor.View
 
 		private void OnFindMore(int state)
 		{
-			_popup.ClosePopup(state);
+			_popup.ClosePopup();
 			base.Dispatcher.Dispatch(new ItemEvent(ItemEvent.FIND_ITEM, _itemModel.soldierIdToTokenId[_soldierConfig.id]));
 		}
 

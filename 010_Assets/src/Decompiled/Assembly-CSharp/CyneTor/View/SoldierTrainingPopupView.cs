@@ -118,7 +118,7 @@ namespace CyneTor.View
 
 		private void OnConfirm(int state)
 		{
-			_popup.ClosePopup(state);
+			_popup.ClosePopup();
 			base.Dispatcher.Dispatch(new SoldierTrainingEvent(SoldierEvent.TRAIN_SOLDIER, _soldierConfig.id, _newLevel));
 		}
 

@@ -333,7 +333,7 @@ namespace CyneTor.View
 
 		private void FilterSoldierListByJob(uint roleId)
 		{
-			Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_PICK_TEAM, new List<uint> { roleId }, true));
+			Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_PICK_TEAM, roleId, true));
 		}
 
 		private void FilterByAll(int a)

@@ -116,7 +116,7 @@ namespace CyneTor.View {
                 }
             }
 
-            FireSupportDurationFxBehaviour fireSupportDurationFxBehaviour = (FireSupportDurationFxBehaviour)_fxCollection.AddFxBehaviour(ORDER_FIRE_SUPPORT_DURATION, null, _mainAgent, -1f);
+            FireSupportDurationFxBehaviour fireSupportDurationFxBehaviour = (FireSupportDurationFxBehaviour)_fxCollection.AddFxBehaviour(ORDER_FIRE_SUPPORT_DURATION, null, _mainAgent);
             if(fireSupportDurationFxBehaviour != null) {
                 fireSupportDurationFxBehaviour.mainPosition = _mainAgent.actor.position;
                 fireSupportDurationFxBehaviour.assistingPositions = _assistingPositions;

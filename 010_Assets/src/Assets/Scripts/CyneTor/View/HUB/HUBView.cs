@@ -101,7 +101,7 @@ namespace CyneTor.View {
     }
 
     void ResetNavigationData() {
-      Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_TARGET_MISSION, 0));
+      Dispatcher.Dispatch(new CampaignEvent(CampaignEvent.RESET_TARGET_MISSION));
       Dispatcher.Dispatch(new EventEvent(EventEvent.RESET_TARGET_MISSION));
       Dispatcher.Dispatch(new ValmetecEvent(ItemEvent.RESET_FIND_ITEM));
     }
@@ -115,7 +115,7 @@ namespace CyneTor.View {
 
       _objectiveButton.ChangeState((int) SF_StandardButton.StateEnum.Enabled);
 
-      _badgeNotificationService.DisplayBadgeNotification(_soldierButton, _checkSoldierUpgradeService.AreSoldiersUpgradable((int)CheckSoldierUpgradeService.UPGRADE_TYPE.ALL));
+      _badgeNotificationService.DisplayBadgeNotification(_soldierButton, _checkSoldierUpgradeService.AreSoldiersUpgradable());
 
       bool hasCompletedObjectives = _playerModel.completedObjectiveQuantity > 0;
       _badgeNotificationService.DisplayBadgeNotification(_objectiveButton, hasCompletedObjectives);
@@ -162,7 +162,7 @@ namespace CyneTor.View {
 
     void OnNewSoldierAvailablePopupStarted(AbstractPopupView popup) {
       NewSoldierAvailablePopup newSoldierPopup = (NewSoldierAvailablePopup) popup;
-      newSoldierPopup.SetPopup(_availableSoldierId, null, null);
+      newSoldierPopup.SetPopup(_availableSoldierId);
     }
   }
 }

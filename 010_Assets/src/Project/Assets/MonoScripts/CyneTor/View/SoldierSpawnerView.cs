@@ -518,7 +518,7 @@ namespace CyneTor.View
 						continue;
 					}
 
-					if (EventHelper.SoldierMatchesGating(currentSoldierProgression, gatingConfig, _soldiersModel.soldierConfigs) != StatusEnum.BAD)
+					if (EventHelper.SoldierMatchesGating(currentSoldierProgression, gatingConfig, _soldiersModel.soldierConfigs) != EventHelper.GatingResultType.FIT)
 					{
 						continue;
 					}

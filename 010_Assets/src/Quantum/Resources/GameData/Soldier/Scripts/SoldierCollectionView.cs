@@ -113,7 +113,7 @@ namespace CyneTor.View
 
         private void ResetSoldierCollection()
         {
-            Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_COLLECTION, null, false));
+            Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_COLLECTION));
         }
 
         private void CenterCollection()
