@@ -10,6 +10,7 @@ using CyneTor.Parser;
 using CyneTor.Service;
 using CyneTor.Type;
 using System.Collections.Generic;
+using ObjectiveFlagEnum = CyneTor.Enum.MissionObjectiveEnum;
 
 namespace CyneTor.Controller
 {
@@ -142,7 +143,7 @@ namespace CyneTor.Controller
 					{
 						uint chapterId = _campaignModel.missionIdToChapterId[missionCompletion.Key];
 						MissionConfig missionConfig2 = _campaignModel.missionIdToMissionConfig[missionCompletion.Key];
-						if ((missionCompletion.Value & (int)MissionObjectiveEnum.MISSION_COMPLETE) != 0)
+						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.VICTORY) != 0)
 						{
 							_playerModel.chapterIdToObjectivesCount[chapterId]++;
 
@@ -173,11 +174,11 @@ namespace CyneTor.Controller
 								}
 							}
 						}
-						if ((missionCompletion.Value & (int)MissionObjectiveEnum.SOLDIERS_ALIVE) != 0)
+						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.OBJECTIVE1) != 0)
 						{
 							_playerModel.chapterIdToObjectivesCount[chapterId]++;
 						}
-						if ((missionCompletion.Value & (int)MissionObjectiveEnum.FINSIHED_IN_TIME) != 0)
+						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.OBJECTIVE2) != 0)
 						{
 							_playerModel.chapterIdToObjectivesCount[chapterId]++;
 						}
@@ -187,7 +188,7 @@ namespace CyneTor.Controller
 					{
 						EventMissionConfig eventMissionConfig = _eventModel.idToMissionConfig[missionCompletion.Key];
 
-						if ((missionCompletion.Value & (int)MissionObjectiveEnum.MISSION_COMPLETE) != 0)
+						if ((missionCompletion.Value & (int)ObjectiveFlagEnum.VICTORY) != 0)
 						{
 							EventConfig eventConfig = _eventModel.idToEventConfig[eventMissionConfig.eventId];
 							int eventMissionIndex = eventConfig.missionIds.IndexOf(eventMissionConfig.missionId) + 1;
