@@ -4,6 +4,7 @@ using UnityEngine;
 using CyneTor.Type;
 using Json.Parser;
 using CyneTor.Helper;
+using CyneTor.Enum;
 
 namespace CyneTor.Parser
 {

@@ -67,7 +67,7 @@ public class AddStatusTargetActionNode : AbstractGenericActionNode<StatusModule,
 
         ConstantModel iConstModel = EnvironmentManager.instance.GetEnvironment(0).GetModel<ConstantModel>();
 
-        float valeurDeBase_AppliqueJetDe = Mathf.Log(iStat_TargetModule.stat.stats[(int)TargetStatsEnum.TENACITY], iStat_AgentModule.stat.stats[(int)TargetStatsEnum.CRAFTSMANSHIP]);
+        float valeurDeBase_AppliqueJetDe = Mathf.Log(iStat_TargetModule.stat.stats[(int)StatEnum.BS_TENACITY], iStat_AgentModule.stat.stats[(int)StatEnum.BS_POTENCY]);
         float valeurMax_AppliqueJetDe = Mathf.Min(valeurDeBase_AppliqueJetDe, 2f);
         float statusResistance = valeurMax_AppliqueJetDe * iConstModel.idToConstant[ConstantIdHelper.AVOID_EFFECTS_MOD];
         float randomValue = Random.Range(0f, 1f);

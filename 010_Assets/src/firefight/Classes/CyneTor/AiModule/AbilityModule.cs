@@ -136,7 +136,7 @@ namespace CyneTor.AiModule
 		
 		private void OnBuffUpdate(StatModule module, Buff buff)
 		{
-			if (buff.statIndex != (int)StatTypeEnum.COOLDOWN) return;
+			if (buff.statIndex != (int)StatEnum.BS_COOLDOWN) return;
 			
 			for (int i = 0, Length = _abilities.Count; i < Length; i++)
 			{

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalratix;
 using CyneTor.Helper;
+using CyneTor.Tool;
 
 namespace CyneTor.Type
 {
