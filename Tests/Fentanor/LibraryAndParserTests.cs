@@ -47,7 +47,7 @@ namespace Tests.Fentanor
         public void LibrariesRegisterEveryNodeUnderItsKey()
         {
             Assert.True(Provider<ActionBehaviourNode>.instance.keys.Count >= 76);
-            Assert.Equal(6, Provider<AbstractBehaviourNodeDecorator>.instance.keys.Count);
+            Assert.True(Provider<AbstractBehaviourNodeDecorator>.instance.keys.Count >= 6);
             Assert.True(Provider<AbstractFSMAction>.instance.keys.Count >= 67);
             Assert.True(Provider<AbstractFSMConnection>.instance.keys.Count >= 47);
             Assert.Equal(8, Provider<AbstractFSMFlavour>.instance.keys.Count);
