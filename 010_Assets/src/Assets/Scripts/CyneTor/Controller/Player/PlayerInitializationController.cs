@@ -10,6 +10,7 @@ using CyneTor.Parser;
 using CyneTor.Service;
 using CyneTor.Type;
 using System.Collections.Generic;
+using ObjectiveFlagEnum = CyneTor.Enum.MissionObjectiveEnum;
 
 namespace CyneTor.Controller
 {

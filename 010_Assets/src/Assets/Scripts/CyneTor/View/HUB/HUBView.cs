@@ -16,6 +16,7 @@ using ValmetecLang.Model;
 using ValmetecLang.Service;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View {
   public class HUBView : AbstractView {
@@ -75,7 +76,7 @@ namespace CyneTor.View {
       _soldierButton.SetState(0, OnSoldierButtonClick);
 
       _objectiveButton.InitButton();
-      _objectiveButton.SetState((int) ObjectiveButtonStateEnum.OBJECTIVES_COMPLETED, OnObjectiveButtonClick);
+      _objectiveButton.SetState((int) SF_StandardButton.StateEnum.Enabled, OnObjectiveButtonClick);
 
       _discordButton.InitButton();
       _discordButton.SetState(0, OnDiscordButtonClick);
@@ -112,7 +113,7 @@ namespace CyneTor.View {
         _soldierButton.ChangeState(0);
       }
 
-      _objectiveButton.ChangeState((int) ObjectiveButtonStateEnum.OBJECTIVES_COMPLETED);
+      _objectiveButton.ChangeState((int) SF_StandardButton.StateEnum.Enabled);
 
       _badgeNotificationService.DisplayBadgeNotification(_soldierButton, _checkSoldierUpgradeService.AreSoldiersUpgradable());
 
@@ -125,10 +126,10 @@ namespace CyneTor.View {
     void RefreshHeader() {
       if(_playerModel.newUnlockableSoldierIds.Count != 0) {
         _availableSoldierId = _checkSoldierUpgradeService.GetFirstUnlockableSoldierId();
-        PopupManager.instance.PushSequence((int) PopupTypeEnum.NEW_SOLDIER_AVAILABLE,
-                                            (int) PopupDataEnum.SOLDIER_ID,
-                                            (int) PopupDataEnum.CALLBACK,
-                                            (int) PopupDataEnum.DATA_DICT,
+        PopupManager.instance.PushSequence(5,
+                                            2,
+                                            1,
+                                            13,
                                             OnNewSoldierAvailablePopupStarted);
       }
 

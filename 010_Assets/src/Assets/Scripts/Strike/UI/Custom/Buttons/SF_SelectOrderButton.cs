@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jalratix;
-using CyneTor.Signal;
 using CyneTor.Helper;
+using CyneTor.Tool;
 
 namespace CyneTor.Type
 {
