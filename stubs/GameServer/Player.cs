@@ -1,5 +1,5 @@
 // Stand-in for the game server's player store: a player per X-Player-Id, made on first sight from the
-// new-player data file (Data/player.json), served by the connection route.
+// new-player data file (Data/player.json), served by the connection route with the events (Events.cs).
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -25,7 +25,8 @@ namespace GameServer
         private JObject Connection(Request request)
         {
             if (string.IsNullOrEmpty(request.playerId) || request.playerId.Length < 4) return null;
-            return new JObject { { "player", Player(request.playerId).DeepClone() } };
+            JObject player = Player(request.playerId);
+            return new JObject { { "player", player.DeepClone() }, { "events", Events(player) } };
         }
     }
 }

@@ -35,10 +35,10 @@ namespace CyneTor.Controller
 			UnityEngine.TextAsset renderSettings = _loadAssetService.LoadTextAsset(AssetBundlesHelper.GAMEDATA_ASSETS, "JSON/Config/RenderSettingsConfig");
 			JSON renderSettingsJSON = JSON.CreateFromText(renderSettings.text);
 
-			RenderSettings hubRenderSettings =  RenderSettingsParser.Parse(renderSettingsJSON, ApplicationStateEnum.HUB.ToString());
+			RenderSettings hubRenderSettings =  RenderSettingsParser.Parse(renderSettingsJSON, nameof(ApplicationStateEnum.HUB));
 			_lightingModel.applicationStateToRenderSettings.Add(ApplicationStateEnum.HUB, hubRenderSettings);
 
-			RenderSettings soldierSheetRenderSettings = RenderSettingsParser.Parse(renderSettingsJSON, ApplicationStateEnum.SOLDIER_SHEET.ToString());
+			RenderSettings soldierSheetRenderSettings = RenderSettingsParser.Parse(renderSettingsJSON, nameof(ApplicationStateEnum.SOLDIER_SHEET));
 			_lightingModel.applicationStateToRenderSettings.Add(ApplicationStateEnum.SOLDIER_SHEET, soldierSheetRenderSettings);
 
 			_lightingModel.state = ModelState.INITIALIZED;

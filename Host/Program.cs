@@ -1,0 +1,61 @@
+// The host: does Unity's part and no more. It starts the game server stand-in on a free loopback port,
+// points the game's server setting at it, boots the engine stand-in, puts the chosen context proxy on a
+// GameObject and runs the player loop for the frames asked, the logs going to the console.
+// Usage: Host Game|Standalone [frames]
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using CyneTor.Context;
+using CyneTor.Model;
+using CyneTor.Type.Enum;
+using RenleTia;
+using UnityEngine;
+using Valmetec.Model;
+using Valmetec.Network;
+using ValmetecHistory.Model;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string start = args.Length > 0 ? args[0] : "Game";
+            int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
+            if (start != "Game" && start != "Standalone")
+            {
+                Console.Error.WriteLine("usage: Host Game|Standalone [frames]");
+                return 2;
+            }
+
+            using (GameServer.Server server = new GameServer.Server())
+            {
+                Environment.SetEnvironmentVariable(NetworkService.SERVER_URL_SETTING, server.url);
+                EngineLoop.scenes[0] = start == "Game" ? "HubContext" : "Sandbox";
+                EngineLoop.Boot();
+                GameObject proxy = new GameObject(start + "Context");
+                if (start == "Game") proxy.AddComponent<GameContextProxy>();
+                else proxy.AddComponent<StandaloneContextProxy>();
+
+                for (int i = 0; i < frames; i++)
+                {
+                    EngineLoop.Step();
+                    Thread.Sleep(1);
+                }
+
+                AbstractContext context = ContextHandler.GetInstance().CurrentContext;
+                ApplicationStateHistoryModel history = context.models.GetModel<ApplicationStateHistoryModel>();
+                StartingApplicationModel starting = context.models.GetModel<StartingApplicationModel>();
+                FieldInfo state = Array.Find(typeof(ApplicationStateEnum).GetFields(BindingFlags.Public | BindingFlags.Static),
+                    field => (int)field.GetValue(null) == history.currentStateId);
+                List<IModel> models = context.models.models.FindAll(model => model is AbstractStateModel);
+                Console.WriteLine("Frames run: " + frames + ", application state: " + history.currentStateId + " " + (state == null ? "" : state.Name)
+                    + (starting == null ? "" : ", start-up: " + starting.state)
+                    + ", models ready: " + models.FindAll(model => ((AbstractStateModel)model).state == ModelState.READY).Count + " of " + models.Count);
+                EngineLoop.Quit();
+            }
+            return 0;
+        }
+    }
+}
