@@ -83,6 +83,8 @@ namespace CyneTor.View
 			{ ApplicationStateEnum.EVENT_MISSION_CHOICE, new uint[]{
 				ItemIdHelper.RED_KEY_ID, ItemIdHelper.BLUE_KEY_ID
 			} },
+			{ ApplicationStateEnum.ITEM_DETAIL, new uint[]{
+			} },
 			{ ApplicationStateEnum.OBJECTIVE, new uint[]{
 			} },
 			{ ApplicationStateEnum.SETTINGS, new uint[]{

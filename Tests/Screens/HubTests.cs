@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using CyneTor.Helper;
+using CyneTor.Model;
+using CyneTor.Tool;
+using CyneTor.Type;
+using CyneTor.Type.Enum;
+using CyneTor.View;
+using Jalratix;
+using CyneTor.Widget;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Screens
+{
+    /// <summary>The HUB, the header and the navigation between the states (J2, J3).</summary>
+    public class HubTests : ScreenTest
+    {
+        public HubTests()
+        {
+            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView) };
+            scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(QuickBuyEnergyPopupView));
+        }
+
+        [Fact]
+        public void HubShowsThePlayerAndItsButtonsLeadToTheirStates()
+        {
+            StartToHub();
+            HUBView hub = View<HUBView>();
+            PlayerModel player = Model<PlayerModel>();
+            Assert.True(Field<GameObject>(hub, "_root").activeSelf);
+            Assert.Equal(player.playerLevel.ToString(), Field<CustomText>(hub, "_playerLevel").text);
+            Assert.Equal(player.playerUniqueName, Field<CustomText>(hub, "_playerName").text);
+
+            Click(Field<SF_StandardIconButton>(hub, "_soldierButton"));
+            Assert.Equal((int)ApplicationStateEnum.SOLDIER_COLLECTION, state);
+            Assert.False(Field<GameObject>(hub, "_root").activeSelf);
+            Back();
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+            Assert.True(Field<GameObject>(hub, "_root").activeSelf);
+
+            Click(Field<SF_StandardButton>(hub, "_objectiveButton"));
+            Assert.Equal((int)ApplicationStateEnum.OBJECTIVE, state);
+            Back();
+            Click(Field<List<AbstractButton>>(View<CampaignHUBEntityView>(), "_buttons")[0]);
+            Assert.Equal((int)ApplicationStateEnum.PVE_MISSION_CHOICE, state);
+            Back();
+            // the events open at player level 3
+            Click(Field<List<AbstractButton>>(View<EventHUBEntityView>(), "_buttons")[0]);
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+        }
+
+        [Fact]
+        public void HeaderGoesBackOrToTheHubAndSellsEnergy()
+        {
+            StartToHub();
+            HeaderView header = View<HeaderView>();
+            Click(Field<SF_StandardIconButton>(header, "_backButton"));
+            Assert.Equal((int)ApplicationStateEnum.SETTINGS, state);
+            Click(Field<SF_StandardIconButton>(header, "_hubButton"));
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+
+                        Click(View<HeaderCurrencyWidget>().button);
+            QuickBuyEnergyPopupView quickBuy = View<QuickBuyEnergyPopupView>();
+            GameObject popup = Field<GameObject>(Field<BuyQuickItemPopup>(quickBuy, "_popup"), "_root");
+            Assert.True(popup.activeSelf);
+            // 60 energy cost 60 hard currency, the player has 50: the buy button stays locked
+            var buy = Field<SF_TitlePriceButton>(quickBuy, "_buyButton");
+            Assert.Equal(2, buy.currentStateId);
+            Click(Field<SF_BasicButton>(quickBuy, "_closeButton"));
+            Assert.False(popup.activeSelf);
+            Model<PlayerModel>().AddItems(ItemIdHelper.HARD_CURRENCY_ID, 10);
+            Click(View<HeaderCurrencyWidget>().button);
+            Assert.True(popup.activeSelf);
+            Assert.Equal(3, buy.currentStateId);
+        }
+    }
+}

@@ -1,0 +1,261 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using CyneTor.Context;
+using CyneTor.Helper;
+using CyneTor.Model;
+using CyneTor.Type;
+using CyneTor.View;
+using CyneTor.Widget;
+using Jalratix;
+using Tests.Network;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Valmetec.Model;
+using ValmetecHistory.Event;
+using ValmetecHistory.Model;
+using Xunit;
+
+namespace Tests.Screens
+{
+    /// <summary>
+    /// Base of the screen tests: the game started to the HUB, and each loaded scene given the views it holds,
+    /// built as the engine builds a scene: every serialized field filled, then the objects activated.
+    /// </summary>
+    public abstract class ScreenTest : ServerTest
+    {
+        /// <summary>The views of each scene that the test shows, by scene name (SceneHelper).</summary>
+        protected readonly Dictionary<string, List<System.Type>> scenes = new Dictionary<string, List<System.Type>>
+        {
+            { SceneHelper.HEADER_SCENE_NAME, new List<System.Type> { typeof(HeaderView) } },
+            { SceneHelper.POPUPS_SCENE_NAME, new List<System.Type>() }
+        };
+
+        /// <summary>The popup id of the popup held by each popup view, or of each bare popup.</summary>
+        protected static readonly Dictionary<System.Type, int> POPUP_IDS = new Dictionary<System.Type, int>();
+
+        /// <summary>The components of a GameObject prefab field ("Class._field"), beside the tile of a TilePoolWidget.</summary>
+        protected static readonly Dictionary<string, System.Type[]> PREFABS = new Dictionary<string, System.Type[]>();
+
+        /// <summary>Components that a built component's GameObject also holds.</summary>
+        protected static readonly Dictionary<System.Type, System.Type[]> BESIDE = new Dictionary<System.Type, System.Type[]>();
+
+        private const int MAX_DEPTH = 5;
+
+        static ScreenTest()
+        {
+            // the PopupEnum id of the popup that each popup view of the PopUps scene controls
+            var popups = new Dictionary<System.Type, int>
+            {
+                { typeof(SoldierTrainingPopupView), 1 }, { typeof(SoldierRankUpPopupView), 5 }, { typeof(SimulationPopupView), 6 },
+                { typeof(QuickBuyEnergyPopupView), 7 }, { typeof(SoldierInfoSheetPopupView), 8 }, { typeof(GearEquipPopupView), 11 },
+                { typeof(GearGradeUpPopupView), 12 }, { typeof(NewSoldierAvailablePopupView), 13 }, { typeof(EventInfoPopupView), 14 },
+                { typeof(SoldierFilterPopupView), 15 }, { typeof(PickOrderView), 16 }, { typeof(GearDetailsPopupView), 17 },
+                { typeof(ChapterRewardPopUpView), 18 }, { typeof(GDPRPopupView), 21 }
+            };
+            foreach (KeyValuePair<System.Type, int> popup in popups) POPUP_IDS[popup.Key] = popup.Value;
+            BESIDE[typeof(HeaderCurrencyWidget)] = new[] { typeof(SF_BasicButton) };
+        }
+
+        protected ScreenTest()
+        {
+            SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.name);
+        }
+
+        protected static T Model<T>() where T : IModel
+        {
+            return current.models.GetModel<T>();
+        }
+
+        protected static T Service<T>() where T : Valmetec.Service.AbstractService
+        {
+            return (T)current.services.Find(service => service is T);
+        }
+
+        protected static int state
+        {
+            get { return Model<ApplicationStateHistoryModel>().currentStateId; }
+        }
+
+        /// <summary>Starts the game for a returning player and runs it to the HUB.</summary>
+        protected static void StartToHub()
+        {
+            PlayerPrefs.SetInt("TCSF_First_Session", 1);
+            StartProxy<GameContextProxy>();
+            RunUntil(() => Model<StartingApplicationModel>().state == ModelState.READY);
+            EngineLoop.RunFrames(3);
+        }
+
+        /// <summary>Builds the views of a scene, if the tests name any.</summary>
+        protected void BuildScene(string scene)
+        {
+            if (!scenes.TryGetValue(scene, out List<System.Type> types)) return;
+            var root = new GameObject(scene);
+            root.SetActive(false);
+            foreach (System.Type type in types) Build(type, root.transform, 0);
+            if (scene == SceneHelper.POPUPS_SCENE_NAME)
+            {
+                // the popups' background 0 and the overlays 0 (none) and 1 (blur)
+                Build(typeof(PopupBackgroundView), root.transform, 0);
+                Build(typeof(PopupOverlayView), root.transform, 0);
+                ((PopupOverlayView)Build(typeof(PopupOverlayView), root.transform, 0)).overlayId = 1;
+            }
+            root.SetActive(true);
+        }
+
+        /// <summary>A GameObject under the parent with the component, its serialized fields filled.</summary>
+        private static Component Build(System.Type type, Transform parent, int depth)
+        {
+            var go = new GameObject(type.Name, typeof(RectTransform));
+            go.transform.SetParent(parent);
+            return Build(type, go, depth);
+        }
+
+        private static Component Build(System.Type type, GameObject go, int depth)
+        {
+            if ((typeof(AbstractButton).IsAssignableFrom(type) || typeof(Selectable).IsAssignableFrom(type)) && go.GetComponent<Image>() == null)
+            {
+                // a button's background, then its icons and labels
+                go.AddComponent<Image>();
+                for (int i = 0; i < 3; i++)
+                {
+                    new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform.SetParent(go.transform);
+                    new GameObject("Label", typeof(RectTransform), typeof(CyneTor.Tool.CustomText)).transform.SetParent(go.transform);
+                }
+            }
+            if (BESIDE.TryGetValue(type, out System.Type[] beside))
+            {
+                foreach (System.Type other in beside) Build(other, go, depth);
+            }
+            Component component = go.GetComponent(type) ?? go.AddComponent(type);
+            Fill(component, go.transform, depth);
+            if (component is AbstractPopupView popup && POPUP_IDS.TryGetValue(type, out int id)) popup.popupId = id;
+            foreach (AbstractPopupView held in go.GetComponentsInChildren<AbstractPopupView>(true))
+            {
+                if (POPUP_IDS.TryGetValue(type, out id) && held.popupId == 0) held.popupId = id;
+            }
+            return component;
+        }
+
+        /// <summary>Fills the null serialized fields as a scene would: objects, lists, strings, serializable classes.</summary>
+        private static void Fill(object target, Transform owner, int depth)
+        {
+            for (System.Type type = target.GetType(); type != null && type.Namespace != null && !type.Namespace.StartsWith("UnityEngine"); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    object value = field.GetValue(target);
+                    if (value is IList list && list.Count == 0 && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
+                    {
+                        AddOne(list, field, owner, depth);
+                    }
+                    if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
+                    field.SetValue(target, value = field.Name.ToLower().Contains("prefab") ? Prefab(field, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.Name));
+                    if (value is IList made && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
+                    {
+                        AddOne(made, field, owner, depth);
+                    }
+                }
+            }
+        }
+
+        /// <summary>A prefab asset: built outside the scenes and the player loop, copied by Instantiate.</summary>
+        private static object Prefab(FieldInfo field, System.Type owner, int depth)
+        {
+            var holder = new GameObject("Prefabs", typeof(RectTransform));
+            holder.SetActive(false);
+            object made = Make(field.FieldType, holder.transform, depth, field.Name);
+            System.Type pool = owner;
+            while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(CyneTor.Widget.TilePoolWidget<>))) pool = pool.BaseType;
+            if (made is GameObject go && (PREFABS.TryGetValue(field.DeclaringType.Name + "." + field.Name, out System.Type[] types) || pool != null))
+            {
+                foreach (System.Type type in types ?? new[] { pool.GetGenericArguments()[0] }) Build(type, go, depth + 1);
+            }
+            Resources.Register("Prefabs/" + holder.GetInstanceID(), holder);
+            return made;
+        }
+
+        private static void AddOne(IList list, FieldInfo field, Transform owner, int depth)
+        {
+            object element = Make(field.FieldType.GetGenericArguments()[0], owner, depth, field.Name);
+            if (element != null) list.Add(element);
+        }
+
+        /// <summary>Lists of scene objects are given one element, as a scene gives them some.</summary>
+        private static bool ListOfObjects(System.Type element)
+        {
+            return element == typeof(GameObject) || element == typeof(AbstractButton) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract);
+        }
+
+        private static object Make(System.Type type, Transform owner, int depth, string name)
+        {
+            if (type == typeof(string)) return "";
+            if (type == typeof(GameObject))
+            {
+                var go = new GameObject(name, typeof(RectTransform));
+                go.transform.SetParent(owner);
+                return go;
+            }
+            if (type == typeof(Transform) || type == typeof(RectTransform))
+            {
+                var go = new GameObject(name, typeof(RectTransform));
+                go.transform.SetParent(owner);
+                return go.transform;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (type == typeof(AbstractButton)) type = typeof(StandardButton);
+                return type.IsAbstract || depth >= MAX_DEPTH ? null : Build(type, owner, depth + 1);
+            }
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (typeof(IList).IsAssignableFrom(type) && !type.IsAbstract) return Activator.CreateInstance(type);
+            if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(System.Type.EmptyTypes) != null
+                && !typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                object made = Activator.CreateInstance(type);
+                Fill(made, owner, depth);
+                return made;
+            }
+            return null;
+        }
+
+        /// <summary>The view of that type in the loaded scenes.</summary>
+        protected static T View<T>() where T : Component
+        {
+            T found = UnityEngine.Object.FindObjectOfType<T>();
+            Assert.True(found != null, typeof(T).Name + " not found");
+            return found;
+        }
+
+        /// <summary>A serialized field of a view, as the scene filled it.</summary>
+        protected static T Field<T>(object target, string name)
+        {
+            System.Type type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+            return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>A tap on a button, then the frames of the buttons' half-second spam shield.</summary>
+        protected static void Click(AbstractButton button)
+        {
+            Assert.True(button.isActiveAndEnabled, button.name + " is not shown");
+            button.OnPointerClick(new PointerEventData { pressPosition = Vector2.zero, position = Vector2.zero });
+            EngineLoop.RunFrames(31);
+        }
+
+        protected static void Dispatch(Valmetec.Event.IEvent evt)
+        {
+            current.dispatcher.Dispatch(evt);
+            EngineLoop.RunFrames(2);
+        }
+
+        protected static void Back()
+        {
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.RESTORE_STATE, false));
+        }
+    }
+}
