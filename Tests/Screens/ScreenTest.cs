@@ -37,11 +37,17 @@ namespace Tests.Screens
         /// <summary>The popup id of the popup held by each popup view, or of each bare popup.</summary>
         protected static readonly Dictionary<System.Type, int> POPUP_IDS = new Dictionary<System.Type, int>();
 
-        /// <summary>The components of a GameObject prefab field ("Class._field"), beside the tile of a TilePoolWidget.</summary>
-        protected static readonly Dictionary<string, System.Type[]> PREFABS = new Dictionary<string, System.Type[]>();
+        /// <summary>The components of the GameObject of a field ("Class._field"), beside the tile prefab of a TilePoolWidget.</summary>
+        protected static readonly Dictionary<string, System.Type[]> PARTS = new Dictionary<string, System.Type[]>();
 
         /// <summary>Components that a built component's GameObject also holds.</summary>
         protected static readonly Dictionary<System.Type, System.Type[]> BESIDE = new Dictionary<System.Type, System.Type[]>();
+
+        /// <summary>The child objects that a built component's GameObject holds, one per type listed.</summary>
+        protected static readonly Dictionary<System.Type, System.Type[]> CHILDREN = new Dictionary<System.Type, System.Type[]>();
+
+        /// <summary>The element count of an array or list field ("Class._field"), one by default.</summary>
+        protected static readonly Dictionary<string, int> COUNTS = new Dictionary<string, int>();
 
         private const int MAX_DEPTH = 5;
 
@@ -58,6 +64,12 @@ namespace Tests.Screens
             };
             foreach (KeyValuePair<System.Type, int> popup in popups) POPUP_IDS[popup.Key] = popup.Value;
             BESIDE[typeof(HeaderCurrencyWidget)] = new[] { typeof(SF_BasicButton) };
+            BESIDE[typeof(SoldierCollectionTileWidget)] = new[] { typeof(SF_BasicButton), typeof(TutorialElementView) };
+            BESIDE[typeof(CollectionTilePoolWidget)] = new[] { typeof(GridLayoutGroup) };
+            PARTS["SoldierCollectionTileWidget._activateFeedback"] = new[] { typeof(TutorialElementView) };
+            CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
+            COUNTS["SoldierFilterPopupView._filterRoles"] = 3;
+            CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
         }
 
         protected ScreenTest()
@@ -84,6 +96,7 @@ namespace Tests.Screens
         protected static void StartToHub()
         {
             PlayerPrefs.SetInt("TCSF_First_Session", 1);
+            Resources.Register("Prefabs/UI/NotifPrefab", new GameObject("NotifPrefab", typeof(RectTransform), typeof(Image)));
             StartProxy<GameContextProxy>();
             RunUntil(() => Model<StartingApplicationModel>().state == ModelState.READY);
             EngineLoop.RunFrames(3);
@@ -130,6 +143,10 @@ namespace Tests.Screens
             {
                 foreach (System.Type other in beside) Build(other, go, depth);
             }
+            if (CHILDREN.TryGetValue(type, out System.Type[] children))
+            {
+                foreach (System.Type child in children) Build(child, go.transform, depth + 1);
+            }
             Component component = go.GetComponent(type) ?? go.AddComponent(type);
             Fill(component, go.transform, depth);
             if (component is AbstractPopupView popup && POPUP_IDS.TryGetValue(type, out int id)) popup.popupId = id;
@@ -154,7 +171,11 @@ namespace Tests.Screens
                         AddOne(list, field, owner, depth);
                     }
                     if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
-                    field.SetValue(target, value = field.Name.ToLower().Contains("prefab") ? Prefab(field, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.Name));
+                    field.SetValue(target, value = field.Name.ToLower().Contains("prefab") ? Prefab(field, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.FieldType.IsArray ? field.DeclaringType.Name + "." + field.Name : field.Name));
+                    if (value is GameObject part && PARTS.TryGetValue(field.DeclaringType.Name + "." + field.Name, out System.Type[] parts) && !field.Name.ToLower().Contains("prefab"))
+                    {
+                        foreach (System.Type other in parts) Build(other, part, depth + 1);
+                    }
                     if (value is IList made && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
                         AddOne(made, field, owner, depth);
@@ -171,7 +192,7 @@ namespace Tests.Screens
             object made = Make(field.FieldType, holder.transform, depth, field.Name);
             System.Type pool = owner;
             while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(CyneTor.Widget.TilePoolWidget<>))) pool = pool.BaseType;
-            if (made is GameObject go && (PREFABS.TryGetValue(field.DeclaringType.Name + "." + field.Name, out System.Type[] types) || pool != null))
+            if (made is GameObject go && (PARTS.TryGetValue(field.DeclaringType.Name + "." + field.Name, out System.Type[] types) || pool != null))
             {
                 foreach (System.Type type in types ?? new[] { pool.GetGenericArguments()[0] }) Build(type, go, depth + 1);
             }
@@ -194,6 +215,7 @@ namespace Tests.Screens
         private static object Make(System.Type type, Transform owner, int depth, string name)
         {
             if (type == typeof(string)) return "";
+            if (type == typeof(Material)) return new Material((Shader)null);
             if (type == typeof(GameObject))
             {
                 var go = new GameObject(name, typeof(RectTransform));
@@ -211,7 +233,12 @@ namespace Tests.Screens
                 if (type == typeof(AbstractButton)) type = typeof(StandardButton);
                 return type.IsAbstract || depth >= MAX_DEPTH ? null : Build(type, owner, depth + 1);
             }
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsArray)
+            {
+                var array = Array.CreateInstance(type.GetElementType(), COUNTS.TryGetValue(name, out int count) ? count : 0);
+                for (int i = 0; i < array.Length; i++) array.SetValue(Make(type.GetElementType(), owner, depth, name), i);
+                return array;
+            }
             if (typeof(IList).IsAssignableFrom(type) && !type.IsAbstract) return Activator.CreateInstance(type);
             if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(System.Type.EmptyTypes) != null
                 && !typeof(UnityEngine.Object).IsAssignableFrom(type))
