@@ -5,6 +5,7 @@ using System.Reflection;
 using CyneTor.Context;
 using CyneTor.Helper;
 using CyneTor.Model;
+using CyneTor.Tool;
 using CyneTor.Type;
 using CyneTor.View;
 using CyneTor.Widget;
@@ -37,8 +38,11 @@ namespace Tests.Screens
         /// <summary>The popup id of the popup held by each popup view, or of each bare popup.</summary>
         protected static readonly Dictionary<System.Type, int> POPUP_IDS = new Dictionary<System.Type, int>();
 
-        /// <summary>The components of the GameObject of a field ("Class._field"), beside the tile prefab of a TilePoolWidget.</summary>
+        /// <summary>The components of the GameObject of a field ("Class._field"): the first on it, the others on its children; a TilePoolWidget's prefab holds its tile.</summary>
         protected static readonly Dictionary<string, System.Type[]> PARTS = new Dictionary<string, System.Type[]>();
+
+        /// <summary>The values that the scene gives to plain fields ("Class._field").</summary>
+        protected static readonly Dictionary<string, object> VALUES = new Dictionary<string, object>();
 
         /// <summary>Components that a built component's GameObject also holds.</summary>
         protected static readonly Dictionary<System.Type, System.Type[]> BESIDE = new Dictionary<System.Type, System.Type[]>();
@@ -69,6 +73,16 @@ namespace Tests.Screens
             PARTS["SoldierCollectionTileWidget._activateFeedback"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
             COUNTS["SoldierFilterPopupView._filterRoles"] = 3;
+            COUNTS["SoldierSheetView._abilityWidgets"] = 3;
+            COUNTS["SoldierSheetView._gearButtons"] = SoldiersModel.MOD_SLOT_COUNT;
+            BESIDE[typeof(LockWidget)] = BESIDE[typeof(SoldierSheetHeaderWidget)] = new[] { typeof(SF_BasicButton) };
+            CHILDREN[typeof(CustomText)] = new[] { typeof(SF_BasicButton) };
+            COUNTS["TabPanelWidget._tabs"] = 3;
+            VALUES["RadialChartWidget._nbParts"] = 2;
+            PARTS["SoldierInfoSheetAbilityWidget._abilityPrefab"] = new[] { typeof(AbilityWidget), typeof(Image), typeof(Image) };
+            PARTS["RadialChartWidget._partPrefab"] = new[] { typeof(Image), typeof(Image), typeof(CustomText) };
+            BESIDE[typeof(TweenFillAmount)] = new[] { typeof(Image) };
+            BESIDE[typeof(TweenNumberCounter)] = new[] { typeof(CustomText) };
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
         }
 
@@ -139,14 +153,18 @@ namespace Tests.Screens
                     new GameObject("Label", typeof(RectTransform), typeof(CyneTor.Tool.CustomText)).transform.SetParent(go.transform);
                 }
             }
-            if (BESIDE.TryGetValue(type, out System.Type[] beside))
+            for (System.Type t = type; t != null; t = t.BaseType)
             {
-                foreach (System.Type other in beside) Build(other, go, depth);
+                if (BESIDE.TryGetValue(t, out System.Type[] beside))
+                {
+                    foreach (System.Type other in beside) Build(other, go, depth);
+                }
+                if (CHILDREN.TryGetValue(t, out System.Type[] children))
+                {
+                    foreach (System.Type child in children) Build(child, go.transform, depth + 1);
+                }
             }
-            if (CHILDREN.TryGetValue(type, out System.Type[] children))
-            {
-                foreach (System.Type child in children) Build(child, go.transform, depth + 1);
-            }
+            if ((type.Namespace ?? "CyneTor.Widget").StartsWith("CyneTor.Widget") && go.GetComponent<Graphic>() == null) go.AddComponent<Image>();
             Component component = go.GetComponent(type) ?? go.AddComponent(type);
             Fill(component, go.transform, depth);
             if (component is AbstractPopupView popup && POPUP_IDS.TryGetValue(type, out int id)) popup.popupId = id;
@@ -160,22 +178,26 @@ namespace Tests.Screens
         /// <summary>Fills the null serialized fields as a scene would: objects, lists, strings, serializable classes.</summary>
         private static void Fill(object target, Transform owner, int depth)
         {
-            for (System.Type type = target.GetType(); type != null && type.Namespace != null && !type.Namespace.StartsWith("UnityEngine"); type = type.BaseType)
+            for (System.Type type = target.GetType(); type != null && !(type.Namespace ?? "").StartsWith("UnityEngine") && type != typeof(object); type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    string key = field.DeclaringType.Name + "." + field.Name;
+                    bool prefab = field.Name.ToLower().Contains("prefab");
                     object value = field.GetValue(target);
+                    if (VALUES.TryGetValue(key, out object set))
+                    {
+                        field.SetValue(target, set);
+                        continue;
+                    }
                     if (value is IList list && list.Count == 0 && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
                         AddOne(list, field, owner, depth);
                     }
                     if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
-                    field.SetValue(target, value = field.Name.ToLower().Contains("prefab") ? Prefab(field, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.FieldType.IsArray ? field.DeclaringType.Name + "." + field.Name : field.Name));
-                    if (value is GameObject part && PARTS.TryGetValue(field.DeclaringType.Name + "." + field.Name, out System.Type[] parts) && !field.Name.ToLower().Contains("prefab"))
-                    {
-                        foreach (System.Type other in parts) Build(other, part, depth + 1);
-                    }
+                    field.SetValue(target, value = prefab ? Prefab(field, key, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.FieldType.IsArray ? key : field.Name));
+                    if (value is GameObject part && !prefab) AddParts(part, key, depth);
                     if (value is IList made && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
                         AddOne(made, field, owner, depth);
@@ -184,18 +206,24 @@ namespace Tests.Screens
             }
         }
 
+        /// <summary>The PARTS of a field's object: the first type on it, the others on children.</summary>
+        private static bool AddParts(GameObject go, string key, int depth)
+        {
+            if (!PARTS.TryGetValue(key, out System.Type[] parts)) return false;
+            Build(parts[0], go, depth + 1);
+            for (int i = 1; i < parts.Length; i++) Build(parts[i], go.transform, depth + 1);
+            return true;
+        }
+
         /// <summary>A prefab asset: built outside the scenes and the player loop, copied by Instantiate.</summary>
-        private static object Prefab(FieldInfo field, System.Type owner, int depth)
+        private static object Prefab(FieldInfo field, string key, System.Type owner, int depth)
         {
             var holder = new GameObject("Prefabs", typeof(RectTransform));
             holder.SetActive(false);
             object made = Make(field.FieldType, holder.transform, depth, field.Name);
             System.Type pool = owner;
-            while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(CyneTor.Widget.TilePoolWidget<>))) pool = pool.BaseType;
-            if (made is GameObject go && (PARTS.TryGetValue(field.DeclaringType.Name + "." + field.Name, out System.Type[] types) || pool != null))
-            {
-                foreach (System.Type type in types ?? new[] { pool.GetGenericArguments()[0] }) Build(type, go, depth + 1);
-            }
+            while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(TilePoolWidget<>))) pool = pool.BaseType;
+            if (made is GameObject go && !AddParts(go, key, depth) && pool != null) Build(pool.GetGenericArguments()[0], go, depth + 1);
             Resources.Register("Prefabs/" + holder.GetInstanceID(), holder);
             return made;
         }
@@ -240,7 +268,7 @@ namespace Tests.Screens
                 return array;
             }
             if (typeof(IList).IsAssignableFrom(type) && !type.IsAbstract) return Activator.CreateInstance(type);
-            if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(System.Type.EmptyTypes) != null
+            if ((type.IsClass || (type.IsValueType && !type.IsPrimitive && !type.IsEnum)) && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && (type.IsValueType || type.GetConstructor(System.Type.EmptyTypes) != null)
                 && !typeof(UnityEngine.Object).IsAssignableFrom(type))
             {
                 object made = Activator.CreateInstance(type);

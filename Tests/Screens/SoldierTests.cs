@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CyneTor.Enum;
+using CyneTor.Event;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
@@ -19,7 +20,8 @@ namespace Tests.Screens
         public SoldierTests()
         {
             scenes[SceneHelper.SOLDIER_COLLECTION_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(SoldierCollectionView) };
-            scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(SoldierFilterPopupView));
+            scenes[SceneHelper.SOLDIER_SHEET_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(SoldierSheetView), typeof(SwitchSoldierView) };
+            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SoldierFilterPopupView), typeof(SoldierRankUpPopupView), typeof(SoldierTrainingPopupView) });
         }
 
         [Fact]
@@ -72,6 +74,41 @@ namespace Tests.Screens
             Click(Field<GameObject>(tile, "_activateFeedback").GetComponent<SF_StandardButton>());
             Assert.Equal(102u, player.selectedSoldierId);
             Assert.Equal((int)ApplicationStateEnum.SOLDIER_SHEET, state);
+        }
+
+        [Fact]
+        public void SheetShowsTheSoldierAndOpensItsPopups()
+        {
+            StartToHub();
+            PlayerModel player = Model<PlayerModel>();
+            Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            SoldierSheetView sheet = View<SoldierSheetView>();
+            SoldierProgression ranger = player.soldierIdToSoldierProgression[101];
+            Assert.Equal(ranger.power.ToString(), Field<CustomText>(sheet, "_power").text);
+            // no tokens: the sheet offers to find some; the soldier's level is the player's: no training
+            var rankUp = Field<SF_TitlePriceButton>(sheet, "_rankUpButton");
+            Assert.False(rankUp.gameObject.activeSelf);
+            Assert.True(Field<SF_StandardButton>(sheet, "_findButton").gameObject.activeSelf);
+            Assert.Equal(2, Field<SF_StandardButton>(sheet, "_trainButton").currentStateId);
+
+            // with the tokens of the next rank, the rank-up popup opens and asks the server
+            player.AddItems(1101, Model<SoldiersModel>().GetNextRankTokenCost(ranger));
+            Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
+            Assert.True(rankUp.gameObject.activeSelf);
+            Assert.Equal(9, rankUp.currentStateId);
+            Click(rankUp);
+            SoldierRankUpPopupView popup = View<SoldierRankUpPopupView>();
+            GameObject popupRoot = Field<GameObject>(Field<ControlledByViewPopup>(popup, "_popup"), "_root");
+            Assert.True(popupRoot.activeSelf);
+            Click(Field<SF_TitlePriceButton>(popup, "_confirmButton"));
+            Assert.False(popupRoot.activeSelf);
+
+            // the next soldier of the collection
+            Click(Field<SF_BasicButton>(View<SwitchSoldierView>(), "_nextSoldierButton"));
+            Assert.Equal(102u, player.selectedSoldierId);
+            Assert.Equal("MEDIC SAM", Field<CustomText>(Field<SoldierSheetHeaderWidget>(sheet, "_headerWidget"), "_title").text);
         }
     }
 }
