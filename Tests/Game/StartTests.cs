@@ -1,17 +1,25 @@
 using System.Collections.Generic;
+using System.Reflection;
 using CyneTor.Context;
 using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Type;
+using CyneTor.Tool;
 using CyneTor.Type.Enum;
+using CyneTor.View;
 using DeviceParams;
+using Jalratix;
+using Tests.Jalratix;
 using Tests.Network;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Valmetec.Model;
 using ValmetecHistory.Model;
 using Xunit;
+using StandardInformativePopup = CyneTor.Type.StandardInformativePopup;
 using ZalroZa;
 
 namespace Tests.Game
@@ -52,6 +60,64 @@ namespace Tests.Game
             Assert.All(STARTING_MODELS, type => Assert.Equal(ModelState.READY, ((AbstractStateModel)current.models.models.Find(model => model.GetType() == type)).state));
         }
 
+        /// <summary>Sets a serialized field, as the scene would before Awake.</summary>
+        private static void Set(object target, string field, object value)
+        {
+            System.Type type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        /// <summary>A popup of the PopUps scene: its root, under the popup background 0.</summary>
+        private static T Popup<T>(int id, out GameObject root) where T : AbstractPopupView
+        {
+            var popup = new GameObject(typeof(T).Name).AddComponent<T>();
+            popup.popupId = id;
+            root = new GameObject("Root");
+            root.transform.SetParent(popup.transform);
+            root.SetActive(false);
+            Set(popup, "_root", root);
+            return popup;
+        }
+
+        [Fact]
+        public void FirstLaunchShowsTheGdprThenTheDownloadWarningAndStartsOnConfirm()
+        {
+            PlayerPrefs.DeleteKey("TCSF_First_Session");
+            StartProxy<GameContextProxy>();
+            Set(new GameObject("Background").AddComponent<TestBackground>(), "_root", new GameObject("BackgroundRoot"));
+            var overlay = new GameObject("Overlay").AddComponent<TestOverlay>();
+            overlay.overlayId = 1;
+            overlay.root = new GameObject("OverlayRoot");
+            var gdpr = Popup<ControlledByViewPopup>(21, out GameObject gdprRoot);
+            var warning = Popup<StandardInformativePopup>(20, out GameObject warningRoot);
+            var button = new GameObject("Confirm");
+            button.AddComponent<Image>();
+            new GameObject("Label").AddComponent<Text>().transform.SetParent(button.transform);
+            var confirm = button.AddComponent<SF_StandardButton>();
+            foreach (string text in new[] { "_title", "_description", "_buttonValidationTitle" }) Set(warning, text, new GameObject(text).AddComponent<CustomText>());
+            Set(warning, "_validateButton", confirm);
+            var screen = new GameObject("FirstTimeLaunch");
+            screen.SetActive(false);
+            var root = new GameObject("Root");
+            root.transform.SetParent(screen.transform);
+            Set(screen.AddComponent<FirstTimeLaunchView>(), "_root", root);
+            screen.SetActive(true);
+
+            EngineLoop.RunFrames(5);
+            Assert.Equal((int)ApplicationStateEnum.FIRST_TIME_LAUNCH, Model<ApplicationStateHistoryModel>().currentStateId);
+            Assert.True(root.activeSelf && gdprRoot.activeSelf);
+            Assert.Equal(ModelState.INITALIZE, Model<StartingApplicationModel>().state);
+
+            gdpr.currentSequence.PopView();
+            gdpr.onClose.Execute();
+            Assert.True(warningRoot.activeSelf && !gdprRoot.activeSelf);
+            confirm.OnPointerClick(new PointerEventData { pressPosition = Vector2.zero, position = Vector2.zero });
+            Assert.False(warningRoot.activeSelf);
+            AssertStartedToTheHub();
+            Assert.False(root.activeSelf);
+        }
+
         [Fact]
         public void ReturningPlayerIsLoadedFromTheServerWithTheConfigsThenEntersTheHub()
         {
@@ -85,6 +151,26 @@ namespace Tests.Game
             Assert.DoesNotContain(loot.missionIdToLootRewards[5101], reward => reward.itemId == 1102);
             Assert.Contains(loot.missionIdToFirstRewards[5101], reward => reward.itemId == 1102);
             Assert.Contains(loot.missionIdToLootRewards[5101], reward => reward.itemId == ItemIdHelper.TRAINING_MATERIAL_IDS[0]);
+        }
+
+        [Fact]
+        public void SandboxLoadsItsConfigsWithoutTheBattleStatesAndFindsItsSoldiersInResources()
+        {
+            SceneManager.LoadScene("Sandbox");
+            EngineLoop.Step();
+            StartProxy<StandaloneContextProxy>();
+            EngineLoop.RunFrames(3);
+
+            foreach (AbstractStateModel model in new AbstractStateModel[] { Model<ConstantModel>(), Model<LightingModel>(), Model<SoldiersModel>(), Model<ArenaModel>(), Model<BattleModel>(), Model<DeviceParamsModel>() })
+            {
+                Assert.Equal(ModelState.READY, model.state);
+            }
+            Assert.Equal(3, Model<SoldiersModel>().soldierConfigs.Count);
+            Assert.Equal("Warehouse", Model<ArenaModel>().arenaConfigs[(int)ArenaEnum.WAREHOUSE].scene);
+            Assert.Equal(201u, Model<BattleModel>().soldierLoadoutIdToConfig[1].soldierProgression.soldierId);
+            Assert.Equal(string.Empty, Model<DeviceParamsModel>().parameters["Fx_Library_Override_Root"]);
+            Assert.Equal(101u, InstantiateSandboxSoldierHelper.GetSoldierConfigFromPrefabPath("Soldiers/Ranger").id);
+            Assert.Equal(80f, InstantiateSandboxSoldierHelper.GetWeaponFxConfig()[1].bulletSpeed);
         }
     }
 }
