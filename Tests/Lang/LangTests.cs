@@ -54,7 +54,7 @@ namespace Tests.Lang
             Assert.Equal("Confirm", lang.GetText(generic, "CONFIRM"));
             Assert.Equal("missing text", lang.GetText(generic, "NO_SUCH_KEY"));
             Assert.Equal(generic, lang.LoadFileFromName("UI/Generic"));
-            Assert.Equal(-1, lang.LoadFileFromName("Item/Info"));
+            Assert.Equal(-1, lang.LoadFileFromName("Item/Nothing"));
         }
 
         [Fact]
