@@ -1,7 +1,8 @@
 // The host: does Unity's part and no more. It starts the game server stand-in on a free loopback port,
 // points the game's server setting at it, boots the engine stand-in, puts the chosen context proxy on a
-// GameObject and runs the player loop for the frames asked, the logs going to the console.
-// Usage: Host Game|Standalone [frames]
+// GameObject of the first scene (HubContext for the game, Sandbox for the sandbox) and runs the player loop
+// for the frames asked, the logs going to the console; it ends with the application state and the models
+// not ready. Usage: Host Game|Standalone [frames]
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -49,10 +50,10 @@ namespace Host
                 StartingApplicationModel starting = context.models.GetModel<StartingApplicationModel>();
                 FieldInfo state = Array.Find(typeof(ApplicationStateEnum).GetFields(BindingFlags.Public | BindingFlags.Static),
                     field => (int)field.GetValue(null) == history.currentStateId);
-                List<IModel> models = context.models.models.FindAll(model => model is AbstractStateModel);
+                List<IModel> waiting = context.models.models.FindAll(model => model is AbstractStateModel && ((AbstractStateModel)model).state != ModelState.READY);
                 Console.WriteLine("Frames run: " + frames + ", application state: " + history.currentStateId + " " + (state == null ? "" : state.Name)
                     + (starting == null ? "" : ", start-up: " + starting.state)
-                    + ", models ready: " + models.FindAll(model => ((AbstractStateModel)model).state == ModelState.READY).Count + " of " + models.Count);
+                    + ", models not ready: " + string.Join(", ", waiting.ConvertAll(model => model.GetType().Name)));
                 EngineLoop.Quit();
             }
             return 0;
