@@ -42,6 +42,26 @@ namespace GameServer
             _pulls["connection"] = Connection;
             _activities["deviceparams.connect"] = DeviceParamsConnect;
             _activities["deviceparams.bench"] = DeviceParamsBench;
+            _pulls["itemstock"] = ItemStock;
+            _pulls["player/item"] = FindItem;
+            _pulls["player/events"] = PlayerEvents;
+            _pulls["player/objectives"] = PlayerObjectives;
+            _pulls["player/soldier"] = PlayerSoldier;
+            _pulls["player/soldiers"] = PlayerSoldiers;
+            _activities["mission.prepare"] = MissionPrepare;
+            _activities["mission.play"] = MissionPlay;
+            _activities["mission.simulate"] = MissionSimulate;
+            _activities["event.prepare"] = EventPrepare;
+            _activities["event.play"] = EventPlay;
+            _activities["event.simulate"] = EventSimulate;
+            _activities["chapter.collect"] = ChapterCollect;
+            _activities["completion.collect"] = CompletionCollect;
+            _activities["hard.energy"] = HardEnergy;
+            _activities["soldier.unlock"] = SoldierUnlock;
+            _activities["soldier.levelup"] = SoldierLevelUp;
+            _activities["soldier.rankup"] = SoldierRankUp;
+            _activities["gear.assign"] = GearAssign;
+            _activities["gearslot.levelup"] = GearSlotLevelUp;
             LoadDeviceParams();
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

@@ -31,7 +31,7 @@ namespace CyneTor.Controller
 			_soldierId = GetEvent<SoldierEvent>().soldierId;
 
 			_networkSoldierModel.soldierReference = _soldierId;
-			PullModel(_networkSoldierModel);
+			PullModel(_networkSoldierModel, null, true);
 		}
 
 		public override void NetworkActivitySuccess()

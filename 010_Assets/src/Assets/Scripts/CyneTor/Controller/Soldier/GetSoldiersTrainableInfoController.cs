@@ -38,7 +38,7 @@ namespace CyneTor.Controller
 			}
 			_networkSoldiersTrainableModel.soldierReference = stringBuilder.ToString();
 
-			PullModel(_networkSoldiersTrainableModel);
+			PullModel(_networkSoldiersTrainableModel, null, true);
 		}
 
 		public override void NetworkActivitySuccess()
