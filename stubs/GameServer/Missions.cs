@@ -161,11 +161,12 @@ namespace GameServer
             {
                 Found(missions, (uint)mission["Mission_ID_CRC"], (uint)mission["First_Reward_CRC"], itemId);
             }
-            foreach (JProperty config in ((JObject)EventsData()["idToEventConfig"]).Properties())
+            JObject eventModel = Events(Player(request.playerId));
+            foreach (JProperty config in ((JObject)eventModel["idToEventConfig"]).Properties())
             {
                 foreach (JToken missionId in (JArray)config.Value["missionIds"])
                 {
-                    if (Found(events, uint.Parse(config.Name), (uint)EventsData()["idToMissionConfig"][(string)missionId]["rewardId"], itemId)) break;
+                    if (Found(events, uint.Parse(config.Name), (uint)eventModel["idToMissionConfig"][(string)missionId]["rewardId"], itemId)) break;
                 }
             }
             foreach (JObject objective in (JArray)GameData(ACHIEVEMENT_INFO)["Objective_Define"])
