@@ -1,8 +1,8 @@
 // Stand-in for the game server's soldier progression (SoldiersConfig, Soldier_Eco_Info, Item_Info's tokens),
 // kept in the player's soldierIdToSoldierProgression. A soldier is unlocked at its tier's first rank (the one
 // after its R<n>_Shards columns at 0) and ranked up one rank at a time, each rank for its R<n>_Shards tokens
-// and R<n>_SC soft currency. It is trained up to the player's level (within Soldier_Level_Define): the XP_For_Inc
-// of the levels is given by training materials (their XP in Data/training.json), taken from the player's stock
+// and R<n>_SC soft currency. It is trained up to the last level of Soldier_Level_Define: the XP_For_Inc of the
+// levels it reaches is given by training materials (their XP in Data/training.json), taken from the player's stock
 // from the lowest to the highest (the lowest making up what the stock lacks), at softCurrencyPerXp; the XP
 // beyond the level is kept. The pieces of its gear level (mods[gearLevel].slots) are assigned one per slot from
 // the player's items once its level reaches the slot's Level_Req; with every slot assigned the gear level rises.
@@ -63,11 +63,11 @@ namespace GameServer
             return Common(player);
         }
 
-        private int MaxSoldierLevel(JObject player)
+        private int MaxSoldierLevel()
         {
             int max = 0;
             foreach (JObject row in (JArray)GameData(SOLDIER_ECO_INFO)["Soldier_Level_Define"]) max = Math.Max(max, (int)row["Level"]);
-            return Math.Min(max, (int)player["playerLevel"]);
+            return max;
         }
 
         /// <summary>What training the soldier to the level takes: the items by id (list) and the XP left (modulo).</summary>
@@ -75,7 +75,7 @@ namespace GameServer
         {
             _training = _training ?? (JObject)ReadData("training.json");
             int need = -(int)progression["xp"], given = 0;
-            for (int l = (int)progression["soldierLevel"]; l < level; l++) need += (int)Row(SOLDIER_ECO_INFO, "Soldier_Level_Define", "Level", (uint)l)["XP_For_Inc"];
+            for (int l = (int)progression["soldierLevel"] + 1; l <= level; l++) need += (int)Row(SOLDIER_ECO_INFO, "Soldier_Level_Define", "Level", (uint)l)["XP_For_Inc"];
             JObject list = new JObject(), materials = (JObject)_training["materialXp"];
             foreach (JProperty material in materials.Properties())
             {
@@ -110,8 +110,8 @@ namespace GameServer
             JObject progression = Progression(player, uint.Parse(request.identifier));
             if (progression == null) return null;
             JObject levels = new JObject();
-            for (int level = (int)progression["soldierLevel"] + 1; level <= MaxSoldierLevel(player); level++) levels[level.ToString()] = Expense(player, progression, level);
-            return new JObject { { "soldierReference", progression["soldierId"] }, { "maxLevel", MaxSoldierLevel(player) }, { "levels", levels } };
+            for (int level = (int)progression["soldierLevel"] + 1; level <= MaxSoldierLevel(); level++) levels[level.ToString()] = Expense(player, progression, level);
+            return new JObject { { "soldierReference", progression["soldierId"] }, { "maxLevel", MaxSoldierLevel() }, { "levels", levels } };
         }
 
         private JObject PlayerSoldiers(Request request)
@@ -122,7 +122,7 @@ namespace GameServer
             {
                 JObject progression = Progression(player, uint.Parse(soldierId));
                 int level = progression == null ? int.MaxValue : (int)progression["soldierLevel"];
-                trainable[soldierId] = level < MaxSoldierLevel(player) && Affordable(player, Expense(player, progression, level + 1));
+                trainable[soldierId] = level < MaxSoldierLevel() && Affordable(player, Expense(player, progression, level + 1));
             }
             return new JObject { { "soldierReference", request.identifier ?? string.Empty }, { "idToTrainable", trainable } };
         }
@@ -132,7 +132,7 @@ namespace GameServer
             JObject player = Player(request.playerId);
             JObject progression = Progression(player, (uint)request.parameters["reference"]);
             int level = (int)request.parameters["level"];
-            if (progression == null || level <= (int)progression["soldierLevel"] || level > MaxSoldierLevel(player)) return null;
+            if (progression == null || level <= (int)progression["soldierLevel"] || level > MaxSoldierLevel()) return null;
             JObject expense = Expense(player, progression, level);
             if (!Affordable(player, expense)) return null;
             foreach (JProperty item in ((JObject)expense["list"]).Properties()) AddItem(player, uint.Parse(item.Name), -(int)item.Value);

@@ -42,7 +42,7 @@ namespace CyneTor.Controller
 
 				_params.Clear();
 
-				PushActivity(new Activity("hard.energy", _params, false));
+				PushActivity(new Activity("hard.energy", _params, _networkCommonReponseModel, false));
 			}
 		}
 
