@@ -409,7 +409,7 @@ namespace CyneTor.AiModule
 		{
 			if (_waitingModules.Count == 0)
 			{
-				owner.moduleAdded.Unbind(ModuleAddedHandler);
+				if (owner.moduleAdded.HasCallback(ModuleAddedHandler)) owner.moduleAdded.Unbind(ModuleAddedHandler);
 				RequiredModulesReady();
 			}
 		}
