@@ -27,7 +27,7 @@ namespace Tests.Battle
         protected BattleTest()
         {
             EngineLoop.Boot();
-            EngineLoop.frameDuration = 1f / 30f;
+            EngineLoop.frameDuration = 1f / 60f;
             RegisterPrefabs();
         }
 
