@@ -58,6 +58,8 @@ namespace Tests.Screens
             };
             foreach (KeyValuePair<System.Type, int> popup in popups) POPUP_IDS[popup.Key] = popup.Value;
             BESIDE[typeof(HeaderCurrencyWidget)] = new[] { typeof(SF_BasicButton) };
+            // the badge that BadgeNotificationService pins on the buttons with news
+            Resources.Register("Prefabs/UI/NotifPrefab", new GameObject("NotifPrefab", typeof(RectTransform), typeof(Image)));
         }
 
         protected ScreenTest()
