@@ -87,16 +87,11 @@ namespace Tests.Screens
             SoldierSheetView sheet = View<SoldierSheetView>();
             SoldierProgression ranger = player.soldierIdToSoldierProgression[101];
             Assert.Equal(ranger.power.ToString(), Field<CustomText>(sheet, "_power").text);
-            // no tokens: the sheet offers to find some; the soldier's level is the player's: no training
-            var rankUp = Field<SF_TitlePriceButton>(sheet, "_rankUpButton");
-            Assert.False(rankUp.gameObject.activeSelf);
-            Assert.True(Field<SF_StandardButton>(sheet, "_findButton").gameObject.activeSelf);
+            // the soldier's level is the player's: no training; the tokens of the next rank: the rank-up popup asks the server
             Assert.Equal(2, Field<SF_StandardButton>(sheet, "_trainButton").currentStateId);
-
-            // with the tokens of the next rank, the rank-up popup opens and asks the server
-            player.AddItems(1101, Model<SoldiersModel>().GetNextRankTokenCost(ranger));
-            Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
+            var rankUp = Field<SF_TitlePriceButton>(sheet, "_rankUpButton");
             Assert.True(rankUp.gameObject.activeSelf);
+            Assert.False(Field<SF_StandardButton>(sheet, "_findButton").gameObject.activeSelf);
             Assert.Equal(9, rankUp.currentStateId);
             Click(rankUp);
             SoldierRankUpPopupView popup = View<SoldierRankUpPopupView>();
@@ -104,6 +99,10 @@ namespace Tests.Screens
             Assert.True(popupRoot.activeSelf);
             Click(Field<SF_TitlePriceButton>(popup, "_confirmButton"));
             Assert.False(popupRoot.activeSelf);
+            RunUntil(() => ranger.rank == 2);
+            Assert.False(rankUp.gameObject.activeSelf);
+            Assert.True(Field<SF_StandardButton>(sheet, "_findButton").gameObject.activeSelf);
+            Assert.Equal(ranger.power, Field<TweenNumberCounter>(sheet, "_powerCounterTween").to);
 
             // the next soldier of the collection
             Click(Field<SF_BasicButton>(View<SwitchSoldierView>(), "_nextSoldierButton"));
