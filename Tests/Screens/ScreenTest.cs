@@ -50,10 +50,22 @@ namespace Tests.Screens
         /// <summary>The child objects that a built component's GameObject holds, one per type listed.</summary>
         protected static readonly Dictionary<System.Type, System.Type[]> CHILDREN = new Dictionary<System.Type, System.Type[]>();
 
-        /// <summary>The element count of an array or list field ("Class._field"), one by default.</summary>
+        /// <summary>The element count of an array field ("Class._field"): three objects by default; lists get one.</summary>
         protected static readonly Dictionary<string, int> COUNTS = new Dictionary<string, int>();
 
+        /// <summary>Engine parts that a built component's GameObject holds, set up after its fields.</summary>
+        protected static readonly Dictionary<System.Type, Action<Component>> SETUP = new Dictionary<System.Type, Action<Component>>();
+
+        /// <summary>The class that the scene puts in a field of an abstract type.</summary>
+        protected static readonly Dictionary<System.Type, System.Type> CONCRETE = new Dictionary<System.Type, System.Type>
+        {
+            { typeof(AbstractButton), typeof(StandardButton) }, { typeof(AbstractMissionTileWidget), typeof(PVEMissionTileWidget) }
+        };
+
         private const int MAX_DEPTH = 5;
+
+        /// <summary>Prefabs are assets of their own, built from the top again, to a few prefabs deep.</summary>
+        private static int _prefabDepth;
 
         static ScreenTest()
         {
@@ -72,17 +84,31 @@ namespace Tests.Screens
             BESIDE[typeof(CollectionTilePoolWidget)] = new[] { typeof(GridLayoutGroup) };
             PARTS["SoldierCollectionTileWidget._activateFeedback"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
-            COUNTS["SoldierFilterPopupView._filterRoles"] = 3;
-            COUNTS["SoldierSheetView._abilityWidgets"] = 3;
             COUNTS["SoldierSheetView._gearButtons"] = SoldiersModel.MOD_SLOT_COUNT;
             BESIDE[typeof(LockWidget)] = BESIDE[typeof(SoldierSheetHeaderWidget)] = new[] { typeof(SF_BasicButton) };
             CHILDREN[typeof(CustomText)] = new[] { typeof(SF_BasicButton) };
-            COUNTS["TabPanelWidget._tabs"] = 3;
             VALUES["RadialChartWidget._nbParts"] = 2;
             PARTS["SoldierInfoSheetAbilityWidget._abilityPrefab"] = new[] { typeof(AbilityWidget), typeof(Image), typeof(Image) };
             PARTS["RadialChartWidget._partPrefab"] = new[] { typeof(Image), typeof(Image), typeof(CustomText) };
-            BESIDE[typeof(TweenFillAmount)] = new[] { typeof(Image) };
+            BESIDE[typeof(TweenFillAmount)] = BESIDE[typeof(TweenColor)] = BESIDE[typeof(TweenAlpha)] = new[] { typeof(Image) };
+            BESIDE[typeof(TweenAlphaCanvasGroup)] = new[] { typeof(CanvasGroup) };
             BESIDE[typeof(TweenNumberCounter)] = new[] { typeof(CustomText) };
+            COUNTS["MissionObjectiveWidget._objectiveIcons"] = 3;
+            BESIDE[typeof(MissionObjectiveWidget)] = new[] { typeof(UIAnimationSequence) };
+            // the sheet's gear sequence: two sequences of two tweens, whose delays the sheet sets
+            SETUP[typeof(SoldierSheetView)] = sheet => Field<UIAnimationSequence>(sheet, "_gearEquipSequence").clips = new List<AbstractUIAnimationClip>
+            {
+                Sequence(sheet.transform, typeof(TweenScale), typeof(TweenNumberCounter)), Sequence(sheet.transform, typeof(TweenScale), typeof(TweenScale))
+            };
+            SETUP[typeof(ItemPoolWidget)] = pool => ScrollView(pool.transform, typeof(HorizontalLayoutGroup));
+            SETUP[typeof(ScrollRect)] = scroll => ((ScrollRect)scroll).content = (RectTransform)new GameObject("Content", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
+            SETUP[typeof(ScrollRect)] += scroll => ((ScrollRect)scroll).content.SetParent(((ScrollRect)scroll).viewport = (RectTransform)scroll.transform);
+            SETUP[typeof(MissionCarrouselWidget)] = carrousel => carrousel.gameObject.AddComponent<Canvas>().gameObject.AddComponent<CanvasScaler>();
+            PARTS["CompletionPanelWidget._standardIconButtonPrefab"] = new[] { typeof(SF_StandardIconButton) };
+            PARTS["PVEMissionChoiceView._chapterButtonPrefab"] = new[] { typeof(ChapterButton) };
+            BESIDE[typeof(AbstractMissionTileWidget)] = new[] { typeof(SF_BasicButton) };
+            COUNTS["AbstractDetailedMissionTileWidget._enemyTiles"] = 4;
+            PARTS["AbstractDetailedMissionTileWidget.fightButton"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
         }
 
@@ -145,8 +171,9 @@ namespace Tests.Screens
         {
             if ((typeof(AbstractButton).IsAssignableFrom(type) || typeof(Selectable).IsAssignableFrom(type)) && go.GetComponent<Image>() == null)
             {
-                // a button's background, then its icons and labels
+                // a button's background and title, then its icons and labels
                 go.AddComponent<Image>();
+                new GameObject("Title", typeof(RectTransform), typeof(CustomText)).transform.SetParent(go.transform);
                 for (int i = 0; i < 3; i++)
                 {
                     new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform.SetParent(go.transform);
@@ -167,6 +194,10 @@ namespace Tests.Screens
             if ((type.Namespace ?? "CyneTor.Widget").StartsWith("CyneTor.Widget") && go.GetComponent<Graphic>() == null) go.AddComponent<Image>();
             Component component = go.GetComponent(type) ?? go.AddComponent(type);
             Fill(component, go.transform, depth);
+            for (System.Type t = type; t != null; t = t.BaseType)
+            {
+                if (SETUP.TryGetValue(t, out Action<Component> setup)) setup(component);
+            }
             if (component is AbstractPopupView popup && POPUP_IDS.TryGetValue(type, out int id)) popup.popupId = id;
             foreach (AbstractPopupView held in go.GetComponentsInChildren<AbstractPopupView>(true))
             {
@@ -198,12 +229,33 @@ namespace Tests.Screens
                     if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
                     field.SetValue(target, value = prefab ? Prefab(field, key, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.FieldType.IsArray ? key : field.Name));
                     if (value is GameObject part && !prefab) AddParts(part, key, depth);
-                    if (value is IList made && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
+                    if (value is Component made && !prefab) AddParts(made.gameObject, key, depth);
+                    if (value is IList madeList && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
-                        AddOne(made, field, owner, depth);
+                        AddOne(madeList, field, owner, depth);
                     }
                 }
             }
+        }
+
+        /// <summary>An animation sequence of the tweens, under the parent.</summary>
+        protected static UIAnimationSequence Sequence(Transform parent, params System.Type[] tweens)
+        {
+            var sequence = (UIAnimationSequence)Build(typeof(UIAnimationSequence), parent, MAX_DEPTH);
+            foreach (System.Type tween in tweens) sequence.clips.Add((AbstractUIAnimationClip)Build(tween, parent, MAX_DEPTH));
+            return sequence;
+        }
+
+        /// <summary>A scroll view under the parent, its content laid out by the layout group.</summary>
+        protected static ScrollRect ScrollView(Transform parent, System.Type layout)
+        {
+            var view = new GameObject("ScrollView", typeof(RectTransform), typeof(ScrollRect));
+            view.transform.SetParent(parent);
+            var content = new GameObject("Content", typeof(RectTransform), layout);
+            content.transform.SetParent(view.transform);
+            ScrollRect scroll = view.GetComponent<ScrollRect>();
+            scroll.content = (RectTransform)content.transform;
+            return scroll;
         }
 
         /// <summary>The PARTS of a field's object: the first type on it, the others on children.</summary>
@@ -218,13 +270,17 @@ namespace Tests.Screens
         /// <summary>A prefab asset: built outside the scenes and the player loop, copied by Instantiate.</summary>
         private static object Prefab(FieldInfo field, string key, System.Type owner, int depth)
         {
+            if (_prefabDepth > MAX_DEPTH) return null;
+            depth = Math.Min(depth, _prefabDepth++);
             var holder = new GameObject("Prefabs", typeof(RectTransform));
             holder.SetActive(false);
             object made = Make(field.FieldType, holder.transform, depth, field.Name);
             System.Type pool = owner;
             while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(TilePoolWidget<>))) pool = pool.BaseType;
-            if (made is GameObject go && !AddParts(go, key, depth) && pool != null) Build(pool.GetGenericArguments()[0], go, depth + 1);
+            GameObject go = made is Component part ? part.gameObject : made as GameObject;
+            if (go != null && !AddParts(go, key, depth) && pool != null) Build(pool.GetGenericArguments()[0], go, depth + 1);
             Resources.Register("Prefabs/" + holder.GetInstanceID(), holder);
+            _prefabDepth--;
             return made;
         }
 
@@ -237,7 +293,7 @@ namespace Tests.Screens
         /// <summary>Lists of scene objects are given one element, as a scene gives them some.</summary>
         private static bool ListOfObjects(System.Type element)
         {
-            return element == typeof(GameObject) || element == typeof(AbstractButton) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract);
+            return element == typeof(GameObject) || CONCRETE.ContainsKey(element) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract);
         }
 
         private static object Make(System.Type type, Transform owner, int depth, string name)
@@ -258,12 +314,13 @@ namespace Tests.Screens
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (type == typeof(AbstractButton)) type = typeof(StandardButton);
+                if (CONCRETE.TryGetValue(type, out System.Type concrete)) type = concrete;
                 return type.IsAbstract || depth >= MAX_DEPTH ? null : Build(type, owner, depth + 1);
             }
             if (type.IsArray)
             {
-                var array = Array.CreateInstance(type.GetElementType(), COUNTS.TryGetValue(name, out int count) ? count : 0);
+                // a scene's slots: three of them unless COUNTS says otherwise
+                var array = Array.CreateInstance(type.GetElementType(), COUNTS.TryGetValue(name, out int count) ? count : ListOfObjects(type.GetElementType()) || type.GetElementType().IsValueType && !type.GetElementType().IsPrimitive && !type.GetElementType().IsEnum ? 3 : 0);
                 for (int i = 0; i < array.Length; i++) array.SetValue(Make(type.GetElementType(), owner, depth, name), i);
                 return array;
             }

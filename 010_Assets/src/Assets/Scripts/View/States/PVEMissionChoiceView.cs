@@ -109,7 +109,7 @@ namespace CyneTor.View
             _computeEnemyPowerService = GetService<ComputeEnemyPowerService>();
 
             _carrouselWidget.onTileClicked.Bind(OnMissionTileClicked);
-            _carrouselWidget.detailedMissionTile.rewardPool.Init();
+            _carrouselWidget.detailedMissionTile.rewardPool.Init(false);
             _carrouselWidget.detailedMissionTile.missionObjectiveWidget.Init();
             _carrouselWidget.detailedMissionTile.missionObjectiveWidget.onMissionObjectivesAnimationEnded.Bind(MissionObjectifAnimationHandler);
         }

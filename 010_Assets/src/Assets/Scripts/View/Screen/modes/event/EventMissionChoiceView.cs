@@ -92,7 +92,7 @@ namespace CyneTor.View
 
             _carrouselWidget.onTileClicked.Bind(OnMissionTileClicked);
 
-            _carrouselWidget.detailedMissionTile.rewardPool.Init();
+            _carrouselWidget.detailedMissionTile.rewardPool.Init(false);
         }
 
         public override void InitializationComplete()
