@@ -54,10 +54,11 @@ namespace Fentanor.AI.Core.Msa
 
         public bool isRunning { get { return _running; } }
 
-        public float totalTime { get { return _totalTime; } }
-
         /// <summary>Seconds elapsed in the current loop.</summary>
-        public float time { get { return _time; } }
+        public float totalTime { get { return _time; } }
+
+        /// <summary>The duration of a loop.</summary>
+        public float time { get { return _totalTime; } }
 
         public float currentTime { get { return _time; } }
 
@@ -121,14 +122,16 @@ namespace Fentanor.AI.Core.Msa
             _started.Dispose();
         }
 
+        /// <summary>Sets the duration.</summary>
         public void SetTime(float time)
         {
-            _time = time;
+            _totalTime = time;
         }
 
+        /// <summary>Sets the time elapsed in the current loop.</summary>
         public void SetTotalTime(float time)
         {
-            _totalTime = time;
+            _time = time;
         }
 
         public void AddTime(float time)

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using CyneTor.AI.PostInitController;
+using CyneTor.AiModule;
+using CyneTor.Enum;
+using CyneTor.Helper;
+using CyneTor.Type;
+using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module.Tag;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Battle
+{
+    /// <summary>Abilities, buffs, statuses and shields of the soldiers, run by their archetypes' rules.</summary>
+    public class AbilityTests : BattleTest
+    {
+        [Fact]
+        public void AReadyActiveAbilityAddsItsTagRunsItsTreeAndRestartsItsCooldown()
+        {
+            StartSandbox();
+            CreateEnvironment();
+            Agent ranger = Spawn(101, TeamHelper.BLUE, new Vector3(-8, 0, 0));
+            Agent grunt = Spawn(201, TeamHelper.RED, new Vector3(8, 0, 0));
+            RunSeconds(0.5f);
+            AbilityModule abilities = ranger.GetModule<AbilityModule>();
+            ArchetypeModule archetype = ranger.GetModule<ArchetypeModule>();
+            var events = new List<string>();
+            archetype.BindTagAdded("GRENADE", m => events.Add("tag"));
+            archetype.ruleChanged.Bind((m, rule) => events.Add("rule " + rule.name));
+            abilities.abilityStarted.Bind((m, config) => events.Add("started " + config.btName));
+            abilities.abilityEnded.Bind((m, config) => events.Add("ended " + config.btName));
+            abilities.abilityCooldownStarted.Bind((m, config) => events.Add("cooldown " + config.btName));
+            grunt.GetModule<HealthModule>().healthChanged.Bind(h => { if (h.lastDamageType == DamageTypeEnum.ABILITY) events.Add("grenade hit"); });
+
+            // The sandbox's "launch active ability" button.
+            ranger.actor.gameObject.GetComponent<StandaloneSoldierAgentCreationController>().StartActiveAbility();
+            RunSeconds(3);
+            Assert.Equal(new[] { "tag", "rule grenade", "started Grenade", "grenade hit", "ended Grenade", "cooldown Grenade", "rule fight" }, events.GetRange(0, 7));
+            Assert.False(archetype.HasTag("GRENADE"));
+            Ability grenade = abilities.abilities.Find(a => a.config.btName == "Grenade");
+            Assert.Equal(AbilityStateEnum.COOLINGDOWN, grenade.state);
+            Assert.Equal(1, grenade.usageCount);
+            Assert.True(grenade.timeLeft > 10f);
+        }
+    }
+}
