@@ -42,5 +42,35 @@ namespace Tests.Battle
             Assert.Equal(1, grenade.usageCount);
             Assert.True(grenade.timeLeft > 10f);
         }
+
+        [Fact]
+        public void PassiveAbilitiesBuffAndShieldTheSquadAndTheHealMakesItsPatientInvincible()
+        {
+            StartSandbox();
+            CreateEnvironment();
+            var events = new List<string>();
+            Agent ranger = Spawn(101, TeamHelper.BLUE, new Vector3(-8, 0, 2));
+            Agent medic = Spawn(102, TeamHelper.BLUE, new Vector3(-8, 0, -2));
+            foreach (Agent agent in new[] { ranger, medic })
+            {
+                string name = agent == ranger ? "ranger " : "medic ";
+                agent.GetModule<StatModule>().buffAdded.Bind((m, buff) => events.Add(name + "buff " + buff.statIndex));
+                agent.GetModule<StatModule>().buffRemoved.Bind((m, buff) => events.Add(name + "buff removed " + buff.statIndex));
+                agent.GetModule<ShieldModule>().shieldAdded.Bind((m, shield) => events.Add(name + "shield " + shield.baseValue));
+                agent.GetModule<StatusModule>().statusAdded.Bind((m, status, d) => events.Add(name + "status " + status + " " + m.owner.GetModule<ArchetypeModule>().HasTag(status.ToString())));
+                agent.GetModule<StatusModule>().statusEnded.Bind((m, status) => events.Add(name + "status ended " + status));
+            }
+            Spawn(201, TeamHelper.RED, new Vector3(8, 0, 0));
+            RunSeconds(2);
+            medic.actor.gameObject.GetComponent<StandaloneSoldierAgentCreationController>().StartActiveAbility();
+            RunSeconds(8);
+            foreach (string agent in new[] { "ranger ", "medic " })
+            {
+                Assert.True(events.IndexOf(agent + "buff 4") < events.IndexOf(agent + "buff removed 4"));
+                Assert.Contains(agent + "shield 50", events);
+            }
+            Assert.True(events.IndexOf("ranger status INVINCIBLE True") < events.IndexOf("ranger status ended INVINCIBLE"));
+            Assert.False(ranger.GetModule<ArchetypeModule>().HasTag("INVINCIBLE"));
+        }
     }
 }
