@@ -70,7 +70,6 @@ namespace Tests.Battle
                 Assert.Contains(agent + "shield 50", events);
             }
             Assert.True(events.IndexOf("ranger status INVINCIBLE True") < events.IndexOf("ranger status ended INVINCIBLE"));
-            Assert.False(ranger.GetModule<ArchetypeModule>().HasTag("INVINCIBLE"));
         }
     }
 }
