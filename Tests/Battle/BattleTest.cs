@@ -57,9 +57,14 @@ namespace Tests.Battle
         /// <summary>Starts the sandbox context and runs it until its configs are loaded.</summary>
         protected static void StartSandbox()
         {
+            StartSandbox<StandaloneContextProxy>();
+        }
+
+        protected static void StartSandbox<T>() where T : Component
+        {
             UnityEngine.SceneManagement.SceneManager.LoadScene("Sandbox");
             EngineLoop.Step();
-            StartProxy<StandaloneContextProxy>();
+            StartProxy<T>();
             // The battle scene's audio sources: the death cries (3) and the weapon families' shots.
             foreach (uint soundKey in new uint[] { 3, 3218560014, 3749973106 })
             {
