@@ -28,7 +28,7 @@ namespace CyneTor.Writer {
       if(!(entry is AbstractLog) || entry.classifiers[ClassifiersConfig.ENTRY_TYPE_ID] == LogHelper.MSG_CONFIG) return string.Empty;
 
       string content = (entry as AbstractLog).ToJson(configs);
-      return JsonWriterHelper.CreateObject(string.Empty, content);
+      return JsonWriterHelper.CreateObject(string.Empty, content, true);
     }
 
     public static string SerializeAgent(uint id, bool isSource, Dictionary<uint, SoldierConfig> configs) {
