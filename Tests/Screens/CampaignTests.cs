@@ -20,7 +20,8 @@ namespace Tests.Screens
         {
             scenes[SceneHelper.FIND_ITEM_SCENE_NAME] = new List<System.Type> { typeof(FindItemView) };
             scenes[SceneHelper.MISSION_CHOICE_SCENE_NAME] = new List<System.Type> { typeof(PVEMissionChoiceView) };
-            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(ChapterRewardPopUpView) });
+            scenes[SceneHelper.PICK_TEAM_ORDER_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(PickTeamOrderView) };
+            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView) });
         }
 
         [Fact]
@@ -65,6 +66,37 @@ namespace Tests.Screens
             Assert.Equal((int)DetailedPVEMissionTileWidget.DetailedPVETileStateEnum.CLEAR, detailed.clearButton.currentStateId);
             Click(detailed.clearButton);
             Assert.True(Field<GameObject>(Field<ControlledByViewPopup>(View<SimulationPopupView>(), "_popup"), "_root").activeSelf);
+        }
+    
+        [Fact]
+        public void TeamAndOrdersArePickedThenTheBattleIsPrepared()
+        {
+            StartToHub();
+            Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, 5101));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PICK_TEAM_ORDER_CAMPAIGN));
+            PickTeamOrderView pick = View<PickTeamOrderView>();
+            Assert.True(Field<GameObject>(pick, "_root").activeSelf);
+            // the campaign's saved team and orders fill the slots: the fight is open
+            Assert.Equal(new Dictionary<uint, int> { { 101, 0 } }, Field<Dictionary<uint, int>>(pick, "_team"));
+            SF_SelectOrderButton[] orders = Field<SF_SelectOrderButton[]>(pick, "_orderButtons");
+            Assert.All(orders, order => Assert.Equal((int)SF_AbstractStateButton.StateEnum.Enabled, order.currentStateId));
+            var fight = Field<SF_TitlePriceButton>(pick, "_fightButton");
+            Assert.Equal(3, fight.currentStateId);
+
+            Click(orders[1]);
+            PickOrderView pickOrder = View<PickOrderView>();
+            GameObject orderPopup = Field<GameObject>(Field<ControlledByViewPopup>(pickOrder, "_popup"), "_root");
+            Assert.True(orderPopup.activeSelf);
+            Assert.Equal(1, Model<OrdersModel>().currentSelectingOrderIndex);
+            Click(Field<SF_BasicButton>(pickOrder, "_closeButton"));
+            Assert.False(orderPopup.activeSelf);
+
+            // the fight: team, leader and orders saved, the battle prepared by the server, which takes the entry price
+            Click(fight);
+            Assert.Equal((int)ApplicationStateEnum.BATTLE, state);
+            RunUntil(() => Model<PlayerModel>().GetItemQuantity(ItemIdHelper.ENERGY_ID) == 54);
+            Assert.Equal(101u, Model<PlayerModel>().gameModeToPlayerTactic[CyneTor.Enum.GameModeEnum.CAMPAIGN].leaderSoldierId);
         }
     }
 }

@@ -108,6 +108,13 @@ namespace Tests.Screens
             PARTS["PVEMissionChoiceView._chapterButtonPrefab"] = new[] { typeof(ChapterButton) };
             BESIDE[typeof(AbstractMissionTileWidget)] = new[] { typeof(SF_BasicButton) };
             COUNTS["AbstractDetailedMissionTileWidget._enemyTiles"] = 4;
+            BESIDE[typeof(OrderTileWidget)] = new[] { typeof(CanvasGroup) };
+            BESIDE[typeof(PickSoldierSelectedWidget)] = new[] { typeof(SF_BasicButton) };
+            PARTS["PickSoldierSelectedWidget._leaderChipCanvas"] = new[] { typeof(SF_BasicButton) };
+            COUNTS["PickTeamOrderView._orderButtons"] = PlayerModel.ORDER_MAX_COUNT;
+            COUNTS["PickTeamOrderView._selectedSoldierTiles"] = PlayerModel.SOLDIER_MAX_COUNT;
+            PARTS["PickTeamOrderView._filterSwitchPanel"] = new[] { typeof(SwitchPanelWidget), typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
+            CHILDREN[typeof(Image)] = new[] { typeof(CustomText) };
             PARTS["AbstractDetailedMissionTileWidget.fightButton"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
         }
@@ -300,6 +307,7 @@ namespace Tests.Screens
         {
             if (type == typeof(string)) return "";
             if (type == typeof(Material)) return new Material((Shader)null);
+            if (type == typeof(Sprite)) return Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
             if (type == typeof(GameObject))
             {
                 var go = new GameObject(name, typeof(RectTransform));

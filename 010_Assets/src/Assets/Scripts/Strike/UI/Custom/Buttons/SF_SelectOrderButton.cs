@@ -28,7 +28,7 @@ namespace CyneTor.Type
 
             _orderImage.color = CustomColorHelper.PUR_BLACK;
             _addImage.color = CustomColorHelper.CLEAR_BLUE;
-            _addImage.GetComponentInChildren<CustomText>().color = CustomColorHelper.CLEAR_BLUE;
+            _addImage.GetComponentInChildren<CustomText>(true).color = CustomColorHelper.CLEAR_BLUE;
         }
 
         public bool AddState(IButtonState state)
