@@ -83,7 +83,7 @@ namespace Tests.Screens
             BESIDE[typeof(SoldierCollectionTileWidget)] = new[] { typeof(SF_BasicButton), typeof(TutorialElementView) };
             BESIDE[typeof(CollectionTilePoolWidget)] = new[] { typeof(GridLayoutGroup) };
             PARTS["SoldierCollectionTileWidget._activateFeedback"] = new[] { typeof(TutorialElementView) };
-            CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
+            CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton), typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
             COUNTS["SoldierSheetView._gearButtons"] = SoldiersModel.MOD_SLOT_COUNT;
             BESIDE[typeof(LockWidget)] = BESIDE[typeof(SoldierSheetHeaderWidget)] = new[] { typeof(SF_BasicButton) };
             CHILDREN[typeof(CustomText)] = new[] { typeof(SF_BasicButton) };
@@ -113,7 +113,6 @@ namespace Tests.Screens
             PARTS["PickSoldierSelectedWidget._leaderChipCanvas"] = new[] { typeof(SF_BasicButton) };
             COUNTS["PickTeamOrderView._orderButtons"] = PlayerModel.ORDER_MAX_COUNT;
             COUNTS["PickTeamOrderView._selectedSoldierTiles"] = PlayerModel.SOLDIER_MAX_COUNT;
-            PARTS["PickTeamOrderView._filterSwitchPanel"] = new[] { typeof(SwitchPanelWidget), typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
             CHILDREN[typeof(Image)] = new[] { typeof(CustomText) };
             PARTS["AbstractDetailedMissionTileWidget.fightButton"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
