@@ -56,6 +56,12 @@ namespace Tests.Screens
         /// <summary>Engine parts that a built component's GameObject holds, set up after its fields.</summary>
         protected static readonly Dictionary<System.Type, Action<Component>> SETUP = new Dictionary<System.Type, Action<Component>>();
 
+        /// <summary>The subclass that the scene puts in a field ("Class._field").</summary>
+        protected static readonly Dictionary<string, System.Type> FIELD_TYPES = new Dictionary<string, System.Type>
+        {
+            { "StoreTileWidget._priceButtonPrefab", typeof(SF_TitlePriceButton) }
+        };
+
         /// <summary>The class that the scene puts in a field of an abstract type.</summary>
         protected static readonly Dictionary<System.Type, System.Type> CONCRETE = new Dictionary<System.Type, System.Type>
         {
@@ -107,8 +113,10 @@ namespace Tests.Screens
             PARTS["CompletionPanelWidget._standardIconButtonPrefab"] = new[] { typeof(SF_StandardIconButton) };
             PARTS["PVEMissionChoiceView._chapterButtonPrefab"] = new[] { typeof(ChapterButton) };
             BESIDE[typeof(AbstractMissionTileWidget)] = new[] { typeof(SF_BasicButton) };
-            COUNTS["AbstractDetailedMissionTileWidget._enemyTiles"] = 4;
+            COUNTS["AbstractDetailedMissionTileWidget._enemyTiles"] = COUNTS["TabPanelWidget._tabs"] = 4;
             BESIDE[typeof(OrderTileWidget)] = new[] { typeof(CanvasGroup) };
+            PARTS["ObjectiveListWidget._objectiveWidgetPrefab"] = new[] { typeof(ObjectiveWidget) };
+            BESIDE[typeof(ObjectiveWidget)] = new[] { typeof(TutorialElementView) };
             BESIDE[typeof(PickSoldierSelectedWidget)] = new[] { typeof(SF_BasicButton) };
             PARTS["PickSoldierSelectedWidget._leaderChipCanvas"] = new[] { typeof(SF_BasicButton) };
             COUNTS["PickTeamOrderView._orderButtons"] = PlayerModel.ORDER_MAX_COUNT;
@@ -215,9 +223,9 @@ namespace Tests.Screens
         /// <summary>Fills the null serialized fields as a scene would: objects, lists, strings, serializable classes.</summary>
         private static void Fill(object target, Transform owner, int depth)
         {
-            for (System.Type type = target.GetType(); type != null && !(type.Namespace ?? "").StartsWith("UnityEngine") && type != typeof(object); type = type.BaseType)
+            for (System.Type declaring = target.GetType(); declaring != null && !(declaring.Namespace ?? "").StartsWith("UnityEngine") && declaring != typeof(object); declaring = declaring.BaseType)
             {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute))) continue;
                     string key = field.DeclaringType.Name + "." + field.Name;
@@ -233,7 +241,8 @@ namespace Tests.Screens
                         AddOne(list, field, owner, depth);
                     }
                     if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
-                    field.SetValue(target, value = prefab ? Prefab(field, key, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.FieldType.IsArray ? key : field.Name));
+                    System.Type type = FIELD_TYPES.TryGetValue(key, out System.Type subclass) ? subclass : field.FieldType;
+                    field.SetValue(target, value = prefab ? Prefab(type, field.Name, key, target.GetType(), depth) : Make(type, owner, depth, type.IsArray ? key : field.Name));
                     if (value is GameObject part && !prefab) AddParts(part, key, depth);
                     if (value is Component made && !prefab) AddParts(made.gameObject, key, depth);
                     if (value is IList madeList && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
@@ -274,13 +283,13 @@ namespace Tests.Screens
         }
 
         /// <summary>A prefab asset: built outside the scenes and the player loop, copied by Instantiate.</summary>
-        private static object Prefab(FieldInfo field, string key, System.Type owner, int depth)
+        private static object Prefab(System.Type type, string name, string key, System.Type owner, int depth)
         {
             if (_prefabDepth > MAX_DEPTH) return null;
             depth = Math.Min(depth, _prefabDepth++);
             var holder = new GameObject("Prefabs", typeof(RectTransform));
             holder.SetActive(false);
-            object made = Make(field.FieldType, holder.transform, depth, field.Name);
+            object made = Make(type, holder.transform, depth, name);
             System.Type pool = owner;
             while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(TilePoolWidget<>))) pool = pool.BaseType;
             GameObject go = made is Component part ? part.gameObject : made as GameObject;

@@ -93,7 +93,14 @@ namespace GameServer
                 {
                     return;
                 }
-                Answer(context);
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    // the client hung up, or the server was disposed, while it answered
+                }
             }
         }
 
