@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Reflection;
 using CyneTor.AI.PostInitController;
+using CyneTor.AiScripts.PostInitController;
 using CyneTor.Context;
 using CyneTor.Enum;
 using CyneTor.Helper;
@@ -120,6 +122,27 @@ namespace Tests.Battle
             {
                 new GameObject("BulletRoot").transform.SetParent(go.transform, false);
                 go.AddComponent<SmartObjectController>().layer = "Weapon";
+            });
+            // The cover finder supervisor, and a cover of the template scenes (it protects from what lies along its forward).
+            Prefab("Supervisors/CoverFinder", go =>
+            {
+                go.AddComponent<AgentController>().agentKey = "CoverFinder";
+                go.AddComponent<OptimalCoverFinderPostAgentCreationController>();
+            });
+            Prefab("Covers/Cover", go =>
+            {
+                var smartObject = go.AddComponent<SmartObjectController>();
+                smartObject.layer = "Cover";
+                smartObject.includeInEnvironment = true;
+                var cover = go.AddComponent<CoverPostSmartObjectCreationController>();
+                cover.coverStatConfig = new CoverStatConfig();
+                // a clip per morphology (ManStd, FemStd) and weapon family, as the inspector lists them
+                foreach (MorphoWeaponKeyToAnimationClip clips in new[] { cover.sprintEndClips = new MorphoWeaponKeyToAnimationClip(), cover.sprintEndBackClips = new MorphoWeaponKeyToAnimationClip() })
+                {
+                    var list = new List<AnimationClip>();
+                    for (int i = 0; i < 12; i++) list.Add(new AnimationClip { name = "Cover_Sprint_End" + i });
+                    typeof(MorphoWeaponKeyToAnimationClip).GetField("_clips", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clips, list);
+                }
             });
             foreach (string soldier in new[] { "Ranger", "Medic", "Grunt" })
             {
