@@ -162,6 +162,7 @@ namespace CyneTor.Service
 
 		public override void Destroy()
 		{
+			if (EnvironmentManager.instance.environmentAdded.HasCallback(EnvironmentAddedHandler)) EnvironmentManager.instance.environmentAdded.Unbind(EnvironmentAddedHandler);
 		}
 	}
 }
