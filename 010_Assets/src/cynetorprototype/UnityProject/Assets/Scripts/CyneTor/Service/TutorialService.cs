@@ -296,7 +296,7 @@ namespace CyneTor.Service
 
         public bool CheckApplicationState(TutorialTriggerConfig tutorialTrigger)
         {
-            bool condition = tutorialTrigger.triggerCheck.CheckItem(((Type.Enum.ApplicationStateEnum)_applicationStateHistoryModel.currentStateId).ToString());
+            bool condition = tutorialTrigger.triggerCheck.CheckItem(Helper.ApplicationStateHelper.GetName(_applicationStateHistoryModel.currentStateId));
 
             return tutorialTrigger.triggerCheck.CheckValue(condition);
         }

@@ -402,8 +402,8 @@ namespace CyneTor.Service
 
             var attributes = new Newtonsoft.Json.Linq.JObject
             (
-                new Newtonsoft.Json.Linq.JProperty("ui_application_state", ((ApplicationStateEnum)_currentApplicationStateId).ToString()),
-                new Newtonsoft.Json.Linq.JProperty("ui_previous_state", ((ApplicationStateEnum)_lastApplicationStateId).ToString()),
+                new Newtonsoft.Json.Linq.JProperty("ui_application_state", ApplicationStateHelper.GetName(_currentApplicationStateId)),
+                new Newtonsoft.Json.Linq.JProperty("ui_previous_state", ApplicationStateHelper.GetName(_lastApplicationStateId)),
                 new Newtonsoft.Json.Linq.JProperty("ui_button", (_lastButtonClicked != null) ? _lastButtonClicked.gameObject.name : string.Empty),
                 new Newtonsoft.Json.Linq.JProperty("ui_button_state", _lastButtonStateClicked.ToString()),
                 new Newtonsoft.Json.Linq.JProperty("ui_button_badge", badgeNotification),
@@ -431,7 +431,7 @@ namespace CyneTor.Service
             var attributes = new Newtonsoft.Json.Linq.JObject
             (
                 new Newtonsoft.Json.Linq.JProperty("soldier_id", _soldiersModel.soldierConfigs[_lastUnlockableSoldierId].referenceId),
-                new Newtonsoft.Json.Linq.JProperty("new_soldier_location", ((ApplicationStateEnum)_lastApplicationStateId).ToString()),
+                new Newtonsoft.Json.Linq.JProperty("new_soldier_location", ApplicationStateHelper.GetName(_lastApplicationStateId)),
                 new Newtonsoft.Json.Linq.JProperty("new_soldier_accept", _lastButtonStateClicked == ButtonStateEnum.CALL_TO_ACTION)
             );
 
@@ -811,7 +811,7 @@ namespace CyneTor.Service
         {
             var attributes = new Newtonsoft.Json.Linq.JObject
             (
-                new Newtonsoft.Json.Linq.JProperty("source", ((ApplicationStateEnum)_currentApplicationStateId).ToString())
+                new Newtonsoft.Json.Linq.JProperty("source", ApplicationStateHelper.GetName(_currentApplicationStateId))
             );
 
             SendTrackingEvent("game.consentpopup_display", attributes.ToString());
