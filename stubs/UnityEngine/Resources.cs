@@ -1,7 +1,8 @@
 // Stand-in for Unity's TextAsset, Resources and AssetBundle over the data folder (the variable CYNETOR_DATA,
 // else the first 010_Assets/Resources found above the working directory or this assembly): a text asset at
-// path P is the file P.json, P.txt or P.bytes; an asset bundle named X is the subfolder X/; art that ships
-// no file (Sprite, Material) is a blank holder named after its path. Loaded assets are kept until unloaded.
+// path P is the file P.json, P.txt or P.bytes, a data asset (ScriptableObject) the file P.asset; an asset
+// bundle named X is the subfolder X/; art that ships no file (Sprite, Material) is a blank holder named
+// after its path. Loaded assets are kept until unloaded.
 // Prefabs, which Unity serializes and the data folder does not hold, are built in code by the host and
 // given to Register: they leave the scene and the player loop, and Load returns them.
 using System;
@@ -112,6 +113,10 @@ namespace UnityEngine
                 {
                     if (File.Exists(file + extension)) return new TextAsset(File.ReadAllBytes(file + extension));
                 }
+            }
+            if ((type.IsAssignableFrom(typeof(ScriptableObject)) || typeof(ScriptableObject).IsAssignableFrom(type)) && File.Exists(file + ".asset"))
+            {
+                return ScriptableObject.Read(file + ".asset");
             }
             if (type == typeof(Sprite)) return new Sprite();
             if (type == typeof(Material)) return new Material((Shader)null);
