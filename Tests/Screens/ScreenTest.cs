@@ -106,6 +106,8 @@ namespace Tests.Screens
             {
                 Sequence(sheet.transform, typeof(TweenScale), typeof(TweenNumberCounter)), Sequence(sheet.transform, typeof(TweenScale), typeof(TweenScale))
             };
+            // a popup, its background and overlays are hidden until shown
+            SETUP[typeof(AbstractPopupView)] = SETUP[typeof(PopupBackgroundView)] = SETUP[typeof(PopupOverlayView)] = popup => Field<GameObject>(popup, "_root").SetActive(false);
             SETUP[typeof(ItemPoolWidget)] = pool => ScrollView(pool.transform, typeof(HorizontalLayoutGroup));
             SETUP[typeof(ScrollRect)] = scroll => ((ScrollRect)scroll).content = (RectTransform)new GameObject("Content", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
             SETUP[typeof(ScrollRect)] += scroll => ((ScrollRect)scroll).content.SetParent(((ScrollRect)scroll).viewport = (RectTransform)scroll.transform);
