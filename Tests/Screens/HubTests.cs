@@ -8,6 +8,7 @@ using CyneTor.View;
 using Jalratix;
 using CyneTor.Widget;
 using UnityEngine;
+using ValmetecHistory.Event;
 using Xunit;
 
 namespace Tests.Screens
@@ -18,6 +19,7 @@ namespace Tests.Screens
         public HubTests()
         {
             scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView) };
+            scenes[SceneHelper.PLAYER_LEVEL_UP_SCENE_NAME] = new List<System.Type> { typeof(PlayerLevelUpView) };
             scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(QuickBuyEnergyPopupView));
         }
 
@@ -72,6 +74,45 @@ namespace Tests.Screens
             Click(View<HeaderCurrencyWidget>().button);
             Assert.True(popup.activeSelf);
             Assert.Equal(3, buy.currentStateId);
+        }
+    
+        [Fact]
+        public void LevelUpScreenShowsTheNewUnlockThenTheRecapAndOpensTheEvents()
+        {
+            StartToHub();
+            // the player reaches level 3, as a mission's loot would tell it
+            PlayerModel player = Model<PlayerModel>();
+            player.GainXp(0, 3);
+            player.playerHasLeveledUp = true;
+            player.playerLevelChanged.Execute(3);
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PLAYER_LEVEL_UP));
+            PlayerLevelUpView levelUp = View<PlayerLevelUpView>();
+            Assert.True(Field<GameObject>(levelUp, "_levelUpTitle").activeSelf);
+            EngineLoop.RunFrames(130);
+            Assert.True(Field<GameObject>(levelUp, "_levelUpNewUnlock").activeSelf);
+            Assert.Equal("EVENTS", Field<CustomText>(levelUp, "_newUnlockText").text);
+            Click(Field<SF_StandardButton>(levelUp, "_continueButton"));
+            Assert.True(Field<GameObject>(levelUp, "_levelUpRecap").activeSelf);
+            Click(Field<SF_StandardButton>(levelUp, "_continueButton"));
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+            Assert.False(player.playerHasLeveledUp);
+            Click(Field<List<AbstractButton>>(View<EventHUBEntityView>(), "_buttons")[0]);
+            Assert.Equal((int)ApplicationStateEnum.EVENT_CHOICE, state);
+        }
+    
+        [Fact]
+        public void StateGraphRefusesUnboundStatesAndTheBackButtonUnlessAllowed()
+        {
+            StartToHub();
+            // no edge from the HUB to the battle
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.BATTLE));
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+            // the device's back button is not allowed on the graph's edges; the header's back is
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.RESTORE_STATE, false, true));
+            Assert.Equal((int)ApplicationStateEnum.SOLDIER_COLLECTION, state);
+            Back();
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
         }
     }
 }

@@ -272,6 +272,7 @@ namespace Tests.Screens
             content.transform.SetParent(view.transform);
             ScrollRect scroll = view.GetComponent<ScrollRect>();
             scroll.content = (RectTransform)content.transform;
+            scroll.viewport = (RectTransform)view.transform;
             return scroll;
         }
 
