@@ -1,5 +1,10 @@
 using System.Collections.Generic;
 using CyneTor.Enum;
+using CyneTor.Event;
+using CyneTor.Model;
+using CyneTor.Type.Enum;
+using CyneTor.View;
+using ValmetecHistory.Event;
 using CyneTor.Service;
 using CyneTor.Type.FX;
 using CyneTor.UnityComponent.FX;
@@ -56,6 +61,52 @@ namespace Tests.Services
             effects.RemoveFxBehaviour(FxEnum.GRENADE_EXPLOSION);
             Assert.False(explosion.gameObject.activeSelf);
             Assert.Same(explosion, effects.AddFxBehaviour(FxEnum.GRENADE_EXPLOSION, agent, agent));
+        }
+
+        [Fact]
+        public void MusicIsMixedInAtTheStoredVolumeAndFollowsTheVolumeSetting()
+        {
+            PlayerPrefs.SetFloat("TCSF_MusicVolume", 0.5f);
+            StartGame();
+            Assert.Equal(0.5f, Model<SfxModel>().musicVolume);
+            var go = new GameObject("Music");
+            go.SetActive(false);
+            new GameObject("Source1", typeof(AudioSource)).transform.SetParent(go.transform);
+            new GameObject("Source2", typeof(AudioSource)).transform.SetParent(go.transform);
+            go.AddComponent<MixerAudioSourceView>().soundKey = (uint)AudioSourceKeyEnum.MUSIC;
+            go.SetActive(true);
+            EngineLoop.RunFrames(3);
+            MusicService music = Service<MusicService>();
+            Assert.True(music.IsAudioSourceRegistred(AudioSourceKeyEnum.MUSIC));
+
+            var clip = new AudioClip();
+            music.PlayLongSound(clip);
+            AudioSource source = go.GetComponentsInChildren<AudioSource>()[0];
+            Assert.Same(clip, source.clip);
+            EngineLoop.RunFrames(150);
+            Assert.Equal(0.3f * 0.5f, source.volume, 3);
+
+            Dispatch(new UpdateAudioVolumeEvent(UpdateAudioVolumeEvent.UPDATE_MUSIC, 1f));
+            Dispatch(new UpdateAudioVolumeEvent(UpdateAudioVolumeEvent.UPDATE_SFX, 0.25f));
+            Assert.Equal(0.3f, source.volume, 3);
+            Assert.Equal((1f, 0.25f), (PlayerPrefs.GetFloat("TCSF_MusicVolume"), PlayerPrefs.GetFloat("TCSF_SfxVolume")));
+            Assert.Equal(0.25f, Model<SfxModel>().sfxVolume);
+            PlayerPrefs.DeleteKey("TCSF_MusicVolume");
+            PlayerPrefs.DeleteKey("TCSF_SfxVolume");
+        }
+
+        [Fact]
+        public void TheScreensWithRenderSettingsApplyThemWhenEntered()
+        {
+            StartGame();
+            Assert.False(UnityEngine.RenderSettings.fog);
+            Assert.Equal(new Color(0x8c / 255f, 0x8c / 255f, 0x99 / 255f), UnityEngine.RenderSettings.ambientLight);
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            EngineLoop.RunFrames(2);
+            Assert.True(UnityEngine.RenderSettings.fog);
+            Assert.Equal((10f, 40f), (UnityEngine.RenderSettings.fogStartDistance, UnityEngine.RenderSettings.fogEndDistance));
+            Assert.Equal(new Color(0xa0 / 255f, 0xa0 / 255f, 0xa0 / 255f), UnityEngine.RenderSettings.ambientLight);
         }
     }
 }
