@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using CyneTor.Event;
+using CyneTor.Helper;
+using CyneTor.Model;
+using CyneTor.Tool;
+using CyneTor.Type;
+using CyneTor.Type.Enum;
+using CyneTor.View;
+using CyneTor.Widget;
+using UnityEngine;
+using ValmetecHistory.Event;
+using Xunit;
+
+namespace Tests.Screens
+{
+    /// <summary>Finding an item, the campaign's missions and chapters, the team and orders before a battle (J6, J7, J9).</summary>
+    public class CampaignTests : ScreenTest
+    {
+        public CampaignTests()
+        {
+            scenes[SceneHelper.FIND_ITEM_SCENE_NAME] = new List<System.Type> { typeof(FindItemView) };
+            scenes[SceneHelper.MISSION_CHOICE_SCENE_NAME] = new List<System.Type> { typeof(PVEMissionChoiceView) };
+            scenes[SceneHelper.PICK_TEAM_ORDER_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(PickTeamOrderView) };
+            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView) });
+        }
+
+        [Fact]
+        public void FindingTokensListsTheMissionsThatDropThemAndLeadsToTheirFight()
+        {
+            StartToHub();
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ItemEvent(ItemEvent.FIND_ITEM, 1102));
+            RunUntil(() => state == (int)ApplicationStateEnum.FIND_ITEM);
+            EngineLoop.RunFrames(2);
+            FindItemView find = View<FindItemView>();
+            Assert.True(Field<GameObject>(find, "_root").activeSelf);
+            // mission 1.1 drops the medic's tokens at its first clear
+            List<FindItemPVETileWidget> missions = Field<List<FindItemPVETileWidget>>(Field<PVEFindItemTilePoolWidget>(find, "_PVETilePool"), "_tiles");
+            Assert.Single(missions, tile => tile.gameObject.activeSelf);
+            Click(missions[0].fightButton);
+            Assert.Equal((int)ApplicationStateEnum.PICK_TEAM_ORDER_CAMPAIGN, state);
+            Assert.Equal(5101u, Model<CampaignModel>().currentMissionConfig.missionId);
+        }
+
+        [Fact]
+        public void MissionChoiceShowsTheChapterAndLeadsToTheFight()
+        {
+            StartToHub();
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
+            PVEMissionChoiceView choice = View<PVEMissionChoiceView>();
+            Assert.True(Field<GameObject>(choice, "_root").activeSelf);
+            // the first mission of chapter 1 is open; 60 energy pay its fight (6), it has no three stars to be cleared
+            DetailedPVEMissionTileWidget detailed = Field<MissionCarrouselWidget>(choice, "_carrouselWidget").detailedMissionTile;
+            Assert.Equal(5101u, Model<CampaignModel>().currentMissionConfig.missionId);
+            Assert.Equal((int)DetailedPVEMissionTileWidget.DetailedPVETileStateEnum.FIGHT_OK, detailed.fightButton.currentStateId);
+            Assert.Equal((int)DetailedPVEMissionTileWidget.DetailedPVETileStateEnum.CLEAR_LOCKED, detailed.clearButton.currentStateId);
+            Click(detailed.fightButton);
+            Assert.Equal((int)ApplicationStateEnum.PICK_TEAM_ORDER_CAMPAIGN, state);
+            Back();
+            Assert.Equal((int)ApplicationStateEnum.PVE_MISSION_CHOICE, state);
+
+            // three stars: the clear button opens the simulation popup
+            Model<PlayerModel>().missionIdToObjectives[5101] = 7;
+            Back();
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
+            Assert.Equal((int)DetailedPVEMissionTileWidget.DetailedPVETileStateEnum.CLEAR, detailed.clearButton.currentStateId);
+            Click(detailed.clearButton);
+            Assert.True(Field<GameObject>(Field<ControlledByViewPopup>(View<SimulationPopupView>(), "_popup"), "_root").activeSelf);
+        }
+    
+        [Fact]
+        public void TeamAndOrdersArePickedThenTheBattleIsPrepared()
+        {
+            StartToHub();
+            Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, 5101));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PICK_TEAM_ORDER_CAMPAIGN));
+            PickTeamOrderView pick = View<PickTeamOrderView>();
+            Assert.True(Field<GameObject>(pick, "_root").activeSelf);
+            // the campaign's saved team and orders fill the slots: the fight is open
+            Assert.Equal(new Dictionary<uint, int> { { 101, 0 } }, Field<Dictionary<uint, int>>(pick, "_team"));
+            SF_SelectOrderButton[] orders = Field<SF_SelectOrderButton[]>(pick, "_orderButtons");
+            Assert.All(orders, order => Assert.Equal((int)SF_AbstractStateButton.StateEnum.Enabled, order.currentStateId));
+            var fight = Field<SF_TitlePriceButton>(pick, "_fightButton");
+            Assert.Equal(3, fight.currentStateId);
+
+            Click(orders[1]);
+            PickOrderView pickOrder = View<PickOrderView>();
+            GameObject orderPopup = Field<GameObject>(Field<ControlledByViewPopup>(pickOrder, "_popup"), "_root");
+            Assert.True(orderPopup.activeSelf);
+            Assert.Equal(1, Model<OrdersModel>().currentSelectingOrderIndex);
+            Click(Field<SF_BasicButton>(pickOrder, "_closeButton"));
+            Assert.False(orderPopup.activeSelf);
+
+            // the fight: team, leader and orders saved, the battle prepared by the server, which takes the entry price
+            Click(fight);
+            Assert.Equal((int)ApplicationStateEnum.BATTLE, state);
+            RunUntil(() => Model<PlayerModel>().GetItemQuantity(ItemIdHelper.ENERGY_ID) == 54);
+            Assert.Equal(101u, Model<PlayerModel>().gameModeToPlayerTactic[CyneTor.Enum.GameModeEnum.CAMPAIGN].leaderSoldierId);
+        }
+    }
+}
