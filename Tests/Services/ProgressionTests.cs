@@ -109,6 +109,10 @@ namespace Tests.Services
             ItemsModel items = Model<ItemsModel>();
             ConstantModel constants = Model<ConstantModel>();
             Assert.Equal(60 / 6, CampaignHelper.GetNbMissionsPossible(player, campaign, items, constants, 5101));
+            // a hard mission's runs: its energy price (12), within the daily hard completion limit (3)
+            Assert.Equal(3, CampaignHelper.GetNbMissionsPossible(player, campaign, items, constants, 5201));
+            player.missionIdToDailyCompletion[5201] = 2;
+            Assert.Equal(1, CampaignHelper.GetNbMissionsPossible(player, campaign, items, constants, 5201));
             Assert.Equal(0, CampaignHelper.GetNbAutoWinPossible(player, campaign, items, constants, 5101));
             // three stars: as many auto-wins as simulation passes (5), within the runs
             player.missionIdToObjectives[5101] = 7;
