@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
@@ -18,7 +19,9 @@ namespace Tests.Screens
     {
         public HubTests()
         {
-            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView) };
+            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView), typeof(HubCameraView), typeof(MenuCameraView) };
+            BESIDE[typeof(HubCameraView)] = new[] { typeof(Camera), typeof(Animator) };
+            BESIDE[typeof(MenuCameraView)] = new[] { typeof(Camera) };
             scenes[SceneHelper.PLAYER_LEVEL_UP_SCENE_NAME] = new List<System.Type> { typeof(PlayerLevelUpView) };
             scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(QuickBuyEnergyPopupView));
         }
@@ -113,6 +116,21 @@ namespace Tests.Screens
             Assert.Equal((int)ApplicationStateEnum.SOLDIER_COLLECTION, state);
             Back();
             Assert.Equal((int)ApplicationStateEnum.HUB, state);
+        }
+    
+        [Fact]
+        public void CamerasAndLightingFollowTheState()
+        {
+            StartToHub();
+            CameraModel cameras = Model<CameraModel>();
+            Assert.Same(View<HubCameraView>().GetComponent<Camera>(), cameras.GetActiveCamera());
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Assert.True(cameras.IsActiveCamera(CameraEnum.MENU));
+            Assert.Same(View<MenuCameraView>().GetComponent<Camera>(), cameras.GetActiveCamera());
+            // the soldier sheet's fog, from the render settings of its state
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            Assert.True(RenderSettings.fog);
+            Assert.Equal(Model<LightingModel>().applicationStateToRenderSettings[ApplicationStateEnum.SOLDIER_SHEET].fogEndDistance, RenderSettings.fogEndDistance);
         }
     }
 }
