@@ -21,6 +21,7 @@ namespace Tests.Screens
             scenes[SceneHelper.FIND_ITEM_SCENE_NAME] = new List<System.Type> { typeof(FindItemView) };
             scenes[SceneHelper.MISSION_CHOICE_SCENE_NAME] = new List<System.Type> { typeof(PVEMissionChoiceView) };
             scenes[SceneHelper.PICK_TEAM_ORDER_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(PickTeamOrderView) };
+            scenes[SceneHelper.REWARD_SCENE_NAME] = new List<System.Type> { typeof(RewardView) };
             scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView) });
         }
 
@@ -97,6 +98,30 @@ namespace Tests.Screens
             Assert.Equal((int)ApplicationStateEnum.BATTLE, state);
             RunUntil(() => Model<PlayerModel>().GetItemQuantity(ItemIdHelper.ENERGY_ID) == 54);
             Assert.Equal(101u, Model<PlayerModel>().gameModeToPlayerTactic[CyneTor.Enum.GameModeEnum.CAMPAIGN].leaderSoldierId);
+        }
+    
+        [Fact]
+        public void ADefeatShowsItsTitleThenItsRewardScreenAndContinuesToTheMissions()
+        {
+            StartToHub();
+            foreach (ApplicationStateEnum next in new[] { ApplicationStateEnum.PVE_MISSION_CHOICE, ApplicationStateEnum.PICK_TEAM_ORDER_CAMPAIGN, ApplicationStateEnum.BATTLE })
+            {
+                Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)next));
+            }
+            // the battle lost, its MVP as the battle recap gives it
+            BattleModel battle = Model<BattleModel>();
+            battle.battleWon = false;
+            battle.mvpCharacterRecap = new CharacterRecap { soldierConfig = Model<SoldiersModel>().soldierConfigs[201], teamName = TeamHelper.RED };
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.REWARD_BATTLE_PVE));
+            RewardView reward = View<RewardView>();
+            Assert.Equal("DEFEAT", Field<CustomText>(reward, "_bigTitle").text);
+            Assert.True(Field<GameObject>(reward, "_rootDefeatBackgroundScreen").activeSelf);
+            EngineLoop.RunFrames(190);
+            Assert.True(Field<GameObject>(reward, "_rootRewardScreen").activeSelf);
+            Assert.True(Field<GameObject>(reward, "_defeatBlock").activeSelf);
+            Assert.Equal("GRUNT ENEMY", Field<CustomText>(reward, "_mvpName").text);
+            Click(Field<SF_StandardButton>(reward, "_continueButton"));
+            Assert.Equal((int)ApplicationStateEnum.PVE_MISSION_CHOICE, state);
         }
     }
 }
