@@ -41,9 +41,6 @@ namespace Tests.Screens
         /// <summary>The components of the GameObject of a field ("Class._field"): the first on it, the others on its children; a TilePoolWidget's prefab holds its tile.</summary>
         protected static readonly Dictionary<string, System.Type[]> PARTS = new Dictionary<string, System.Type[]>();
 
-        /// <summary>The values that the scene gives to plain fields ("Class._field").</summary>
-        protected static readonly Dictionary<string, object> VALUES = new Dictionary<string, object>();
-
         /// <summary>Components that a built component's GameObject also holds.</summary>
         protected static readonly Dictionary<System.Type, System.Type[]> BESIDE = new Dictionary<System.Type, System.Type[]>();
 
@@ -93,9 +90,6 @@ namespace Tests.Screens
             COUNTS["SoldierSheetView._gearButtons"] = SoldiersModel.MOD_SLOT_COUNT;
             BESIDE[typeof(LockWidget)] = BESIDE[typeof(SoldierSheetHeaderWidget)] = new[] { typeof(SF_BasicButton) };
             CHILDREN[typeof(CustomText)] = new[] { typeof(SF_BasicButton) };
-            VALUES["RadialChartWidget._nbParts"] = 2;
-            PARTS["SoldierInfoSheetAbilityWidget._abilityPrefab"] = new[] { typeof(AbilityWidget), typeof(Image), typeof(Image) };
-            PARTS["RadialChartWidget._partPrefab"] = new[] { typeof(Image), typeof(Image), typeof(CustomText) };
             BESIDE[typeof(TweenFillAmount)] = BESIDE[typeof(TweenColor)] = BESIDE[typeof(TweenAlpha)] = new[] { typeof(Image) };
             BESIDE[typeof(TweenAlphaCanvasGroup)] = new[] { typeof(CanvasGroup) };
             BESIDE[typeof(TweenNumberCounter)] = new[] { typeof(CustomText) };
@@ -233,11 +227,6 @@ namespace Tests.Screens
                     string key = field.DeclaringType.Name + "." + field.Name;
                     bool prefab = field.Name.ToLower().Contains("prefab");
                     object value = field.GetValue(target);
-                    if (VALUES.TryGetValue(key, out object set))
-                    {
-                        field.SetValue(target, set);
-                        continue;
-                    }
                     if (value is IList list && list.Count == 0 && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
                         AddOne(list, field, owner, depth);
