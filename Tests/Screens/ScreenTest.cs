@@ -120,6 +120,10 @@ namespace Tests.Screens
             CHILDREN[typeof(Image)] = new[] { typeof(CustomText) };
             PARTS["AbstractDetailedMissionTileWidget.fightButton"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
+            // the soldier overview's chart: a part per overview of the data, each a frame, its fill and its title
+            SETUP[typeof(RadialChartWidget)] = chart => SetField(chart, "_nbParts", 2);
+            PARTS["RadialChartWidget._partPrefab"] = new[] { typeof(Image), typeof(Image) };
+            PARTS["SoldierInfoSheetAbilityWidget._abilityPrefab"] = new[] { typeof(AbilityWidget), typeof(Image) };
         }
 
         protected ScreenTest()
@@ -365,6 +369,14 @@ namespace Tests.Screens
             Assert.True(button.isActiveAndEnabled, button.name + " is not shown");
             button.OnPointerClick(new PointerEventData { pressPosition = Vector2.zero, position = Vector2.zero });
             EngineLoop.RunFrames(31);
+        }
+
+        /// <summary>Sets a serialized value of a component as the scene gives it.</summary>
+        protected static void SetField(object target, string name, object value)
+        {
+            System.Type type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+            type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
         protected static void Dispatch(Valmetec.Event.IEvent evt)

@@ -9,6 +9,7 @@ using CyneTor.Type.Enum;
 using CyneTor.View;
 using CyneTor.Widget;
 using UnityEngine;
+using UnityEngine.UI;
 using ValmetecHistory.Event;
 using Xunit;
 
@@ -21,7 +22,8 @@ namespace Tests.Screens
         {
             scenes[SceneHelper.SOLDIER_COLLECTION_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(SoldierCollectionView) };
             scenes[SceneHelper.SOLDIER_SHEET_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(SoldierSheetView), typeof(SwitchSoldierView) };
-            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SoldierFilterPopupView), typeof(SoldierRankUpPopupView), typeof(SoldierTrainingPopupView) });
+            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SoldierFilterPopupView), typeof(SoldierRankUpPopupView), typeof(SoldierTrainingPopupView), typeof(SoldierInfoSheetPopupView),
+                typeof(GearEquipPopupView), typeof(GearGradeUpPopupView) });
         }
 
         [Fact]
@@ -108,6 +110,102 @@ namespace Tests.Screens
             Click(Field<SF_BasicButton>(View<SwitchSoldierView>(), "_nextSoldierButton"));
             Assert.Equal(102u, player.selectedSoldierId);
             Assert.Equal("MEDIC SAM", Field<CustomText>(Field<SoldierSheetHeaderWidget>(sheet, "_headerWidget"), "_title").text);
+        }
+    
+        [Fact]
+        public void InfoCardShowsTheSoldiersBioOverviewAndStatsByParentStat()
+        {
+            StartToHub();
+            Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            Click(Field<SoldierSheetHeaderWidget>(View<SoldierSheetView>(), "_headerWidget").GetComponent<SF_BasicButton>());
+            SoldierInfoSheetPopupView info = View<SoldierInfoSheetPopupView>();
+            Assert.True(Field<GameObject>(Field<SoldierInfoSheetPopup>(info, "_popup"), "_root").activeSelf);
+            Assert.Equal("RANGER ALEX", Field<CustomText>(info, "_titleText").text);
+            // the overview of Soldier_Info on the chart (of 100), the battle stats of Combat_Stat listed under their parent stat
+            RadialChartWidget chart = Field<RadialChartWidget>(info, "_radialChart");
+            Assert.Equal((0.7f, 0.5f), (Field<Image[]>(chart, "_parts")[0].fillAmount, Field<Image[]>(chart, "_parts")[1].fillAmount));
+            Assert.Equal("OVERVIEW_SURVIVAL", Field<CustomText[]>(chart, "_titles")[1].text);
+            Dictionary<int, InfoSheetStatListWidget> lists = Field<Dictionary<int, InfoSheetStatListWidget>>(info, "_parentStatToStatList");
+            Assert.Equal(3, lists.Count);
+            Assert.Equal("STAT_DEFENSE", Field<CustomText>(lists[PSStatTypeEnum.Defense.Value()], "_parentStatRow").text);
+            Assert.Equal(3, Field<Dictionary<int, InfoSheetStatRowWidget>>(lists[PSStatTypeEnum.Defense.Value()], "_statIdToStatRows").Count);
+            Stat stat = Model<PlayerModel>().soldierIdToCalculatedStat[101];
+            Assert.Equal(Mathf.RoundToInt(stat.psOffense).ToString(), Field<CustomText>(Field<Dictionary<int, InfoSheetStatAnkerWidget>>(info, "_ankers")[PSStatTypeEnum.Offense.Value()], "_statValue").text);
+            Click(Field<SF_BasicButton>(Field<SoldierInfoSheetPopup>(info, "_popup"), "_closeButton"));
+            Assert.False(Field<GameObject>(Field<SoldierInfoSheetPopup>(info, "_popup"), "_root").activeSelf);
+        }
+    
+
+        [Fact]
+        public void TrainingPopupAsksTheCostsOfTheLevelsAndTrainsTheSoldier()
+        {
+            StartToHub();
+            PlayerModel player = Model<PlayerModel>();
+            player.GainXp(0, 3);
+            Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            var train = Field<SF_StandardButton>(View<SoldierSheetView>(), "_trainButton");
+            RunUntil(() => train.currentStateId == 9);
+            Click(train);
+            SoldierTrainingPopupView popup = View<SoldierTrainingPopupView>();
+            GameObject root = Field<GameObject>(popup, "_root");
+            RunUntil(() => root.activeSelf);
+            // the 1000 credits pay up to level 4, whose 850 XP take more training materials than the player has: two levels less
+            Assert.Equal("4", Field<CustomText>(popup, "_newLevelValue").text);
+            var confirm = Field<SF_TitlePriceButton>(popup, "_confirmButton");
+            Assert.Equal(1, confirm.currentStateId);
+            Assert.True(Field<CustomText>(popup, "_errorMessage").gameObject.activeSelf);
+            Click(Field<SF_StandardButton>(popup, "_lessButton"));
+            Click(Field<SF_StandardButton>(popup, "_lessButton"));
+            Assert.Equal("2", Field<CustomText>(popup, "_newLevelValue").text);
+            Assert.Equal(2, Field<SF_StandardButton>(popup, "_lessButton").currentStateId);
+            Assert.Equal(3, confirm.currentStateId);
+            Click(confirm);
+            Assert.False(Field<GameObject>(Field<ControlledByViewPopup>(popup, "_popup"), "_root").activeSelf);
+            // level 2 takes 100 XP: two materials of 50 XP and 100 credits
+            RunUntil(() => player.soldierIdToSoldierProgression[101].soldierLevel == 2);
+            Assert.Equal((2, 900), (player.GetItemQuantity(396414936), player.GetItemQuantity(ItemIdHelper.SOFT_CURRENCY_ID)));
+            Assert.Equal("2", Field<CustomText>(View<SoldierSheetView>(), "_level").text);
+        }
+    
+
+        [Fact]
+        public void GearIsEquippedSlotBySlotThenItsGradeIsRaised()
+        {
+            StartToHub();
+            PlayerModel player = Model<PlayerModel>();
+            Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            SoldierSheetView sheet = View<SoldierSheetView>();
+            GearButton[] gears = Field<GearButton[]>(sheet, "_gearButtons");
+            GearEquipPopupView equip = View<GearEquipPopupView>();
+            SoldierProgression ranger = player.soldierIdToSoldierProgression[101];
+            // the player holds the four pieces of grade I: each slot offers to equip its own
+            for (int slot = 0; slot < gears.Length; slot++)
+            {
+                Assert.Equal(2, gears[slot].currentStateId);
+                Click(gears[slot]);
+                Assert.Equal("GEAR SLOT " + (slot + 1), Field<CustomText>(equip, "_subTitle").text);
+                Click(Field<SF_StandardButton>(equip, "_equipButton"));
+                RunUntil(() => ranger.IsSlotEquipped(slot));
+                Assert.Equal(4, gears[slot].currentStateId);
+            }
+            Assert.Equal(0, player.GetItemQuantity(3001));
+
+            // all four equipped: the grade goes up to II, its slots empty again
+            var upgrade = Field<SF_BasicButton>(sheet, "_upgradeModsButton");
+            Click(upgrade);
+            GearGradeUpPopupView gradeUp = View<GearGradeUpPopupView>();
+            Assert.Equal(("I", "II"), (Field<CustomText>(gradeUp, "_oldGrade").text, Field<CustomText>(gradeUp, "_newGrade").text));
+            Click(Field<SF_TitlePriceButton>(gradeUp, "_confirmButton"));
+            RunUntil(() => ranger.gearLevel == 1);
+            Assert.Equal(0, ranger.slotEquipped);
+            Assert.Equal("II", Field<CustomText>(sheet, "_gearLevel").text);
+            Assert.False(upgrade.gameObject.activeSelf);
         }
     }
 }
