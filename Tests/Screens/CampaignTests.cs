@@ -22,7 +22,7 @@ namespace Tests.Screens
             scenes[SceneHelper.MISSION_CHOICE_SCENE_NAME] = new List<System.Type> { typeof(PVEMissionChoiceView) };
             scenes[SceneHelper.PICK_TEAM_ORDER_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(PickTeamOrderView) };
             scenes[SceneHelper.REWARD_SCENE_NAME] = new List<System.Type> { typeof(RewardView) };
-            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView) });
+            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView), typeof(ChapterRewardPopUpView) });
         }
 
         [Fact]
@@ -122,6 +122,43 @@ namespace Tests.Screens
             Assert.Equal("GRUNT ENEMY", Field<CustomText>(reward, "_mvpName").text);
             Click(Field<SF_StandardButton>(reward, "_continueButton"));
             Assert.Equal((int)ApplicationStateEnum.PVE_MISSION_CHOICE, state);
+        }
+    
+
+        [Fact]
+        public void ACompletedChapterGivesItsRewardFromTheCompletionPanel()
+        {
+            StartToHub();
+            // both missions of chapter 1 won with their three objectives, as the battle's end reports them
+            foreach (uint mission in new uint[] { 5101, 5102 })
+            {
+                WinMission(5001, mission);
+                Dispatch(new CampaignProgressionEvent(CampaignEvent.UPDATE_PROGRESSION, 7));
+            }
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
+            // the screen opens on chapter 2, the first not completed; back to chapter 1
+            PVEMissionChoiceView choice = View<PVEMissionChoiceView>();
+            Assert.Equal(5003u, Model<CampaignModel>().selectedChapterId);
+            Click(Field<List<ChapterButton>>(choice, "_chapterButtons")[0]);
+            CompletionPanelWidget completion = Field<CompletionPanelWidget>(choice, "_chapterCompletion");
+            SF_StandardIconButton claim = Field<SF_StandardIconButton>(completion, "_claimButton");
+            Assert.Equal("6/6", Field<CustomText>(completion, "_completionText").text);
+            Assert.Equal(SF_StandardIconButton.ShowButtonState.CLAIMABLE, claim.currentStateId);
+            Click(claim);
+            // the normal chapters, the first one to claim: its reward of 20 gold
+            ChapterRewardPopUpView rewards = View<ChapterRewardPopUpView>();
+            Assert.True(Field<GameObject>(Field<ControlledByViewPopup>(rewards, "_popup"), "_root").activeSelf);
+            List<GameObject> chapters = Field<List<GameObject>>(Field<ObjectiveListWidget>(rewards, "_objectiveListWidget"), "_objectives");
+            Assert.Equal(2, chapters.Count);
+            SF_StandardButton collect = Field<SF_StandardButton>(chapters[0].GetComponent<ObjectiveWidget>(), "_button");
+            Assert.Equal((int)SF_StandardButton.ButtonEnabledStates.CLAIM_EVENT, collect.currentStateId);
+            PlayerModel player = Model<PlayerModel>();
+            int gold = player.GetItemQuantity(ItemIdHelper.HARD_CURRENCY_ID);
+            Click(collect);
+            RunUntil(() => player.chapterIdRewarded.Contains(5001));
+            Assert.Equal(gold + 20, player.GetItemQuantity(ItemIdHelper.HARD_CURRENCY_ID));
+            Assert.False(collect.gameObject.activeSelf);
+            Assert.True(Field<GameObject>(completion, "_completedPanel").activeSelf);
         }
     }
 }

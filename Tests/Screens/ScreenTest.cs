@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using CyneTor.Context;
+using CyneTor.Event;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
@@ -19,6 +20,7 @@ using Valmetec.Model;
 using ValmetecHistory.Event;
 using ValmetecHistory.Model;
 using Xunit;
+using Timer = Fentanor.AI.Core.Msa.Timer;
 
 namespace Tests.Screens
 {
@@ -154,6 +156,27 @@ namespace Tests.Screens
             StartProxy<GameContextProxy>();
             RunUntil(() => Model<StartingApplicationModel>().state == ModelState.READY);
             EngineLoop.RunFrames(3);
+        }
+
+        /// <summary>Prepares and plays the mission to a victory through the server, as ActivityTests do.</summary>
+        protected static void WinMission(uint chapterId, uint missionId)
+        {
+            PlayerModel player = Model<PlayerModel>();
+            Dispatch(new CampaignEvent(CampaignEvent.UPDATE_CHAPTER, chapterId));
+            Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, missionId));
+            Dispatch(new BattleEvent(BattleEvent.INITIALIZE_BATTLE));
+            player.completedObjectiveQuantity = int.MinValue;
+            Dispatch(new NetworkEvent(NetworkEvent.MISSION_PREPARE));
+            RunUntil(() => player.completedObjectiveQuantity != int.MinValue);
+            BattleModel battle = Model<BattleModel>();
+            battle.missionObjective = 7;
+            battle.alliesCharacterRecaps = new List<CharacterRecap>();
+            battle.enemiesCharacterRecaps = new List<CharacterRecap>();
+            battle.timer = new Timer(180f, false, null);
+            bool synchronised = false;
+            battle.missionSynchronised.Bind(() => synchronised = true);
+            Dispatch(new NetworkEvent(NetworkEvent.MISSION_PLAY));
+            RunUntil(() => synchronised);
         }
 
         /// <summary>Builds the views of a scene, if the tests name any.</summary>

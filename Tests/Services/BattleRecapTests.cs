@@ -116,7 +116,7 @@ namespace Tests.Services
             Hit(medic, enemy, -100f);
             medic.GetModule<HealthModule>().Kill();
             Fight(121f, true);
-            Assert.Equal((int)MissionObjectiveEnum.VICTORY, _battle.missionObjective);
+            Assert.Equal((int)MissionObjectiveEnum.MISSION_COMPLETE, _battle.missionObjective);
             Assert.Same(_battle.enemiesCharacterRecaps[0], _battle.enemiesCharacterRecaps.Find(recap => recap.kill == 1));
 
             Fight(1f, false);

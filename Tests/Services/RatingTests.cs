@@ -7,10 +7,8 @@ using CyneTor.Service;
 using CyneTor.Tool;
 using CyneTor.Type;
 using CyneTor.Widget;
-using Fentanor.AI.Core.Msa;
 using Tests.Screens;
 using UnityEngine;
-using Valmetec.Network;
 using Xunit;
 using StandardConfirmationPopup = CyneTor.Type.StandardConfirmationPopup;
 
@@ -28,27 +26,6 @@ namespace Tests.Services
             POPUP_IDS[typeof(StandardConfirmationPopup)] = 22;
             scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(InGameQuestionPopup), typeof(StandardConfirmationPopup) });
             foreach (string key in KEYS) PlayerPrefs.DeleteKey(key);
-        }
-
-        /// <summary>Prepares and plays the mission to a victory through the server, as ActivityTests do.</summary>
-        private static void WinMission(uint chapterId, uint missionId)
-        {
-            PlayerModel player = Model<PlayerModel>();
-            Dispatch(new CampaignEvent(CampaignEvent.UPDATE_CHAPTER, chapterId));
-            Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, missionId));
-            Dispatch(new BattleEvent(BattleEvent.INITIALIZE_BATTLE));
-            player.completedObjectiveQuantity = int.MinValue;
-            Dispatch(new NetworkEvent(NetworkEvent.MISSION_PREPARE));
-            RunUntil(() => player.completedObjectiveQuantity != int.MinValue);
-            BattleModel battle = Model<BattleModel>();
-            battle.missionObjective = 7;
-            battle.alliesCharacterRecaps = new List<CharacterRecap>();
-            battle.enemiesCharacterRecaps = new List<CharacterRecap>();
-            battle.timer = new Timer(180f, false, null);
-            bool synchronised = false;
-            battle.missionSynchronised.Bind(() => synchronised = true);
-            Dispatch(new NetworkEvent(NetworkEvent.MISSION_PLAY));
-            RunUntil(() => synchronised);
         }
 
         [Fact]

@@ -9,7 +9,7 @@ using CyneTor.Type;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MissionObjective = CyneTor.Enum.MissionObjectiveEnum;
+using MissionObjective = CyneTor.Enum.ObjectiveFlagEnum;
 using LogClassification = CyneTor.Enum.LoggerClassifierMask;
 namespace CyneTor.Service{public class SaveBattleRecapService:AbstractService{BattleModel _battleModel;CampaignModel _campaignModel;PlayerModel _playerModel;EventModel _eventModel;GameLoggerModel _gameLoggerModel;
 Environment _environment;readonly int MVP_POINTS_FOR_VICTORY=5;Dictionary<uint,SoldierConfig> _agentIdToSoldierConfig=new Dictionary<uint,SoldierConfig>();Dictionary<uint,int> _agentIdToRecapIndex=new Dictionary<uint,int>();

@@ -10,7 +10,6 @@ using CyneTor.Parser;
 using CyneTor.Service;
 using CyneTor.Type;
 using System.Collections.Generic;
-using ObjectiveFlagEnum = CyneTor.Enum.MissionObjectiveEnum;
 
 namespace CyneTor.Controller
 {
