@@ -30,6 +30,8 @@ namespace Tests.Battle
         {
             EngineLoop.Boot();
             EngineLoop.frameDuration = 1f / 60f;
+            // the same draws in every run, whatever ran before
+            Random.InitState(1);
             RegisterPrefabs();
         }
 
@@ -67,7 +69,16 @@ namespace Tests.Battle
             UnityEngine.SceneManagement.SceneManager.LoadScene("Sandbox");
             EngineLoop.Step();
             StartProxy<T>();
-            // The battle scene's audio sources: the death cries (3) and the weapon families' shots.
+            AddAudioSources();
+            EngineLoop.RunFrames(5);
+            // As StandaloneSoldierSpawnerView.Initialize does.
+            Model<SfxModel>().InitPref(1f, 1f);
+            EngineLoop.RunFrames(2);
+        }
+
+        /// <summary>The battle scene's audio sources: the death cries (3) and the weapon families' shots.</summary>
+        internal static void AddAudioSources()
+        {
             foreach (uint soundKey in new uint[] { 3, 3218560014, 3749973106 })
             {
                 var audio = new GameObject("AudioSource" + soundKey);
@@ -79,10 +90,6 @@ namespace Tests.Battle
                 view.clips = new List<AudioClip> { new AudioClip(), new AudioClip() };
                 audio.SetActive(true);
             }
-            EngineLoop.RunFrames(5);
-            // As StandaloneSoldierSpawnerView.Initialize does.
-            Model<SfxModel>().InitPref(1f, 1f);
-            EngineLoop.RunFrames(2);
         }
 
         /// <summary>Spawns a soldier of the configs as the sandbox does and returns its agent once assembled.</summary>
@@ -99,10 +106,12 @@ namespace Tests.Battle
             var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             build(go);
             Resources.Register(path, go);
+            // the game loads them from its prefabs bundle
+            Resources.Register("prefabs_assets/" + path, go);
             return go;
         }
 
-        private static void RegisterPrefabs()
+        internal static void RegisterPrefabs()
         {
             GameObject marker = Prefab("Prefabs/SoldierMarker", go =>
             {
@@ -123,12 +132,22 @@ namespace Tests.Battle
                 new GameObject("BulletRoot").transform.SetParent(go.transform, false);
                 go.AddComponent<SmartObjectController>().layer = "Weapon";
             });
-            // The cover finder supervisor, and a cover of the template scenes (it protects from what lies along its forward).
+            // The supervisors: the cover finder, and the deployer that wakes the soldiers when the battle runs.
             Prefab("Supervisors/CoverFinder", go =>
             {
                 go.AddComponent<AgentController>().agentKey = "CoverFinder";
                 go.AddComponent<OptimalCoverFinderPostAgentCreationController>();
             });
+            Prefab("Supervisors/Deployer", go =>
+            {
+                var agent = go.AddComponent<AgentController>();
+                agent.agentKey = "Deployer";
+                agent.modules = AgentController.ModulesEnum.Blackboard | AgentController.ModulesEnum.Archetype;
+                agent.tagCard.archetype = "Archetype/Supervisor/DeployerArchetype";
+            });
+            // the arenas' cover art, and a cover of the template scenes
+            Prefab("Covers/Low", go => go.AddComponent<MeshRenderer>());
+            Prefab("Covers/High", go => go.AddComponent<MeshRenderer>());
             Prefab("Covers/Cover", go =>
             {
                 var smartObject = go.AddComponent<SmartObjectController>();

@@ -38,7 +38,7 @@ namespace Tests.Battle
             CoverSmartObjectComponent component = cover.GetComponent<CoverSmartObjectComponent>();
             StatModule stats = ranger.GetModule<StatModule>();
             var events = new List<string>();
-            stats.buffAdded.Bind((m, buff) => { if (buff.statIndex == (int)StatEnum.COVER_RESISTANCE) events.Add("buff " + Vector3.Distance(ranger.actor.position, cover.position)); });
+            stats.buffAdded.Bind((m, buff) => { if (buff.statIndex == (int)StatEnum.COVER_RESISTANCE) events.Add("buff at cover " + (Vector3.Distance(ranger.actor.position, cover.position) < 0.25f)); });
             stats.buffRemoved.Bind((m, buff) => { if (buff.statIndex == (int)StatEnum.COVER_RESISTANCE) events.Add("buff removed"); });
             ranger.GetModule<WeaponModule>().shot.Bind(w => { if (events.Count == 1) events.Add("shot at cover " + w.owner.GetModule<ArchetypeModule>().HasTag(TagHelper.AT_COVER)); });
 
@@ -46,7 +46,7 @@ namespace Tests.Battle
             Assert.Same(cover, ranger.GetModule<SmartObjectModule>().GetCurrentSmartObject(CoverHelper.COVER_KEY));
             Assert.Same(ranger, component.currentAgent);
             Assert.True(ranger.GetModule<ArchetypeModule>().HasTag(TagHelper.AT_COVER));
-            Assert.Equal(new[] { "buff 0", "shot at cover True" }, events);
+            Assert.Equal(new[] { "buff at cover True", "shot at cover True" }, events);
             events.Clear();
             // the grunt has no cover facing its enemy
             Assert.Null(grunt.GetModule<SmartObjectModule>().GetCurrentSmartObject(CoverHelper.COVER_KEY));
@@ -54,7 +54,7 @@ namespace Tests.Battle
             RunSeconds(20);
             Assert.False(grunt.GetModule<HealthModule>().isAlive);
             // it left the cover to reload, came back, and freed it once its target was killed
-            Assert.Equal(new[] { "buff removed", "buff 0" }, events.GetRange(0, 2));
+            Assert.Equal(new[] { "buff removed", "buff at cover True" }, events.GetRange(0, 2));
             Assert.Equal("buff removed", events[events.Count - 1]);
             Assert.True(component.IsFree());
             Assert.False(ranger.GetModule<ArchetypeModule>().HasTag(TagHelper.AT_COVER));

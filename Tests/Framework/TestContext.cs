@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Fentanor.AI.Core.Msa;
 using RenleTia;
 using RenleTia.Context;
 using UnityEngine;
@@ -168,6 +170,8 @@ namespace Tests.Framework
         {
             EngineLoop.Reset();
             ContextHandler.GetInstance().ResetSingletonModel();
+            // the next test is a new application: the AI's environment manager starts without listeners too
+            typeof(EnvironmentManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EnvironmentManager());
         }
     }
 }

@@ -1,13 +1,19 @@
 using System.Collections.Generic;
+using Signal;
 
 namespace Fentanor.Collection
 {
     /// <summary>
     /// DataContainer is a typed store: each value is kept under its key and the type it was set with.
+    /// Setting a value tells the listeners of changed its key.
     /// </summary>
     public class DataContainer
     {
         private Dictionary<global::System.Type, Dictionary<string, object>> _data = new Dictionary<global::System.Type, Dictionary<string, object>>();
+
+        private Signal<string> _changed = new Signal<string>();
+
+        public Signal<string> changed { get { return _changed; } }
 
         public void Set<T>(string key, T value)
         {
@@ -18,6 +24,7 @@ namespace Fentanor.Collection
                 _data[typeof(T)] = values;
             }
             values[key] = value;
+            _changed.Execute(key);
         }
 
         public T Get<T>(string key)

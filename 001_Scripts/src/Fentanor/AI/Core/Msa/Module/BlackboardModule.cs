@@ -4,7 +4,8 @@ using Signal;
 namespace Fentanor.AI.Core.Msa.Module
 {
     /// <summary>
-    /// BlackboardModule holds the agent's data; the variables of its trees and FSMs live there.
+    /// BlackboardModule holds the agent's data; the variables of its trees and FSMs live there. A value set
+    /// in its data tells the listeners of changed.
     /// </summary>
     public class BlackboardModule : AbstractModule
     {
@@ -19,19 +20,16 @@ namespace Fentanor.AI.Core.Msa.Module
         public BlackboardModule(DataContainer data)
         {
             _data = data ?? new DataContainer();
+            _data.changed.Bind(key => _changed.Execute(this, key));
         }
 
         public DataContainer data { get { return _data; } }
 
         public Signal<BlackboardModule, string> changed { get { return _changed; } }
 
-        /// <summary>
-        /// Sets a value and tells the listeners of changed.
-        /// </summary>
         public void Set<T>(string key, T value)
         {
             _data.Set<T>(key, value);
-            _changed.Execute(this, key);
         }
 
         public override void Initialize(Environment environment)
