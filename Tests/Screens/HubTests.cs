@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
@@ -8,6 +9,7 @@ using CyneTor.View;
 using Jalratix;
 using CyneTor.Widget;
 using UnityEngine;
+using ValmetecHistory.Event;
 using Xunit;
 
 namespace Tests.Screens
@@ -17,7 +19,10 @@ namespace Tests.Screens
     {
         public HubTests()
         {
-            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView) };
+            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView), typeof(HubCameraView), typeof(MenuCameraView) };
+            BESIDE[typeof(HubCameraView)] = new[] { typeof(Camera), typeof(Animator) };
+            BESIDE[typeof(MenuCameraView)] = new[] { typeof(Camera) };
+            scenes[SceneHelper.PLAYER_LEVEL_UP_SCENE_NAME] = new List<System.Type> { typeof(PlayerLevelUpView) };
             scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(QuickBuyEnergyPopupView));
         }
 
@@ -72,6 +77,60 @@ namespace Tests.Screens
             Click(View<HeaderCurrencyWidget>().button);
             Assert.True(popup.activeSelf);
             Assert.Equal(3, buy.currentStateId);
+        }
+    
+        [Fact]
+        public void LevelUpScreenShowsTheNewUnlockThenTheRecapAndOpensTheEvents()
+        {
+            StartToHub();
+            // the player reaches level 3, as a mission's loot would tell it
+            PlayerModel player = Model<PlayerModel>();
+            player.GainXp(0, 3);
+            player.playerHasLeveledUp = true;
+            player.playerLevelChanged.Execute(3);
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PLAYER_LEVEL_UP));
+            PlayerLevelUpView levelUp = View<PlayerLevelUpView>();
+            Assert.True(Field<GameObject>(levelUp, "_levelUpTitle").activeSelf);
+            EngineLoop.RunFrames(130);
+            Assert.True(Field<GameObject>(levelUp, "_levelUpNewUnlock").activeSelf);
+            Assert.Equal("EVENTS", Field<CustomText>(levelUp, "_newUnlockText").text);
+            Click(Field<SF_StandardButton>(levelUp, "_continueButton"));
+            Assert.True(Field<GameObject>(levelUp, "_levelUpRecap").activeSelf);
+            Click(Field<SF_StandardButton>(levelUp, "_continueButton"));
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+            Assert.False(player.playerHasLeveledUp);
+            Click(Field<List<AbstractButton>>(View<EventHUBEntityView>(), "_buttons")[0]);
+            Assert.Equal((int)ApplicationStateEnum.EVENT_CHOICE, state);
+        }
+    
+        [Fact]
+        public void StateGraphRefusesUnboundStatesAndTheBackButtonUnlessAllowed()
+        {
+            StartToHub();
+            // no edge from the HUB to the battle
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.BATTLE));
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+            // the device's back button is not allowed on the graph's edges; the header's back is
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.RESTORE_STATE, false, true));
+            Assert.Equal((int)ApplicationStateEnum.SOLDIER_COLLECTION, state);
+            Back();
+            Assert.Equal((int)ApplicationStateEnum.HUB, state);
+        }
+    
+        [Fact]
+        public void CamerasAndLightingFollowTheState()
+        {
+            StartToHub();
+            CameraModel cameras = Model<CameraModel>();
+            Assert.Same(View<HubCameraView>().GetComponent<Camera>(), cameras.GetActiveCamera());
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
+            Assert.True(cameras.IsActiveCamera(CameraEnum.MENU));
+            Assert.Same(View<MenuCameraView>().GetComponent<Camera>(), cameras.GetActiveCamera());
+            // the soldier sheet's fog, from the render settings of its state
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
+            Assert.True(RenderSettings.fog);
+            Assert.Equal(Model<LightingModel>().applicationStateToRenderSettings[ApplicationStateEnum.SOLDIER_SHEET].fogEndDistance, RenderSettings.fogEndDistance);
         }
     }
 }

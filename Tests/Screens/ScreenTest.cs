@@ -41,19 +41,34 @@ namespace Tests.Screens
         /// <summary>The components of the GameObject of a field ("Class._field"): the first on it, the others on its children; a TilePoolWidget's prefab holds its tile.</summary>
         protected static readonly Dictionary<string, System.Type[]> PARTS = new Dictionary<string, System.Type[]>();
 
-        /// <summary>The values that the scene gives to plain fields ("Class._field").</summary>
-        protected static readonly Dictionary<string, object> VALUES = new Dictionary<string, object>();
-
         /// <summary>Components that a built component's GameObject also holds.</summary>
         protected static readonly Dictionary<System.Type, System.Type[]> BESIDE = new Dictionary<System.Type, System.Type[]>();
 
         /// <summary>The child objects that a built component's GameObject holds, one per type listed.</summary>
         protected static readonly Dictionary<System.Type, System.Type[]> CHILDREN = new Dictionary<System.Type, System.Type[]>();
 
-        /// <summary>The element count of an array or list field ("Class._field"), one by default.</summary>
+        /// <summary>The element count of an array field ("Class._field"): three objects by default; lists get one.</summary>
         protected static readonly Dictionary<string, int> COUNTS = new Dictionary<string, int>();
 
+        /// <summary>Engine parts that a built component's GameObject holds, set up after its fields.</summary>
+        protected static readonly Dictionary<System.Type, Action<Component>> SETUP = new Dictionary<System.Type, Action<Component>>();
+
+        /// <summary>The subclass that the scene puts in a field ("Class._field").</summary>
+        protected static readonly Dictionary<string, System.Type> FIELD_TYPES = new Dictionary<string, System.Type>
+        {
+            { "StoreTileWidget._priceButtonPrefab", typeof(SF_TitlePriceButton) }
+        };
+
+        /// <summary>The class that the scene puts in a field of an abstract type.</summary>
+        protected static readonly Dictionary<System.Type, System.Type> CONCRETE = new Dictionary<System.Type, System.Type>
+        {
+            { typeof(AbstractButton), typeof(StandardButton) }, { typeof(AbstractMissionTileWidget), typeof(PVEMissionTileWidget) }
+        };
+
         private const int MAX_DEPTH = 5;
+
+        /// <summary>Prefabs are assets of their own, built from the top again, to a few prefabs deep.</summary>
+        private static int _prefabDepth;
 
         static ScreenTest()
         {
@@ -71,18 +86,39 @@ namespace Tests.Screens
             BESIDE[typeof(SoldierCollectionTileWidget)] = new[] { typeof(SF_BasicButton), typeof(TutorialElementView) };
             BESIDE[typeof(CollectionTilePoolWidget)] = new[] { typeof(GridLayoutGroup) };
             PARTS["SoldierCollectionTileWidget._activateFeedback"] = new[] { typeof(TutorialElementView) };
-            CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
-            COUNTS["SoldierFilterPopupView._filterRoles"] = 3;
-            COUNTS["SoldierSheetView._abilityWidgets"] = 3;
+            CHILDREN[typeof(SwitchPanelWidget)] = new[] { typeof(SF_SwitchButton), typeof(SF_SwitchButton), typeof(SF_SwitchButton), typeof(SF_SwitchButton) };
             COUNTS["SoldierSheetView._gearButtons"] = SoldiersModel.MOD_SLOT_COUNT;
             BESIDE[typeof(LockWidget)] = BESIDE[typeof(SoldierSheetHeaderWidget)] = new[] { typeof(SF_BasicButton) };
             CHILDREN[typeof(CustomText)] = new[] { typeof(SF_BasicButton) };
-            COUNTS["TabPanelWidget._tabs"] = 3;
-            VALUES["RadialChartWidget._nbParts"] = 2;
-            PARTS["SoldierInfoSheetAbilityWidget._abilityPrefab"] = new[] { typeof(AbilityWidget), typeof(Image), typeof(Image) };
-            PARTS["RadialChartWidget._partPrefab"] = new[] { typeof(Image), typeof(Image), typeof(CustomText) };
-            BESIDE[typeof(TweenFillAmount)] = new[] { typeof(Image) };
+            BESIDE[typeof(TweenFillAmount)] = BESIDE[typeof(TweenColor)] = BESIDE[typeof(TweenAlpha)] = new[] { typeof(Image) };
+            BESIDE[typeof(TweenAlphaCanvasGroup)] = new[] { typeof(CanvasGroup) };
             BESIDE[typeof(TweenNumberCounter)] = new[] { typeof(CustomText) };
+            COUNTS["MissionObjectiveWidget._objectiveIcons"] = 3;
+            BESIDE[typeof(MissionObjectiveWidget)] = new[] { typeof(UIAnimationSequence) };
+            // the sheet's gear sequence: two sequences of two tweens, whose delays the sheet sets
+            SETUP[typeof(SoldierSheetView)] = sheet => Field<UIAnimationSequence>(sheet, "_gearEquipSequence").clips = new List<AbstractUIAnimationClip>
+            {
+                Sequence(sheet.transform, typeof(TweenScale), typeof(TweenNumberCounter)), Sequence(sheet.transform, typeof(TweenScale), typeof(TweenScale))
+            };
+            // a popup, its background and overlays are hidden until shown
+            SETUP[typeof(AbstractPopupView)] = SETUP[typeof(PopupBackgroundView)] = SETUP[typeof(PopupOverlayView)] = popup => Field<GameObject>(popup, "_root").SetActive(false);
+            SETUP[typeof(ItemPoolWidget)] = pool => ScrollView(pool.transform, typeof(HorizontalLayoutGroup));
+            SETUP[typeof(ScrollRect)] = scroll => ((ScrollRect)scroll).content = (RectTransform)new GameObject("Content", typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform;
+            SETUP[typeof(ScrollRect)] += scroll => ((ScrollRect)scroll).content.SetParent(((ScrollRect)scroll).viewport = (RectTransform)scroll.transform);
+            SETUP[typeof(MissionCarrouselWidget)] = carrousel => carrousel.gameObject.AddComponent<Canvas>().gameObject.AddComponent<CanvasScaler>();
+            PARTS["CompletionPanelWidget._standardIconButtonPrefab"] = new[] { typeof(SF_StandardIconButton) };
+            PARTS["PVEMissionChoiceView._chapterButtonPrefab"] = new[] { typeof(ChapterButton) };
+            BESIDE[typeof(AbstractMissionTileWidget)] = new[] { typeof(SF_BasicButton) };
+            COUNTS["AbstractDetailedMissionTileWidget._enemyTiles"] = COUNTS["TabPanelWidget._tabs"] = 4;
+            BESIDE[typeof(OrderTileWidget)] = new[] { typeof(CanvasGroup) };
+            PARTS["ObjectiveListWidget._objectiveWidgetPrefab"] = new[] { typeof(ObjectiveWidget) };
+            BESIDE[typeof(ObjectiveWidget)] = new[] { typeof(TutorialElementView) };
+            BESIDE[typeof(PickSoldierSelectedWidget)] = new[] { typeof(SF_BasicButton) };
+            PARTS["PickSoldierSelectedWidget._leaderChipCanvas"] = new[] { typeof(SF_BasicButton) };
+            COUNTS["PickTeamOrderView._orderButtons"] = PlayerModel.ORDER_MAX_COUNT;
+            COUNTS["PickTeamOrderView._selectedSoldierTiles"] = PlayerModel.SOLDIER_MAX_COUNT;
+            CHILDREN[typeof(Image)] = new[] { typeof(CustomText) };
+            PARTS["AbstractDetailedMissionTileWidget.fightButton"] = new[] { typeof(TutorialElementView) };
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
         }
 
@@ -145,8 +181,9 @@ namespace Tests.Screens
         {
             if ((typeof(AbstractButton).IsAssignableFrom(type) || typeof(Selectable).IsAssignableFrom(type)) && go.GetComponent<Image>() == null)
             {
-                // a button's background, then its icons and labels
+                // a button's background and title, then its icons and labels
                 go.AddComponent<Image>();
+                new GameObject("Title", typeof(RectTransform), typeof(CustomText)).transform.SetParent(go.transform);
                 for (int i = 0; i < 3; i++)
                 {
                     new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform.SetParent(go.transform);
@@ -167,6 +204,10 @@ namespace Tests.Screens
             if ((type.Namespace ?? "CyneTor.Widget").StartsWith("CyneTor.Widget") && go.GetComponent<Graphic>() == null) go.AddComponent<Image>();
             Component component = go.GetComponent(type) ?? go.AddComponent(type);
             Fill(component, go.transform, depth);
+            for (System.Type t = type; t != null; t = t.BaseType)
+            {
+                if (SETUP.TryGetValue(t, out Action<Component> setup)) setup(component);
+            }
             if (component is AbstractPopupView popup && POPUP_IDS.TryGetValue(type, out int id)) popup.popupId = id;
             foreach (AbstractPopupView held in go.GetComponentsInChildren<AbstractPopupView>(true))
             {
@@ -178,32 +219,50 @@ namespace Tests.Screens
         /// <summary>Fills the null serialized fields as a scene would: objects, lists, strings, serializable classes.</summary>
         private static void Fill(object target, Transform owner, int depth)
         {
-            for (System.Type type = target.GetType(); type != null && !(type.Namespace ?? "").StartsWith("UnityEngine") && type != typeof(object); type = type.BaseType)
+            for (System.Type declaring = target.GetType(); declaring != null && !(declaring.Namespace ?? "").StartsWith("UnityEngine") && declaring != typeof(object); declaring = declaring.BaseType)
             {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute))) continue;
                     string key = field.DeclaringType.Name + "." + field.Name;
                     bool prefab = field.Name.ToLower().Contains("prefab");
                     object value = field.GetValue(target);
-                    if (VALUES.TryGetValue(key, out object set))
-                    {
-                        field.SetValue(target, set);
-                        continue;
-                    }
                     if (value is IList list && list.Count == 0 && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
                         AddOne(list, field, owner, depth);
                     }
                     if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
-                    field.SetValue(target, value = prefab ? Prefab(field, key, target.GetType(), depth) : Make(field.FieldType, owner, depth, field.FieldType.IsArray ? key : field.Name));
+                    System.Type type = FIELD_TYPES.TryGetValue(key, out System.Type subclass) ? subclass : field.FieldType;
+                    field.SetValue(target, value = prefab ? Prefab(type, field.Name, key, target.GetType(), depth) : Make(type, owner, depth, type.IsArray ? key : field.Name));
                     if (value is GameObject part && !prefab) AddParts(part, key, depth);
-                    if (value is IList made && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
+                    if (value is Component made && !prefab) AddParts(made.gameObject, key, depth);
+                    if (value is IList madeList && field.FieldType.IsGenericType && ListOfObjects(field.FieldType.GetGenericArguments()[0]))
                     {
-                        AddOne(made, field, owner, depth);
+                        AddOne(madeList, field, owner, depth);
                     }
                 }
             }
+        }
+
+        /// <summary>An animation sequence of the tweens, under the parent.</summary>
+        protected static UIAnimationSequence Sequence(Transform parent, params System.Type[] tweens)
+        {
+            var sequence = (UIAnimationSequence)Build(typeof(UIAnimationSequence), parent, MAX_DEPTH);
+            foreach (System.Type tween in tweens) sequence.clips.Add((AbstractUIAnimationClip)Build(tween, parent, MAX_DEPTH));
+            return sequence;
+        }
+
+        /// <summary>A scroll view under the parent, its content laid out by the layout group.</summary>
+        protected static ScrollRect ScrollView(Transform parent, System.Type layout)
+        {
+            var view = new GameObject("ScrollView", typeof(RectTransform), typeof(ScrollRect));
+            view.transform.SetParent(parent);
+            var content = new GameObject("Content", typeof(RectTransform), layout);
+            content.transform.SetParent(view.transform);
+            ScrollRect scroll = view.GetComponent<ScrollRect>();
+            scroll.content = (RectTransform)content.transform;
+            scroll.viewport = (RectTransform)view.transform;
+            return scroll;
         }
 
         /// <summary>The PARTS of a field's object: the first type on it, the others on children.</summary>
@@ -216,15 +275,19 @@ namespace Tests.Screens
         }
 
         /// <summary>A prefab asset: built outside the scenes and the player loop, copied by Instantiate.</summary>
-        private static object Prefab(FieldInfo field, string key, System.Type owner, int depth)
+        private static object Prefab(System.Type type, string name, string key, System.Type owner, int depth)
         {
+            if (_prefabDepth > MAX_DEPTH) return null;
+            depth = Math.Min(depth, _prefabDepth++);
             var holder = new GameObject("Prefabs", typeof(RectTransform));
             holder.SetActive(false);
-            object made = Make(field.FieldType, holder.transform, depth, field.Name);
+            object made = Make(type, holder.transform, depth, name);
             System.Type pool = owner;
             while (pool != null && !(pool.IsGenericType && pool.GetGenericTypeDefinition() == typeof(TilePoolWidget<>))) pool = pool.BaseType;
-            if (made is GameObject go && !AddParts(go, key, depth) && pool != null) Build(pool.GetGenericArguments()[0], go, depth + 1);
+            GameObject go = made is Component part ? part.gameObject : made as GameObject;
+            if (go != null && !AddParts(go, key, depth) && pool != null) Build(pool.GetGenericArguments()[0], go, depth + 1);
             Resources.Register("Prefabs/" + holder.GetInstanceID(), holder);
+            _prefabDepth--;
             return made;
         }
 
@@ -237,13 +300,14 @@ namespace Tests.Screens
         /// <summary>Lists of scene objects are given one element, as a scene gives them some.</summary>
         private static bool ListOfObjects(System.Type element)
         {
-            return element == typeof(GameObject) || element == typeof(AbstractButton) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract);
+            return element == typeof(GameObject) || CONCRETE.ContainsKey(element) || (typeof(Component).IsAssignableFrom(element) && !element.IsAbstract);
         }
 
         private static object Make(System.Type type, Transform owner, int depth, string name)
         {
             if (type == typeof(string)) return "";
             if (type == typeof(Material)) return new Material((Shader)null);
+            if (type == typeof(Sprite)) return Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
             if (type == typeof(GameObject))
             {
                 var go = new GameObject(name, typeof(RectTransform));
@@ -258,12 +322,13 @@ namespace Tests.Screens
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (type == typeof(AbstractButton)) type = typeof(StandardButton);
+                if (CONCRETE.TryGetValue(type, out System.Type concrete)) type = concrete;
                 return type.IsAbstract || depth >= MAX_DEPTH ? null : Build(type, owner, depth + 1);
             }
             if (type.IsArray)
             {
-                var array = Array.CreateInstance(type.GetElementType(), COUNTS.TryGetValue(name, out int count) ? count : 0);
+                // a scene's slots: three of them unless COUNTS says otherwise
+                var array = Array.CreateInstance(type.GetElementType(), COUNTS.TryGetValue(name, out int count) ? count : ListOfObjects(type.GetElementType()) || type.GetElementType().IsValueType && !type.GetElementType().IsPrimitive && !type.GetElementType().IsEnum ? 3 : 0);
                 for (int i = 0; i < array.Length; i++) array.SetValue(Make(type.GetElementType(), owner, depth, name), i);
                 return array;
             }
