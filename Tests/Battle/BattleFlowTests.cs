@@ -34,12 +34,23 @@ namespace Tests.Battle
                 typeof(EnvironmentController), typeof(BattleSceneSpawnView), typeof(EnvironmentAgentsInstantiateView),
                 typeof(PlayerSoldierSpawnerView), typeof(EnemySoldierSpawnerView), typeof(WaveScreenView)
             };
-            VALUES["EnvironmentController.teams"] = new List<Team> { new Team("Blue"), new Team("Red") };
-            VALUES["EnvironmentController.jobs"] = new List<Job> { new Job("Soldier"), new Job("Deployed"), new Job("Referee") };
-            VALUES["EnvironmentController.terrainReference"] = null;
-            VALUES["EnvironmentAgentsInstantiateView.agents"] = new[] { Resources.Load<GameObject>("Supervisors/CoverFinder"), Resources.Load<GameObject>("Supervisors/Deployer") };
-            foreach (string duration in new[] { "_fadeDuration", "_screenDuration", "_endFightDuration" }) VALUES["WaveScreenView." + duration] = 0.5f;
+            SETUP[typeof(EnvironmentController)] = controller =>
+            {
+                ((EnvironmentController)controller).teams = new List<Team> { new Team("Blue"), new Team("Red") };
+                ((EnvironmentController)controller).jobs = new List<Job> { new Job("Soldier"), new Job("Deployed"), new Job("Referee") };
+                ((EnvironmentController)controller).terrainReference = null;
+            };
+            SETUP[typeof(EnvironmentAgentsInstantiateView)] = view => Set(view, "agents", new[] { Resources.Load<GameObject>("Supervisors/CoverFinder"), Resources.Load<GameObject>("Supervisors/Deployer") });
+            SETUP[typeof(WaveScreenView)] = view =>
+            {
+                foreach (string duration in new[] { "_fadeDuration", "_screenDuration", "_endFightDuration" }) Set(view, duration, 0.5f);
+            };
             SceneManager.sceneLoaded += (scene, mode) => BuildBattleScene(scene.name);
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         /// <summary>The audio sources of the battle scene, and the covers and cover spawner of the template scene.</summary>
@@ -59,7 +70,7 @@ namespace Tests.Battle
                 covers.Add(placeholder);
             }
             CoverSpawnerView spawner = new GameObject("CoverSpawnerView").AddComponent<CoverSpawnerView>();
-            typeof(CoverSpawnerView).GetField("_covers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(spawner, covers);
+            Set(spawner, "_covers", covers);
             spawner.transform.SetParent(root.transform);
             root.SetActive(true);
         }
