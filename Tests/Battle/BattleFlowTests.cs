@@ -69,9 +69,9 @@ namespace Tests.Battle
                 placeholder.size = CoverEnum.CASE_1x1;
                 covers.Add(placeholder);
             }
-            CoverSpawnerView spawner = new GameObject("CoverSpawnerView").AddComponent<CoverSpawnerView>();
-            Set(spawner, "_covers", covers);
+            var spawner = new GameObject("CoverSpawnerView");
             spawner.transform.SetParent(root.transform);
+            Set(spawner.AddComponent<CoverSpawnerView>(), "_covers", covers);
             root.SetActive(true);
         }
 
@@ -84,8 +84,9 @@ namespace Tests.Battle
             battle.battleStateChanged.Bind(value =>
             {
                 Environment environment = EnvironmentManager.instance.GetEnvironment(0);
-                // the troops of the wave: the player's team and the wave's loadouts
-                states.Add(value == BattleStateEnum.BATTLE_RUNNING ? value + " " + environment.GetTeamByName("Blue").agents.Count + "/" + environment.GetTeamByName("Red").agents.Count : value.ToString());
+                // the covers of the template with their art, then the troops of the wave: the player's team and the wave's loadouts
+                if (value == BattleStateEnum.SOLDIER_SETUP) states.Add(value + " " + environment.GetSmartObjectsByLayer("Cover").FindAll(cover => cover.actor.transform.childCount == 1).Count);
+                else states.Add(value == BattleStateEnum.BATTLE_RUNNING ? value + " " + environment.GetTeamByName("Blue").agents.Count + "/" + environment.GetTeamByName("Red").agents.Count : value.ToString());
             });
             var results = new List<bool>();
             battle.preGameOver.Bind(results.Add);
@@ -106,7 +107,7 @@ namespace Tests.Battle
 
             RunUntil(() => synchronised);
             EngineLoop.RunFrames(30);
-            Assert.Equal(new[] { "ARENA_SETUP", "SOLDIER_SETUP", "START_WAVE", "BATTLE_RUNNING 1/2", "END_WAVE", "CLEAN_WAVE", "BATTLE_END", "OUT_OF_BATTLE" }, states);
+            Assert.Equal(new[] { "ARENA_SETUP", "SOLDIER_SETUP 4", "START_WAVE", "BATTLE_RUNNING 1/2", "END_WAVE", "CLEAN_WAVE", "BATTLE_END", "OUT_OF_BATTLE" }, states);
             Assert.Equal(new List<bool> { battle.battleWon }, results);
             Assert.Equal((int)ApplicationStateEnum.BATTLE_RESULT, state);
         }
