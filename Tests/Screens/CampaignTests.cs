@@ -22,7 +22,7 @@ namespace Tests.Screens
             scenes[SceneHelper.MISSION_CHOICE_SCENE_NAME] = new List<System.Type> { typeof(PVEMissionChoiceView) };
             scenes[SceneHelper.PICK_TEAM_ORDER_SCREEN_SCENE_NAME] = new List<System.Type> { typeof(PickTeamOrderView) };
             scenes[SceneHelper.REWARD_SCENE_NAME] = new List<System.Type> { typeof(RewardView) };
-            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView), typeof(ChapterRewardPopUpView) });
+            scenes[SceneHelper.POPUPS_SCENE_NAME].AddRange(new[] { typeof(SimulationPopupView), typeof(PickOrderView), typeof(ChapterRewardPopUpView), typeof(NewSoldierAvailablePopupView) });
         }
 
         [Fact]
@@ -159,6 +159,67 @@ namespace Tests.Screens
             Assert.Equal(gold + 20, player.GetItemQuantity(ItemIdHelper.HARD_CURRENCY_ID));
             Assert.False(collect.gameObject.activeSelf);
             Assert.True(Field<GameObject>(completion, "_completedPanel").activeSelf);
+        }
+    
+
+        [Fact]
+        public void AClearedMissionIsSimulatedAndItsLootShownInTheSimulationPopup()
+        {
+            StartToHub();
+            WinMission(5001, 5101);
+            Dispatch(new CampaignProgressionEvent(CampaignEvent.UPDATE_PROGRESSION, 7));
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
+            MissionCarrouselWidget carrousel = Field<MissionCarrouselWidget>(View<PVEMissionChoiceView>(), "_carrouselWidget");
+            Click(carrousel.GetMissionTile(0).GetComponent<SF_BasicButton>());
+            Click(carrousel.detailedMissionTile.clearButton);
+            SimulationPopupView simulation = View<SimulationPopupView>();
+            ItemPoolWidget rewards = Field<ItemPoolWidget>(simulation, "_rewardList");
+            Assert.False(rewards.gameObject.activeSelf);
+            PlayerModel player = Model<PlayerModel>();
+            int energy = player.GetItemQuantity(ItemIdHelper.ENERGY_ID);
+            Click(Field<SF_TitlePriceButton>(simulation, "_clearButton1"));
+            // its loot listed in the popup itself: no view follows the simulation's reward state (15), which nothing enters
+            RunUntil(() => rewards.gameObject.activeSelf);
+            Assert.Equal(energy - 6, player.GetItemQuantity(ItemIdHelper.ENERGY_ID));
+            Assert.Equal(Model<RewardModel>().battleRewards.Count, Field<List<ItemTileWidget>>(rewards, "_tiles").FindAll(tile => tile.gameObject.activeSelf).Count);
+            Assert.Equal((int)ApplicationStateEnum.PVE_MISSION_CHOICE, state);
+        }
+    
+
+        [Fact]
+        public void AVictoryShowsItsObjectivesThenItsLootAndOffersTheSoldierItsTokensUnlock()
+        {
+            StartToHub();
+            WinMission(5001, 5101);
+            foreach (ApplicationStateEnum next in new[] { ApplicationStateEnum.PVE_MISSION_CHOICE, ApplicationStateEnum.PICK_TEAM_ORDER_CAMPAIGN, ApplicationStateEnum.BATTLE })
+            {
+                Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)next));
+            }
+            BattleModel battle = Model<BattleModel>();
+            battle.battleWon = true;
+            battle.mvpCharacterRecap = new CharacterRecap { soldierConfig = Model<SoldiersModel>().soldierConfigs[101], teamName = TeamHelper.BLUE };
+            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.REWARD_BATTLE_PVE));
+            RewardView reward = View<RewardView>();
+            Assert.Equal("VICTORY", Field<CustomText>(reward, "_bigTitle").text);
+            Assert.False(Field<GameObject>(reward, "_rootDefeatBackgroundScreen").activeSelf);
+            // the three objectives, then the loot of the mission: the medic's tokens, XP and credits
+            EngineLoop.RunFrames(190);
+            Assert.True(Field<GameObject>(reward, "_resultScreen").activeSelf);
+            EngineLoop.RunFrames(190);
+            Assert.True(Field<GameObject>(reward, "_rootRewardScreen").activeSelf);
+            Assert.True(Field<GameObject>(reward, "_victoryBlock").activeSelf);
+            Assert.Equal("RANGER ALEX", Field<CustomText>(reward, "_mvpName").text);
+            Assert.Equal(Model<RewardModel>().battleRewards.Count, Field<List<ItemTileWidget>>(Field<ItemPoolWidget>(reward, "_rewardList"), "_tiles").FindAll(tile => tile.gameObject.activeSelf).Count);
+
+            // the medic's ten tokens make it available: its popup, then back to the missions
+            Click(Field<SF_StandardButton>(reward, "_continueButton"));
+            NewSoldierAvailablePopupView available = View<NewSoldierAvailablePopupView>();
+            GameObject popup = Field<GameObject>(Field<NewSoldierAvailablePopup>(available, "_popup"), "_root");
+            Assert.True(popup.activeSelf);
+            Assert.Equal("10/10", Field<CustomText>(available, "_tokenAmount").text);
+            Click(Field<SF_BasicButton>(available, "_closeButton"));
+            Assert.False(popup.activeSelf);
+            Assert.Equal((int)ApplicationStateEnum.PVE_MISSION_CHOICE, state);
         }
     }
 }

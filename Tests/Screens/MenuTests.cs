@@ -20,6 +20,7 @@ namespace Tests.Screens
             scenes[SceneHelper.STORE_SCENE_NAME] = new List<System.Type> { typeof(StoreView) };
             scenes[SceneHelper.STORE_CONTENT_SCENE_NAME] = new List<System.Type> { typeof(StoreContentView) };
             scenes[SceneHelper.SETTINGS_SCENE_NAME] = new List<System.Type> { typeof(SettingsView), typeof(SoundSettingsView) };
+            scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(GDPRPopupView));
         }
 
         private static void Enter(ApplicationStateEnum target)
@@ -59,6 +60,10 @@ namespace Tests.Screens
             Assert.Equal(30, player.GetItemQuantity(ItemIdHelper.HARD_CURRENCY_ID));
             Assert.Equal(1, Model<StoreModel>().bundleStore.stock[0]);
             Assert.Equal((int)ApplicationStateEnum.STORE, state);
+            // the energy, bonus and currency tabs list nothing: their refresh hides every tile (the gacha and the
+            // items are sold only from the find-item screen's store and gacha tabs, which it keeps locked)
+            Click(Field<TabPanelWidget>(store, "_tabWidget").GetTabButton((int)StoreView.StoreTab.CURRENCY_TAB));
+            Assert.False(tile.gameObject.activeSelf);
         }
 
         [Fact]
@@ -74,6 +79,35 @@ namespace Tests.Screens
             Assert.Equal(1f, Model<SfxModel>().sfxVolume);
             Click(Field<SF_OnOffButton>(Field<OnOffWidget>(sound, "_music"), "_onButton"));
             Assert.Equal(1f, PlayerPrefs.GetFloat("TCSF_MusicVolume"));
+        }
+    
+
+        [Fact]
+        public void PrivacySettingsKeepTheConsentGivenInTheirPopup()
+        {
+            PlayerPrefs.DeleteKey("TCSF_GDPR");
+            StartToHub();
+            Enter(ApplicationStateEnum.SETTINGS);
+            SettingsView settings = View<SettingsView>();
+            Click(Field<SF_StandardButton>(settings, "_privacySettingsButton"));
+            GDPRPopupView gdpr = View<GDPRPopupView>();
+            GameObject popup = Field<GameObject>(Field<ControlledByViewPopup>(gdpr, "_popup"), "_root");
+            // out of the first launch it can be cancelled; the consent is given until withdrawn
+            Assert.True(popup.activeSelf);
+            Assert.True(Field<SF_StandardButton>(gdpr, "_cancelButton").gameObject.activeSelf);
+            CheckBoxWidget consent = Field<CheckBoxWidget>(gdpr, "_checkBoxWidget");
+            Assert.True(consent.isChecked);
+            Click(Field<SF_BasicButton>(consent, "_button"));
+            Click(Field<SF_StandardButton>(gdpr, "_validateButton"));
+            Assert.False(popup.activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt("TCSF_GDPR"));
+
+            Click(Field<SF_StandardButton>(settings, "_privacySettingsButton"));
+            Assert.True(popup.activeSelf);
+            Assert.False(consent.isChecked);
+            Click(Field<SF_StandardButton>(gdpr, "_cancelButton"));
+            Assert.False(popup.activeSelf);
+            PlayerPrefs.DeleteKey("TCSF_GDPR");
         }
     }
 }

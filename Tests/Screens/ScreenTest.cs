@@ -96,7 +96,7 @@ namespace Tests.Screens
             BESIDE[typeof(TweenAlphaCanvasGroup)] = new[] { typeof(CanvasGroup) };
             BESIDE[typeof(TweenNumberCounter)] = new[] { typeof(CustomText) };
             COUNTS["MissionObjectiveWidget._objectiveIcons"] = 3;
-            BESIDE[typeof(MissionObjectiveWidget)] = new[] { typeof(UIAnimationSequence) };
+            BESIDE[typeof(MissionObjectiveWidget)] = BESIDE[typeof(MissionObjectiveIconWidget)] = new[] { typeof(UIAnimationSequence) };
             // the sheet's gear sequence: two sequences of two tweens, whose delays the sheet sets
             SETUP[typeof(SoldierSheetView)] = sheet => Field<UIAnimationSequence>(sheet, "_gearEquipSequence").clips = new List<AbstractUIAnimationClip>
             {
