@@ -151,11 +151,17 @@ namespace Tests.Screens
         /// <summary>Starts the game for a returning player and runs it to the HUB.</summary>
         protected static void StartToHub()
         {
+            StartGame();
+            RunUntil(() => Model<StartingApplicationModel>().state == ModelState.READY);
+            EngineLoop.RunFrames(3);
+        }
+
+        /// <summary>Starts the game for a returning player.</summary>
+        protected static void StartGame()
+        {
             PlayerPrefs.SetInt("TCSF_First_Session", 1);
             Resources.Register("Prefabs/UI/NotifPrefab", new GameObject("NotifPrefab", typeof(RectTransform), typeof(Image)));
             StartProxy<GameContextProxy>();
-            RunUntil(() => Model<StartingApplicationModel>().state == ModelState.READY);
-            EngineLoop.RunFrames(3);
         }
 
         /// <summary>Prepares and plays the mission to a victory through the server, as ActivityTests do.</summary>
