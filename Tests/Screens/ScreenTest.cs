@@ -121,6 +121,8 @@ namespace Tests.Screens
             COUNTS["PickTeamOrderView._selectedSoldierTiles"] = PlayerModel.SOLDIER_MAX_COUNT;
             CHILDREN[typeof(Image)] = new[] { typeof(CustomText) };
             PARTS["AbstractDetailedMissionTileWidget.fightButton"] = new[] { typeof(TutorialElementView) };
+            // the soldier sheet's gear buttons show the tooltip of their gear
+            SETUP[typeof(GearButton)] = gear => gear.gameObject.AddComponent<InfoToolTipView>();
             CHILDREN[typeof(SoldierRankWidget)] = new[] { typeof(Image), typeof(Image), typeof(Image), typeof(Image), typeof(Image) };
             // the soldier overview's chart: a part per overview of the data, each a frame, its fill and its title
             SETUP[typeof(RadialChartWidget)] = chart => SetField(chart, "_nbParts", 2);
@@ -200,6 +202,16 @@ namespace Tests.Screens
                 ((PopupOverlayView)Build(typeof(PopupOverlayView), root.transform, 0)).overlayId = 1;
             }
             root.SetActive(true);
+        }
+
+        /// <summary>A prefab that the code loads from the resources by its path, built as the scenes' prefabs.</summary>
+        protected static T RegisterPrefab<T>(string path) where T : Component
+        {
+            var holder = new GameObject("Prefabs", typeof(RectTransform));
+            holder.SetActive(false);
+            Component made = Build(typeof(T), holder.transform, 0);
+            Resources.Register(path, made.gameObject);
+            return (T)made;
         }
 
         /// <summary>A GameObject under the parent with the component, its serialized fields filled.</summary>
@@ -340,6 +352,7 @@ namespace Tests.Screens
         {
             if (type == typeof(string)) return "";
             if (type == typeof(Material)) return new Material((Shader)null);
+            if (type == typeof(Shader)) return Shader.Find(name);
             if (type == typeof(Sprite)) return Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
             if (type == typeof(GameObject))
             {

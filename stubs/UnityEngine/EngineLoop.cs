@@ -1,7 +1,7 @@
 // Stand-in for Unity's player loop, the part of the engine that a host (Host/, the tests) drives:
 // Boot() runs the [RuntimeInitializeOnLoadMethod] methods once; Step() runs one frame: Start, FixedUpdate,
-// Update, coroutines, LateUpdate, the UI layout, OnRenderObject, end-of-frame coroutines, then the deferred
-// Destroy calls; a scene load asked for takes effect at the start of the next frame.
+// Update, coroutines, LateUpdate, the UI layout, OnRenderObject, the cameras' OnRenderImage, end-of-frame
+// coroutines, then the deferred Destroy calls; a scene load asked for takes effect at the start of the next frame.
 // Focus/Pause/Quit send the application messages. An exception in one call is logged and the loop goes on.
 using System;
 using System.Collections;
@@ -89,6 +89,13 @@ namespace UnityEngine
             SendToStarted(behaviours, "LateUpdate");
             UI.LayoutRebuilder.Rebuild();
             SendToStarted(behaviours, "OnRenderObject");
+            foreach (MonoBehaviour behaviour in behaviours)
+            {
+                // the enabled cameras render: the image effects on their objects are given the frame
+                if (!behaviour._started || !behaviour.isActiveAndEnabled || FindMethod(behaviour.GetType(), "OnRenderImage", 2) == null) continue;
+                Camera camera = behaviour.GetComponent<Camera>();
+                if (camera != null && camera.isActiveAndEnabled) Send(behaviour, "OnRenderImage", new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default), camera.targetTexture);
+            }
             ResumeCoroutines(true);
 
             foreach (KeyValuePair<Object, float> pending in _destroyQueue.ToArray())
