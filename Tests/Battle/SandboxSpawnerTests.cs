@@ -80,7 +80,7 @@ namespace Tests.Battle
             Button resurrect = Field<Button>(spawner, "_resurectButton");
             Assert.False(resurrect.interactable);
             Tap(Field<Button>(spawner, "_killButton"));
-            Assert.False(ranger.healthModule.isAlive);
+            RunUntil(() => !ranger.healthModule.isAlive);
             Assert.True(resurrect.interactable);
             Tap(resurrect);
             Assert.True(ranger.healthModule.isAlive);

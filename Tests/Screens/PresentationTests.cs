@@ -81,6 +81,8 @@ namespace Tests.Screens
             // the loading screen is in the first scene, beside the game's context
             scenes[SceneHelper.HUB_CONTEXT] = new List<System.Type> { typeof(LoadingAppView) };
             BuildScene(SceneHelper.HUB_CONTEXT);
+            // ten frames a second: the first load's half second passes before the start-up's configs are all loaded
+            EngineLoop.frameDuration = 0.1f;
             StartGame();
             LoadingAppView loading = View<LoadingAppView>();
             GameObject root = Field<GameObject>(loading, "_root");
@@ -89,7 +91,7 @@ namespace Tests.Screens
             RunUntil(() => tapToStart.gameObject.activeSelf);
             Assert.Equal(((int)ApplicationStateEnum.NETWORK_CONNECTION, "100%"), (state, Field<CustomText>(loading, "_progressText").text));
             Assert.True(root.activeSelf);
-            Click(Field<SF_BasicButton>(loading, "_tapToStart"));
+            Field<SF_BasicButton>(loading, "_tapToStart").OnPointerClick(new PointerEventData());
             Assert.False(root.activeSelf);
             // the HUB's load, shown for half a second at least, then faded out
             RunUntil(() => state == (int)ApplicationStateEnum.HUB);

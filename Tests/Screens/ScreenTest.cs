@@ -132,6 +132,7 @@ namespace Tests.Screens
 
         protected ScreenTest()
         {
+            EngineLoop.frameDuration = 1f / 60f;
             SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.name);
         }
 
