@@ -169,6 +169,7 @@ namespace Tests.Framework
         public void Dispose()
         {
             EngineLoop.Reset();
+            EngineLoop.frameDuration = 1f / 60f;
             ContextHandler.GetInstance().ResetSingletonModel();
             // the next test is a new application: the AI's environment manager starts without listeners too
             typeof(EnvironmentManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EnvironmentManager());

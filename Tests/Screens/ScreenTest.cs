@@ -132,7 +132,6 @@ namespace Tests.Screens
 
         protected ScreenTest()
         {
-            EngineLoop.frameDuration = 1f / 60f;
             SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.name);
         }
 
