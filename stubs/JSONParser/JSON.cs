@@ -1,3 +1,6 @@
+// Stand-in for the third-party JSON parser library (namespace Json.Parser) that the game's extension
+// (CyneTor-thirdparty/JSONParser/Extension) and the game's loaders read their data files with;
+// it reads the text with Newtonsoft.Json.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
