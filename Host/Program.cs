@@ -5,11 +5,10 @@
 // not ready. Usage: Host Game|Standalone [frames]
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using CyneTor.Context;
+using CyneTor.Helper;
 using CyneTor.Model;
-using CyneTor.Type.Enum;
 using RenleTia;
 using UnityEngine;
 using Valmetec.Model;
@@ -48,10 +47,8 @@ namespace Host
                 AbstractContext context = ContextHandler.GetInstance().CurrentContext;
                 ApplicationStateHistoryModel history = context.models.GetModel<ApplicationStateHistoryModel>();
                 StartingApplicationModel starting = context.models.GetModel<StartingApplicationModel>();
-                FieldInfo state = Array.Find(typeof(ApplicationStateEnum).GetFields(BindingFlags.Public | BindingFlags.Static),
-                    field => (int)field.GetValue(null) == history.currentStateId);
                 List<IModel> waiting = context.models.models.FindAll(model => model is AbstractStateModel && ((AbstractStateModel)model).state != ModelState.READY);
-                Console.WriteLine("Frames run: " + frames + ", application state: " + history.currentStateId + " " + (state == null ? "" : state.Name)
+                Console.WriteLine("Frames run: " + frames + ", application state: " + history.currentStateId + " " + ApplicationStateHelper.GetName(history.currentStateId)
                     + (starting == null ? "" : ", start-up: " + starting.state)
                     + ", models not ready: " + string.Join(", ", waiting.ConvertAll(model => model.GetType().Name)));
                 EngineLoop.Quit();

@@ -58,7 +58,7 @@ namespace Tests.Fentanor
         }
 
         [Fact]
-        public void ParserBuildsTreesFromRegisteredKeysWithEnumSymbolsAndLayout()
+        public void ParserBuildsTreesFromRegisteredKeysWithEnumSymbols()
         {
             new TestBTLibrary().Load();
             new TestSymbolLibrary().Load();
@@ -76,7 +76,20 @@ namespace Tests.Fentanor
             Assert.Equal(2, Get<int>(reader, "stance"));
             Assert.Null(tree.GetCurrentNode(reader));
 
-            Graph<Nodable> layout = BehaviourParser.GetLayout(tree);
+            var unknown = Json.Parser.JSON.CreateFromText("{ \"nodes\": [ { \"action\": \"Nowhere/Node\" } ] }");
+            Assert.Throws<System.Exception>(() => BehaviourParser.ParseBehaviour(unknown));
+        }
+
+        [Fact]
+        public void NodeEditorReadsATreesLayoutAndContainers()
+        {
+            var json = Json.Parser.JSON.CreateFromText(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Fentanor/BT/Stance").text);
+            var layout = new Graph<Nodable>(true);
+            layout.AddNode(new GraphNode<Nodable>(new Nodable()));
+            Dictionary<int, NodableContainer> containers = VisualNodeCommonParser.ParseContainerData(json);
+            VisualNodeCommonParser.ParseVisualData(layout.Nodes[0], json.ToJSONList("nodes")[0], containers);
+            VisualNodeCommonParser.MapContainerOnNode(containers, layout);
+
             Nodable node = layout.Nodes[0].content;
             Assert.Equal(new UnityEngine.Rect(10, 20, 120, 40), node.rect);
             Assert.Equal("reads the stance", node.comments);
@@ -84,9 +97,6 @@ namespace Tests.Fentanor
             Assert.Equal(new UnityEngine.Rect(0, 0, 300, 200), node.container.rect);
             Assert.Equal(layout.Nodes[0].id, node.container.inputs[0].v0);
             Assert.Equal(2, node.container.outputs[0].v1);
-
-            var unknown = Json.Parser.JSON.CreateFromText("{ \"nodes\": [ { \"action\": \"Nowhere/Node\" } ] }");
-            Assert.Throws<System.Exception>(() => BehaviourParser.ParseBehaviour(unknown));
         }
     }
 }

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.Collection;
-using Fentanor.NodalEditor;
 using FentanorCore.AI.Core.Msa.Module.Behaviour.BehaviourDecorator;
-using GalsaVex.Tools.NodeEditor;
 using Json.Parser;
 using UnityEngine;
 
@@ -20,8 +18,6 @@ namespace Fentanor.Parser
     /// </summary>
     public static class BehaviourParser
     {
-        private static Dictionary<BehaviourTree, Graph<Nodable>> _layouts = new Dictionary<BehaviourTree, Graph<Nodable>>();
-
         /// <summary>
         /// Reads the tree of that resource path and registers it under that name.
         /// </summary>
@@ -54,18 +50,7 @@ namespace Fentanor.Parser
                 }
             }
             if (nodes.Count > 0) tree.root = tree.nodes[json.fields.ContainsKey("root") ? json.ToInt("root") : 0];
-            if (nodes.Count > 0 && nodes[0].fields.ContainsKey("rect")) _layouts[tree] = ParseLayout(json, nodes, tree);
             return tree;
-        }
-
-        /// <summary>
-        /// The editor layout of a parsed tree (null when its file has none): a node per tree node, bound to
-        /// its children.
-        /// </summary>
-        public static Graph<Nodable> GetLayout(BehaviourTree tree)
-        {
-            Graph<Nodable> layout;
-            return _layouts.TryGetValue(tree, out layout) ? layout : null;
         }
 
         private static AbstractBehaviourNode CreateNode(JSON json)
@@ -95,28 +80,6 @@ namespace Fentanor.Parser
                 case "BehaviourLambdaNode": return new BehaviourLambdaNode();
             }
             throw new global::System.Exception("Unknown composite node '" + kind + "'");
-        }
-
-        private static Graph<Nodable> ParseLayout(JSON json, List<JSON> nodes, BehaviourTree tree)
-        {
-            var layout = new Graph<Nodable>(true);
-            Dictionary<int, NodableContainer> containers = json.fields.ContainsKey("containers") ? VisualNodeCommonParser.ParseContainerData(json) : new Dictionary<int, NodableContainer>();
-            for (int i = 0; i < nodes.Count; i++)
-            {
-                var node = new GraphNode<Nodable>(new Nodable());
-                layout.AddNode(node);
-                VisualNodeCommonParser.ParseVisualData(node, nodes[i], containers);
-            }
-            for (int i = 0; i < tree.nodes.Count; i++)
-            {
-                BehaviourCompositeNode composite = tree.nodes[i] as BehaviourCompositeNode;
-                for (int j = 0; composite != null && j < composite.children.Count; j++)
-                {
-                    layout.BindNodes(layout.Nodes[i], layout.Nodes[composite.children[j].id], 1f, new NodeConnection(j));
-                }
-            }
-            VisualNodeCommonParser.MapContainerOnNode(containers, layout);
-            return layout;
         }
     }
 }

@@ -162,12 +162,6 @@ namespace Fentanor.AI.Core.Msa
             return tag != null && _tags.TryGetValue(tag, out target) ? target as Agent : null;
         }
 
-        public SmartObject GetSmartObjectByTag(string tag)
-        {
-            object target;
-            return tag != null && _tags.TryGetValue(tag, out target) ? target as SmartObject : null;
-        }
-
         public void SetTag(string key, object target)
         {
             _tags[key] = target;
@@ -216,13 +210,6 @@ namespace Fentanor.AI.Core.Msa
             smartObject.environment = this;
             _smartObjects.Add(smartObject);
             _smartObjectAdded.Execute(smartObject);
-        }
-
-        public void RemoveSmartObject(SmartObject smartObject)
-        {
-            if (!_smartObjects.Remove(smartObject)) return;
-            smartObject.environment = null;
-            _smartObjectRemoved.Execute(smartObject);
         }
 
         public List<SmartObject> GetSmartObjectsByLayer(string layer)

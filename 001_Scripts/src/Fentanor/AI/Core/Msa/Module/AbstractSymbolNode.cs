@@ -89,14 +89,5 @@ namespace Fentanor.AI.Core.Msa.Module
             }
             blackboard.Set<T>(symbol.name, value);
         }
-
-        /// <summary>
-        /// Gives the clone the parameters and outputs of this node.
-        /// </summary>
-        protected internal void CopySymbolsTo(AbstractSymbolNode clone)
-        {
-            clone.parameters = parameters;
-            clone.outputs = outputs;
-        }
     }
 }

@@ -123,12 +123,6 @@ namespace Fentanor.AI.Core.Msa.Module
             return previous;
         }
 
-        public AnimationClip GetClip(int animatorId, string animationName)
-        {
-            AnimationClip clip;
-            return animatorId >= 0 && animatorId < _overrides.Length && _overrides[animatorId].TryGetValue(animationName, out clip) ? clip : null;
-        }
-
         public void BindAnimationStateEnded(string state, global::System.Action<AnimationModule, int, string> callback)
         {
             Bind(_stateEnded, state, callback);

@@ -112,11 +112,10 @@ namespace Fentanor.AI.Core.Msa.Module
         public List<GameObject> particles = new List<GameObject>();
     }
 
-    /// <summary>The distance at which agents touch each other.</summary>
+    /// <summary>The agent's contact with other agents.</summary>
     [System.Serializable]
     public class Contact
     {
-        public float radius = 0.5f;
     }
 
     /// <summary>A perceived event, kept in blackboards.</summary>

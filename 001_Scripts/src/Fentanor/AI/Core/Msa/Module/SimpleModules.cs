@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using Signal;
 using UnityEngine;
 
 namespace Fentanor.AI.Core.Msa.Module
@@ -99,52 +97,22 @@ namespace Fentanor.AI.Core.Msa.Module
     }
 
     /// <summary>
-    /// TouchModule lists, at each step, the agents whose body touches the agent's (within the contact
-    /// radius plus their own) and tells when one starts touching.
+    /// TouchModule: the agent's contact with other agents.
     /// </summary>
     public class TouchModule : AbstractModule
     {
         private Contact _contact = null;
-
-        private List<Agent> _touchingAgents = new List<Agent>();
-
-        private Signal<TouchModule, Agent> _touched = new Signal<TouchModule, Agent>();
 
         public TouchModule(Contact contact)
         {
             _contact = contact;
         }
 
-        public List<Agent> touchingAgents { get { return _touchingAgents; } }
-
-        public Signal<TouchModule, Agent> touched { get { return _touched; } }
-
         public override void Initialize(Environment environment) { }
-
-        public override void Update(Environment environment)
-        {
-            if (actor == null) return;
-            var touching = new List<Agent>();
-            List<Agent> agents = environment.agents;
-            for (int i = 0; i < agents.Count; i++)
-            {
-                Agent other = agents[i];
-                if (other == _owner || other.actor == null) continue;
-                BodyModule body = other.GetModule<BodyModule>();
-                float reach = _contact.radius + (body != null ? body.body.boundingSphereRadius : 0f);
-                if ((other.actor.position - actor.position).sqrMagnitude <= reach * reach) touching.Add(other);
-            }
-            List<Agent> previous = _touchingAgents;
-            _touchingAgents = touching;
-            for (int i = 0; i < touching.Count; i++)
-            {
-                if (!previous.Contains(touching[i])) _touched.Execute(this, touching[i]);
-            }
-        }
-
+        public override void Update(Environment environment) { }
         public override void Pause() { }
         public override void Resume() { }
-        public override void Reset() { _touchingAgents.Clear(); }
+        public override void Reset() { }
         public override global::System.Type Type() { return typeof(TouchModule); }
     }
 }

@@ -14,8 +14,6 @@ namespace Fentanor.AI.Core.Msa.Module.Reactive
 
         protected Agent _owner = null;
 
-        public string nextAction { get { return _nextAction; } }
-
         public virtual void Initialize(Agent owner)
         {
         }
