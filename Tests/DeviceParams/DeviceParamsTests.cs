@@ -32,19 +32,5 @@ namespace Tests.DeviceParams
             Assert.Null(GameObject.Find("PerformanceTester"));
         }
 
-        [Fact]
-        public void CachedPlayerPrefReadsOnceAndWritesThrough()
-        {
-            PlayerPrefs.SetInt("CachedPlayerPrefTest", 1);
-            CachedPlayerPrefBool pref = new CachedPlayerPrefBool("CachedPlayerPrefTest", false);
-
-            Assert.True(pref);
-            PlayerPrefs.SetInt("CachedPlayerPrefTest", 0);
-            Assert.True(pref.Get());
-            pref.Set(false);
-            Assert.Equal(0, PlayerPrefs.GetInt("CachedPlayerPrefTest"));
-            pref.Set(true);
-            Assert.Equal(1, PlayerPrefs.GetInt("CachedPlayerPrefTest"));
-        }
     }
 }

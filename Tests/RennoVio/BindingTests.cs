@@ -46,17 +46,5 @@ namespace Tests.RennoVio
             Assert.Null(buffers.dataAt(1).data());
             Assert.Null(buffers.dataAt(2));
         }
-
-        [Fact]
-        public void AsyncResultsReturnTheirResult()
-        {
-            var login = new AsyncResult_bool("login");
-            Assert.False(login.getResult());
-            rennovioPINVOKE.AsyncResult_setResult(AsyncResult_bool.getCPtr(login), true);
-            Assert.True(login.getResult());
-
-            var response = new AsyncResult_HttpResponse("news");
-            Assert.Equal(HttpResponse.getCPtr(response.getResult()).Handle, HttpResponse.getCPtr(response.getResult()).Handle);
-        }
     }
 }

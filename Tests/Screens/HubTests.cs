@@ -124,13 +124,16 @@ namespace Tests.Screens
             StartToHub();
             CameraModel cameras = Model<CameraModel>();
             Assert.Same(View<HubCameraView>().GetComponent<Camera>(), cameras.GetActiveCamera());
+            Assert.False(RenderSettings.fog);
+            Assert.Equal(new Color(0x8c / 255f, 0x8c / 255f, 0x99 / 255f), RenderSettings.ambientLight);
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
             Assert.True(cameras.IsActiveCamera(CameraEnum.MENU));
             Assert.Same(View<MenuCameraView>().GetComponent<Camera>(), cameras.GetActiveCamera());
             // the soldier sheet's fog, from the render settings of its state
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
             Assert.True(RenderSettings.fog);
-            Assert.Equal(Model<LightingModel>().applicationStateToRenderSettings[ApplicationStateEnum.SOLDIER_SHEET].fogEndDistance, RenderSettings.fogEndDistance);
+            Assert.Equal((10f, 40f), (RenderSettings.fogStartDistance, RenderSettings.fogEndDistance));
+            Assert.Equal(new Color(0xa0 / 255f, 0xa0 / 255f, 0xa0 / 255f), RenderSettings.ambientLight);
         }
     }
 }

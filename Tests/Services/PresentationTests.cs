@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using CyneTor.Enum;
 using CyneTor.Event;
 using CyneTor.Model;
-using CyneTor.Type.Enum;
 using CyneTor.View;
-using ValmetecHistory.Event;
 using CyneTor.Service;
 using CyneTor.Type.FX;
 using CyneTor.UnityComponent.FX;
@@ -93,20 +91,6 @@ namespace Tests.Services
             Assert.Equal(0.25f, Model<SfxModel>().sfxVolume);
             PlayerPrefs.DeleteKey("TCSF_MusicVolume");
             PlayerPrefs.DeleteKey("TCSF_SfxVolume");
-        }
-
-        [Fact]
-        public void TheScreensWithRenderSettingsApplyThemWhenEntered()
-        {
-            StartGame();
-            Assert.False(UnityEngine.RenderSettings.fog);
-            Assert.Equal(new Color(0x8c / 255f, 0x8c / 255f, 0x99 / 255f), UnityEngine.RenderSettings.ambientLight);
-            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
-            Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
-            EngineLoop.RunFrames(2);
-            Assert.True(UnityEngine.RenderSettings.fog);
-            Assert.Equal((10f, 40f), (UnityEngine.RenderSettings.fogStartDistance, UnityEngine.RenderSettings.fogEndDistance));
-            Assert.Equal(new Color(0xa0 / 255f, 0xa0 / 255f, 0xa0 / 255f), UnityEngine.RenderSettings.ambientLight);
         }
     }
 }

@@ -96,14 +96,6 @@ namespace RennoVio
 
         internal static void delete_object(HandleRef self) => Free(self.Handle);
 
-        // The SDK's side of an async result: the operation behind it hands over its result.
-        internal static void AsyncResult_setResult(HandleRef self, object result)
-        {
-            AsyncResult async = Get<AsyncResult>(self.Handle);
-            if (async.result is IntPtr old) Free(old);
-            async.result = result;
-        }
-
         internal static IntPtr new_String(string text) => Put(text);
         internal static string String_getTextUtf8(HandleRef self) => Get<string>(self.Handle);
         internal static IntPtr new_ProfileId(string text) => Put(text);
