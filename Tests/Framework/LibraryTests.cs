@@ -87,7 +87,7 @@ namespace Tests.Framework
 
             foreach (int state in new[] { 2, 3, 4 }) dispatcher.Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, state));
             dispatcher.Dispatch(new ApplicationStateEvent(ApplicationStateEvent.RESTORE_STATE, true));
-            Assert.Equal(1, model.currentStateId);
+            Assert.Equal(2, model.currentStateId);
         }
 
         [Fact]

@@ -26,6 +26,7 @@ namespace ValmetecHistory.Model {
 		public void AddState(int stateId, string scope = null) {
 			ApplicationStateGraph.ApplicationStateGraphNode node = new ApplicationStateGraph.ApplicationStateGraphNode();
 			node.stateId = stateId;
+			node.scope = scope;
 			if (!_applicationStateGraph.AddNode(node, scope)) {
 				UnityEngine.Debug.LogError("This state was not added (" + stateId + ")");
 			}
@@ -72,7 +73,7 @@ namespace ValmetecHistory.Model {
 				ApplicationStateGraph.ApplicationStateGraphEdge edge = currentNode.GetEdgeTo(newNode);
 				if (edge != null) {
 					if (edge.isRestorable) {
-						_applicationStateHistory.PushState(_currentStateId, edge.allowBackButton);
+						_applicationStateHistory.PushState(_currentStateId, edge.allowBackButton, currentNode.scope);
 						UnityEngine.Debug.Log(_applicationStateHistory.Print());
 					}
 					else {

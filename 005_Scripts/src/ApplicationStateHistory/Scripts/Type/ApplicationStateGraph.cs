@@ -67,6 +67,7 @@ namespace ValmetecHistory.Type {
 
 		public class ApplicationStateGraphNode {
 			public int stateId;
+			public string scope;
 
 			private List<ApplicationStateGraphEdge> _edges = new List<ApplicationStateGraphEdge>();
 
