@@ -38,6 +38,11 @@ namespace Tests.Fentanor
             RunSeconds(1.5f);
             Assert.Equal(2, Get<int>(walker.agent, "laps"));
             Assert.Null(State(walker, "Fentanor/FSM/Patrol"));
+
+            FsmModule fsm = walker.agent.GetModule<FsmModule>();
+            Assert.Empty(fsm.GetRunningFSMNames());
+            fsm.Run("Fentanor/FSM/Patrol");
+            Assert.Equal("go", State(walker, "Fentanor/FSM/Patrol").name);
         }
 
         [Fact]

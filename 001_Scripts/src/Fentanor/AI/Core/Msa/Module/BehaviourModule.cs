@@ -133,6 +133,7 @@ namespace Fentanor.AI.Core.Msa.Module
 
         public List<string> GetRunningFSMNames()
         {
+            _running.RemoveAll(b => !b.graph.IsRunning(_owner));
             var names = new List<string>();
             for (int i = 0; i < _running.Count; i++) names.Add(_running[i].fsmKey);
             return names;
@@ -140,7 +141,7 @@ namespace Fentanor.AI.Core.Msa.Module
 
         public bool IsFSMRunning(string fsmKey)
         {
-            return Find(_running, fsmKey) != null;
+            return GetRunningFSMNames().Contains(fsmKey);
         }
 
         public FSMGraph GetFSMGraph(string fsmKey)
