@@ -8,6 +8,7 @@ using CyneTor.Type;
 using Fentanor.AI.Core.Msa;
 using Tests.Network;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Valmetec.Event;
 using Valmetec.Model;
 using Valmetec.Network;
@@ -122,6 +123,12 @@ namespace Tests.Game
             Assert.Equal(30, rewards.playerRewards[ItemIdHelper.ENERGY_ID]);
             Assert.Equal(54 - 4 * 6 + 30, Items(ItemIdHelper.ENERGY_ID));
             AssertItemsAgreeWithServer();
+
+            // the next connection brings back the three objectives of the victory (no death, within the objective timer)
+            SceneManager.LoadScene(0);
+            EngineLoop.Step();
+            StartGame();
+            Assert.Equal(7, _player.missionIdToObjectives[5101]);
         }
 
         [Fact]
@@ -135,6 +142,8 @@ namespace Tests.Game
             _player.soldierModEquipped.Bind(id => signals.Add("equipped " + id));
             _player.soldierModLevelUpgraded.Bind(id => signals.Add("gear " + id));
             WinMission(5101);
+            // the player's level 2 (50 XP) lets the soldiers train to it
+            Assert.True(Push(new CampaignSimulateEvent(CampaignEvent.SIMULATE_MISSION, 5101, 4)));
             int soft = Items(ItemIdHelper.SOFT_CURRENCY_ID);
             SoldierProgression ranger = _player.soldierIdToSoldierProgression[101];
             int power = ranger.power;
@@ -260,6 +269,13 @@ namespace Tests.Game
             Assert.Equal((60, 50), (Items(ItemIdHelper.ENERGY_ID), Items(ItemIdHelper.HARD_CURRENCY_ID)));
             Assert.False(Push(new SoldierEvent(SoldierEvent.UNLOCK_SOLDIER, 102)));
             Assert.False(_player.soldierIdToSoldierProgression[102].unlocked);
+            // no soldier trains past the player's level, though the player has what level 2 takes
+            bool trainingInfo = false;
+            _player.trainingInfoUpdated.Bind(id => trainingInfo = true);
+            Dispatch(new SoldierEvent(SoldierEvent.TRAINING_INFO, 101));
+            RunUntil(() => trainingInfo);
+            Assert.False(Push(new SoldierTrainingEvent(SoldierEvent.TRAIN_SOLDIER, 101, 2)));
+            Assert.Equal(1, _player.soldierIdToSoldierProgression[101].soldierLevel);
             Assert.False(Push(new ObjectiveClaimEvent(ObjectiveEvent.CLAIM, 6001)));
             Dispatch(new CampaignEvent(CampaignEvent.UPDATE_CHAPTER, 5001));
             Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, 5102));

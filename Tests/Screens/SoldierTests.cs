@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using CyneTor.Enum;
 using CyneTor.Event;
 using CyneTor.Helper;
@@ -8,6 +9,7 @@ using CyneTor.Type;
 using CyneTor.Type.Enum;
 using CyneTor.View;
 using CyneTor.Widget;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ValmetecHistory.Event;
@@ -144,6 +146,8 @@ namespace Tests.Screens
             StartToHub();
             PlayerModel player = Model<PlayerModel>();
             player.GainXp(0, 3);
+            // the server's player is at that level too
+            ((Dictionary<string, JObject>)typeof(GameServer.Server).GetField("_players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server))[player.id]["playerLevel"] = 3;
             Dispatch(new SoldierEvent(SoldierEvent.SELECT_SOLDIER, 101));
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_COLLECTION));
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));

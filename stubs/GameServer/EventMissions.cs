@@ -48,7 +48,7 @@ namespace GameServer
         {
             JObject player = Player(request.playerId);
             JObject mission = Events(player)["idToMissionConfig"][(string)request.parameters["missionId"]] as JObject;
-            return mission == null ? null : Play(player, (uint)mission["missionId"], (uint)mission["rewardId"], (bool)request.parameters["completed"]);
+            return mission == null ? null : Play(player, (uint)mission["missionId"], (uint)mission["rewardId"], request, (float)mission["objectiveTimeOut"]);
         }
 
         private JObject EventSimulate(Request request)

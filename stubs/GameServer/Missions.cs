@@ -5,7 +5,8 @@
 // level reaches its chapter's and the mission before it in the chapter is won; a hard mission is won at most
 // MISSION_HARD_COMPLETION_LIMIT times a day. A chapter whose missions are all won gives its Completion_Reward_CRC
 // loot once; hard currency buys PVE_ENERGY_BUY_AMOUNT energy at PVE_ENERGY_COST each; find item lists the
-// missions, events and daily objectives whose loot holds an item.
+// missions, events and daily objectives whose loot holds an item. A victory keeps the objectives that the game
+// counts (MissionObjectiveEnum): won, no soldier dead (soldierDead), within Objective_Timer_Value (secondSpent).
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -68,7 +69,7 @@ namespace GameServer
         {
             uint missionId = (uint)request.parameters["reference"];
             JObject mission = Mission(missionId);
-            return mission == null ? null : Play(Player(request.playerId), missionId, (uint)mission["First_Reward_CRC"], (bool)request.parameters["completed"]);
+            return mission == null ? null : Play(Player(request.playerId), missionId, (uint)mission["First_Reward_CRC"], request, (float)mission["Objective_Timer_Value"]);
         }
 
         private JObject MissionSimulate(Request request)
@@ -93,15 +94,15 @@ namespace GameServer
             return Common(player);
         }
 
-        private JObject Play(JObject player, uint missionId, uint tableId, bool completed)
+        private JObject Play(JObject player, uint missionId, uint tableId, Request request, float objectiveTime)
         {
             if ((uint?)player["preparedMission"] != missionId) return null;
             player.Remove("preparedMission");
             Dictionary<uint, int> loots = new Dictionary<uint, int>();
-            if (completed)
+            if ((bool)request.parameters["completed"])
             {
                 Roll(tableId, !Won(player, missionId), loots);
-                Win(player, missionId, 1);
+                Win(player, missionId, 1, ((int)request.parameters["soldierDead"] == 0 ? 2 : 0) | ((float)request.parameters["secondSpent"] <= objectiveTime ? 4 : 0));
             }
             return Reward(player, loots);
         }
@@ -115,9 +116,9 @@ namespace GameServer
             return Reward(player, loots);
         }
 
-        private void Win(JObject player, uint missionId, int times)
+        private void Win(JObject player, uint missionId, int times, int objectives = 0)
         {
-            State(player, OBJECTIVES)[missionId.ToString()] = Count(player, OBJECTIVES, missionId) | 1;
+            State(player, OBJECTIVES)[missionId.ToString()] = Count(player, OBJECTIVES, missionId) | 1 | objectives;
             Increase(player, DAILY_COMPLETION, missionId, times);
             Progress(player, MISSION_LINK, times);
         }

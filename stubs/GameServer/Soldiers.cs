@@ -6,6 +6,7 @@
 // from the lowest to the highest (the lowest making up what the stock lacks), at softCurrencyPerXp; the XP
 // beyond the level is kept. The pieces of its gear level (mods[gearLevel].slots) are assigned one per slot from
 // the player's items once its level reaches the slot's Level_Req; with every slot assigned the gear level rises.
+// No soldier is trained past the player's level.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -132,7 +133,7 @@ namespace GameServer
             JObject player = Player(request.playerId);
             JObject progression = Progression(player, (uint)request.parameters["reference"]);
             int level = (int)request.parameters["level"];
-            if (progression == null || level <= (int)progression["soldierLevel"] || level > MaxSoldierLevel()) return null;
+            if (progression == null || level <= (int)progression["soldierLevel"] || level > MaxSoldierLevel() || level > (int)player["playerLevel"]) return null;
             JObject expense = Expense(player, progression, level);
             if (!Affordable(player, expense)) return null;
             foreach (JProperty item in ((JObject)expense["list"]).Properties()) AddItem(player, uint.Parse(item.Name), -(int)item.Value);
