@@ -49,7 +49,8 @@ namespace CyneTor.View
 		private void OnDestroy()
 		{
 			isObsolete = true;
-			if (!string.IsNullOrEmpty(_key))
+			// not while its context is torn down
+			if (!string.IsNullOrEmpty(_key) && context == RenleTia.ContextHandler.GetInstance().CurrentContext)
 			{
 				Dispatcher.Dispatch(new RegisterTutorialEvent(RegisterTutorialEvent.FORGET, _key, this));
 			}
