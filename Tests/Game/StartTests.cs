@@ -18,9 +18,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Valmetec.Model;
 using ValmetecHistory.Model;
-using ValmetecLang.Model;
-using ValmetecLang.Service;
-using ValmetecLang.Type.Enum;
 using Xunit;
 using StandardInformativePopup = CyneTor.Type.StandardInformativePopup;
 using ZalroZa;
@@ -174,30 +171,6 @@ namespace Tests.Game
             Assert.Equal(string.Empty, Model<DeviceParamsModel>().parameters["Fx_Library_Override_Root"]);
             Assert.Equal(101u, InstantiateSandboxSoldierHelper.GetSoldierConfigFromPrefabPath("Soldiers/Ranger").id);
             Assert.Equal(80f, InstantiateSandboxSoldierHelper.GetWeaponFxConfig()[1].bulletSpeed);
-        }
-
-        [Fact]
-        public void LanguageButtonRestartsTheGameInItsLanguage()
-        {
-            PlayerPrefs.SetInt("TCSF_First_Session", 1);
-            GameObject proxy = StartProxy<GameContextProxy>().gameObject;
-            AssertStartedToTheHub();
-            var french = new GameObject("French");
-            french.SetActive(false);
-            french.AddComponent<Image>();
-            new GameObject("Label").AddComponent<Text>().transform.SetParent(french.transform);
-            french.AddComponent<StandardButton>();
-            Set(french.AddComponent<SwitchLangButtonView>(), "_langParticles", Language.LangParticles.FR_FR);
-            french.SetActive(true);
-
-            french.GetComponent<StandardButton>().OnPointerClick(new PointerEventData { pressPosition = Vector2.zero, position = Vector2.zero });
-            EngineLoop.Step();
-            Assert.True(proxy == null);
-            StartProxy<GameContextProxy>();
-            AssertStartedToTheHub();
-            var lang = (LangService)current.services.Find(service => service is LangService);
-            PlayerPrefs.DeleteKey(LangModel.PLAYER_PREF_LANGUAGE_STORAGE_KEY);
-            Assert.Equal("Confirmer", lang.GetText(lang.LoadFileFromName("UI/Generic"), "CONFIRM"));
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
@@ -9,7 +11,11 @@ using CyneTor.View;
 using Jalratix;
 using CyneTor.Widget;
 using UnityEngine;
+using UnityEngine.UI;
 using ValmetecHistory.Event;
+using ValmetecLang.Model;
+using ValmetecLang.Type;
+using ValmetecLang.Type.Enum;
 using Xunit;
 
 namespace Tests.Screens
@@ -19,11 +25,17 @@ namespace Tests.Screens
     {
         public HubTests()
         {
-            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView), typeof(HubCameraView), typeof(MenuCameraView) };
+            scenes[SceneHelper.HUB_SCENE_NAME] = new List<System.Type> { typeof(HUBView), typeof(CampaignHUBEntityView), typeof(EventHUBEntityView), typeof(HubCameraView), typeof(MenuCameraView), typeof(PVPHUBEntityView) };
             BESIDE[typeof(HubCameraView)] = new[] { typeof(Camera), typeof(Animator) };
             BESIDE[typeof(MenuCameraView)] = new[] { typeof(Camera) };
             scenes[SceneHelper.PLAYER_LEVEL_UP_SCENE_NAME] = new List<System.Type> { typeof(PlayerLevelUpView) };
             scenes[SceneHelper.POPUPS_SCENE_NAME].Add(typeof(QuickBuyEnergyPopupView));
+            // the HUB tiles' texts, as the scene names them
+            SETUP[typeof(AbstractHUBEntityView)] = tile =>
+            {
+                SetField(tile, "_comingSoonTranslationTuple", new TranslationTuple { file = "UI/Generic", key = "COMING_SOON" });
+                SetField(tile, "_playerLevelRequirementTranslationTuple", new TranslationTuple { file = "UI/Generic", key = "PLAYER_LEVEL_REQUIREMENT" });
+            };
         }
 
         [Fact]
@@ -131,6 +143,39 @@ namespace Tests.Screens
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.SOLDIER_SHEET));
             Assert.True(RenderSettings.fog);
             Assert.Equal(Model<LightingModel>().applicationStateToRenderSettings[ApplicationStateEnum.SOLDIER_SHEET].fogEndDistance, RenderSettings.fogEndDistance);
+        }
+
+        [Fact]
+        public void LanguageButtonRestartsTheGameInFrenchWithoutAnError()
+        {
+            StartToHub();
+            // the settings' French button, also a tutorial element as the HUB's buttons are
+            var french = new GameObject("French");
+            french.SetActive(false);
+            french.AddComponent<Image>();
+            new GameObject("Label").AddComponent<Text>().transform.SetParent(french.transform);
+            StandardButton button = french.AddComponent<StandardButton>();
+            SetField(french.AddComponent<SwitchLangButtonView>(), "_langParticles", Language.LangParticles.FR_FR);
+            TutorialElementView element = french.AddComponent<TutorialElementView>();
+            element.prefix = "HUB_SOLDIERS";
+            element.isStatic = true;
+            french.SetActive(true);
+
+            var console = new StringWriter();
+            TextWriter output = Console.Out;
+            Console.SetOut(console);
+            Click(button);
+            Assert.True(french == null);
+            StartToHub();
+            Console.SetOut(output);
+            PlayerPrefs.DeleteKey(LangModel.PLAYER_PREF_LANGUAGE_STORAGE_KEY);
+            Assert.DoesNotContain("[Error]", console.ToString());
+            Assert.DoesNotContain("[Exception]", console.ToString());
+            Assert.Equal("BIENTÔT", Field<Text>(View<PVPHUBEntityView>(), "_lockedLabel").text);
+            Click(View<HeaderCurrencyWidget>().button);
+            QuickBuyEnergyPopupView quickBuy = View<QuickBuyEnergyPopupView>();
+            Assert.Equal("ÉNERGIE", Field<CustomText>(quickBuy, "_title").text);
+            Assert.Equal("ÉNERGIE AU MAXIMUM", Field<CustomText>(quickBuy, "_description").text);
         }
     }
 }
