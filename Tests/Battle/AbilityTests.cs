@@ -35,7 +35,7 @@ namespace Tests.Battle
             // The sandbox's "launch active ability" button.
             ranger.actor.gameObject.GetComponent<StandaloneSoldierAgentCreationController>().StartActiveAbility();
             RunSeconds(3);
-            Assert.Equal(new[] { "tag", "rule grenade", "started Grenade", "grenade hit", "ended Grenade", "cooldown Grenade", "rule fight" }, events.GetRange(0, 7));
+            Assert.Equal(new[] { "tag", "rule grenade", "started Grenade", "grenade hit", "rule fight", "ended Grenade", "cooldown Grenade" }, events);
             Assert.False(archetype.HasTag("GRENADE"));
             Ability grenade = abilities.abilities.Find(a => a.config.btName == "Grenade");
             Assert.Equal(AbilityStateEnum.COOLINGDOWN, grenade.state);

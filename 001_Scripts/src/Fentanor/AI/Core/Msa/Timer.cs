@@ -77,6 +77,8 @@ namespace Fentanor.AI.Core.Msa
         public void Start()
         {
             if (_running) return;
+            // a stopped timer starts its count again
+            Reset();
             _running = true;
             _paused = false;
             if (_environment != null) _environment.AddTimer(this);

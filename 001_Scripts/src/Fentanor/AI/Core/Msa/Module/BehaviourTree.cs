@@ -23,6 +23,8 @@ namespace Fentanor.AI.Core.Msa.Module
             public List<KeyValuePair<AbstractBehaviourNode, Agent>> terminations = new List<KeyValuePair<AbstractBehaviourNode, Agent>>();
 
             public bool yield = false;
+
+            public bool terminated = false;
         }
 
         private Dictionary<uint, Run> _runs = new Dictionary<uint, Run>();
@@ -102,6 +104,7 @@ namespace Fentanor.AI.Core.Msa.Module
             finally
             {
                 _updatingAgent = previous;
+                if (run.terminated) Terminate(run);
             }
         }
 
@@ -204,6 +207,13 @@ namespace Fentanor.AI.Core.Msa.Module
             Run run;
             if (!_runs.TryGetValue(agent.id, out run)) return;
             _runs.Remove(agent.id);
+            // stopped by its own node: that node ends first, and a run that ends with it has nothing to undo
+            if (_updatingAgent == agent) run.terminated = true;
+            else Terminate(run);
+        }
+
+        private static void Terminate(Run run)
+        {
             for (int i = 0; i < run.terminations.Count; i++)
             {
                 run.terminations[i].Key.currentAgent = run.terminations[i].Value;
