@@ -5,13 +5,18 @@ using CyneTor.Event;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Type.Enum;
+using CyneTor.AiModule;
 using CyneTor.UnityComponent;
+using CyneTor.UnityComponent.InGame;
+using CyneTor.View.InGame;
 using CyneTor.View;
 using Fentanor.AI.Controller;
 using Fentanor.AI.Core.Msa;
+using Fentanor.AI.Core.Msa.Module;
 using Tests.Screens;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using ValmetecHistory.Event;
 using Xunit;
 
@@ -32,7 +37,7 @@ namespace Tests.Battle
             scenes[SceneHelper.BATTLE_SCENE_NAME] = new List<System.Type>
             {
                 typeof(EnvironmentController), typeof(BattleSceneSpawnView), typeof(EnvironmentAgentsInstantiateView),
-                typeof(PlayerSoldierSpawnerView), typeof(EnemySoldierSpawnerView), typeof(WaveScreenView)
+                typeof(PlayerSoldierSpawnerView), typeof(EnemySoldierSpawnerView), typeof(WaveScreenView), typeof(BattleCameraView), typeof(SoldierCanvasesView)
             };
             SETUP[typeof(EnvironmentController)] = controller =>
             {
@@ -46,6 +51,16 @@ namespace Tests.Battle
                 foreach (string duration in new[] { "_fadeDuration", "_screenDuration", "_endFightDuration" }) Set(view, duration, 0.5f);
             };
             SceneManager.sceneLoaded += (scene, mode) => BuildBattleScene(scene.name);
+            // the battle camera; a soldier's canvas holds its health bar, which reads the boundaries data; the bar's animation speeds
+            BESIDE[typeof(BattleCameraView)] = new[] { typeof(Camera) };
+            PARTS["SoldierCanvasesView._soldierCanvasPrefab"] = new[] { typeof(SoldierCanvasBehaviour), typeof(SoldierHealthBarView) };
+            BESIDE[typeof(SoldierHealthBarView)] = BESIDE[typeof(SoldierHealthBarBehaviour)] = new[] { typeof(Canvas) };
+            PARTS["SoldierHealthBarView._soldierHealthBarPrefab"] = new[] { typeof(SoldierHealthBarBehaviour) };
+            SETUP[typeof(SoldierHealthBarView)] = view => Set(view, "_boundariesConfigPath", "JSON/Config/BoundariesConfig");
+            SETUP[typeof(SoldierHealthBarBehaviour)] = bar =>
+            {
+                foreach (string speed in new[] { "_animationSpeed", "_shieldAnimationSpeed" }) Set(bar, speed, AnimationCurve.Linear(0, 1, 1, 1));
+            };
         }
 
         private static void Set(object target, string field, object value)
@@ -105,6 +120,32 @@ namespace Tests.Battle
             Dispatch(new NetworkEvent(NetworkEvent.MISSION_PREPARE));
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.DEPLOYMENT));
 
+            // the template's covers registered on their creation, the deployer sends each soldier to a cover of its spawn
+            bool coversCreated = false;
+            battle.coverCreated.Bind(() => coversCreated = true);
+            RunUntil(() => battle.battleState == BattleStateEnum.BATTLE_RUNNING);
+            Assert.True(coversCreated);
+            for (int i = 0; i < COVERS.Length; i++) Assert.Equal(COVERS[i], battle.coverIndexToSmartObject[i].position);
+            EngineLoop.RunFrames(2);
+            List<Agent> soldiers = EnvironmentManager.instance.GetEnvironment(0).agents.FindAll(agent => agent.job.name == JobHelper.SOLDIER);
+            Assert.Equal(new[] { COVERS[1], COVERS[3], COVERS[2] }, soldiers.ConvertAll(soldier => soldier.GetModule<BlackboardModule>().data.Get<SmartObject>(BlackboardHelper.DEPLOY_COVER).position));
+
+            // each soldier's canvas shows its health bar in chunks of the boundaries' value; the ranger's bar follows a shield, its hits and its break
+            Assert.Equal(soldiers.Count, Object.FindObjectsOfType<SoldierCanvasBehaviour>().Length);
+            Material bar = System.Array.Find(Object.FindObjectsOfType<SoldierCanvasBehaviour>(), canvas => canvas.agentId == soldiers[0].id).GetComponentInChildren<SoldierHealthBarBehaviour>().GetComponent<Image>().material;
+            Assert.Equal(Mathf.Floor(soldiers[0].GetModule<HealthModule>().maxHealth / 100), bar.GetFloat(ShaderModel.healthBar_chunkCount));
+            ShieldModule shield = soldiers[0].GetModule<ShieldModule>();
+            shield.AddShield(soldiers[0].id, 100);
+            EngineLoop.Step();
+            float full = bar.GetFloat(ShaderModel.healthBar_shield);
+            Assert.True(full > 0);
+            RunUntil(() => shield.shield < 100);
+            EngineLoop.Step();
+            Assert.InRange(bar.GetFloat(ShaderModel.healthBar_shield), 0.01f, full - 0.01f);
+            RunUntil(() => shield.shields.Count == 0);
+            Assert.Equal(0, shield.shield, 3);
+            RunUntil(() => bar.GetFloat(ShaderModel.healthBar_shield) == 0);
+            RunUntil(() => bar.GetFloat(ShaderModel.healthBar_hp) < 1);
             RunUntil(() => synchronised);
             EngineLoop.RunFrames(30);
             Assert.Equal(new[] { "ARENA_SETUP", "SOLDIER_SETUP 4", "START_WAVE", "BATTLE_RUNNING 1/2", "END_WAVE", "CLEAN_WAVE", "BATTLE_END", "OUT_OF_BATTLE" }, states);

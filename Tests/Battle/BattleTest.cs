@@ -132,16 +132,18 @@ namespace Tests.Battle
                 new GameObject("BulletRoot").transform.SetParent(go.transform, false);
                 go.AddComponent<SmartObjectController>().layer = "Weapon";
             });
-            // The supervisors: the cover finder, and the deployer that wakes the soldiers when the battle runs.
+            // The supervisors (referees, the battle scene's third job): the cover finder, and the deployer that wakes the soldiers when the battle runs.
             Prefab("Supervisors/CoverFinder", go =>
             {
                 go.AddComponent<AgentController>().agentKey = "CoverFinder";
+                go.GetComponent<AgentController>().jobIndex = 3;
                 go.AddComponent<OptimalCoverFinderPostAgentCreationController>();
             });
             Prefab("Supervisors/Deployer", go =>
             {
                 var agent = go.AddComponent<AgentController>();
                 agent.agentKey = "Deployer";
+                agent.jobIndex = 3;
                 agent.modules = AgentController.ModulesEnum.Blackboard | AgentController.ModulesEnum.Archetype;
                 agent.tagCard.archetype = "Archetype/Supervisor/DeployerArchetype";
             });
@@ -167,6 +169,10 @@ namespace Tests.Battle
             {
                 Prefab("Soldiers/" + soldier, go =>
                 {
+                    // the shadow, the first child of its first child
+                    var body = new GameObject("Body");
+                    body.transform.SetParent(go.transform, false);
+                    new GameObject("Shadow").transform.SetParent(body.transform, false);
                     var hand = new GameObject("Hand_R");
                     hand.transform.SetParent(go.transform, false);
                     var overrider = new GameObject("AnimationOverrider").AddComponent<SmartObjectController>();

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using CyneTor.AI.BehaviourNode;
 using CyneTor.AI.PostInitController;
+using CyneTor.AI.Watcher;
 using CyneTor.AiModule;
 using CyneTor.AiSmartObject;
 using CyneTor.Enum;
@@ -8,6 +10,7 @@ using Fentanor.AI.Controller;
 using Fentanor.AI.Core.Msa;
 using Fentanor.AI.Core.Msa.Module;
 using Fentanor.AI.Core.Msa.Module.Tag;
+using Fentanor.Collection;
 using Fentanor.Parser;
 using UnityEngine;
 using Xunit;
@@ -58,6 +61,9 @@ namespace Tests.Battle
             Assert.Equal("buff removed", events[events.Count - 1]);
             Assert.True(component.IsFree());
             Assert.False(ranger.GetModule<ArchetypeModule>().HasTag(TagHelper.AT_COVER));
+            // the cover check and the ability start watcher, which no data names, found by their keys
+            Assert.IsType<IsCoverValidActionNode>(Provider<ActionBehaviourNode>.instance.Get("Cover/Is Cover Valid"));
+            Assert.IsType<AbilityStartWatcher>(Provider<AbstractArchetypePropertyWatcher>.instance.Get("abilityStartWatcher"));
         }
     }
 }

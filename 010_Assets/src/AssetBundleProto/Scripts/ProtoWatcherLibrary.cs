@@ -34,6 +34,7 @@ namespace CyneTor.AI
 
 			base.LoadWatcher("abilityWatcher", new AbilityWatcher());
             base.LoadWatcher("abilityCastWatcher", new AbilityCastWatcher());
+            base.LoadWatcher("abilityStartWatcher", new AbilityStartWatcher());
 
             base.LoadWatcher("buffAttachmentWatcher", new BuffAttachmentWatcher());
 			base.LoadWatcher("canShootWatcher", new CanShootWatcher());

@@ -20,6 +20,7 @@ namespace CyneTor.AI
             LoadBTAction("Cover/Free Cover",                  new FreeCoverActionNode());
             LoadBTAction("Cover/Free OutOfCover",             new FreeOutOfCoverActionNode());
             LoadBTAction("Cover/Destroy Cover",               new DestroyAgentCoverActionNode());
+            LoadBTAction("Cover/Is Cover Valid",              new IsCoverValidActionNode());
 
             // For Plan Deploy
             LoadBTAction("Cover/Deploy To Optimal Cover"   , new CyneTor.AiScripts.BehaviourNode.DeployToOptimalCoverActionNode());

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using Fentanor.AI.Controller;
 using UnityEngine;
 using Fentanor.AI.Core.Msa;
+using RenleTia;
 using CyneTor.AiSmartObject;
 using CyneTor.Attribute;
+using CyneTor.Event;
 using CyneTor.Enum;
 using CyneTor.Type;
 using CyneTor.Helper;
@@ -42,7 +44,9 @@ namespace CyneTor.AI.PostInitController
 
         public override void PostInitialization(SmartObject smartObject)
         {
-            smartObject.AddComponent(new CoverSmartObjectComponent(smartObject, coverStatConfig.coverResistanceBonus, coverIndex, leftClips, rightClips, shootClips, sprintEndClips, sprintEndBackClips, leftAnchor, rightAnchor, delta, lockCenter));
+            CoverSmartObjectComponent cover = new CoverSmartObjectComponent(smartObject, coverStatConfig.coverResistanceBonus, coverIndex, leftClips, rightClips, shootClips, sprintEndClips, sprintEndBackClips, leftAnchor, rightAnchor, delta, lockCenter);
+            smartObject.AddComponent(cover);
+            ContextHandler.GetInstance().CurrentContext.dispatcher.Dispatch(new RegisterCoverEvent(RegisterCoverEvent.REGISTER_COVER, cover));
         }
     }
 

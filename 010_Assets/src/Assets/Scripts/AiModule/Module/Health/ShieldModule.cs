@@ -138,6 +138,7 @@ namespace CyneTor.AiModule
 
             float delta = deltaValue + remainingDamage;
             deltaValue = -remainingDamage;
+            _shield += delta;
             if (_shields.Count == 0)
                 _broken.Execute(this, delta);
             else
