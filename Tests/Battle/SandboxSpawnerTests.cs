@@ -3,6 +3,7 @@ using System.Reflection;
 using CyneTor.AI.PostInitController;
 using CyneTor.Context;
 using CyneTor.Helper;
+using CyneTor.Model;
 using CyneTor.View;
 using Fentanor.AI.Controller;
 using Fentanor.AI.Core.Msa;
@@ -31,6 +32,17 @@ namespace Tests.Battle
                 ((EnvironmentController)controller).terrainReference = null;
             };
             BESIDE[typeof(StandaloneTargetPositionMarkerBehaviour)] = new[] { typeof(MeshFilter), typeof(MeshCollider) };
+            // the scenario launcher, its scenario and its soldier; the spawner's menu toggles
+            BESIDE[typeof(StandaloneSoldierSpawnerView)] = new[] { typeof(ToggleGroup) };
+            scenes["Sandbox"].Add(typeof(SandboxScenarioLauncherView));
+            SETUP[typeof(SandboxScenarioLauncherView)] = view =>
+            {
+                // the scenario runs on the launcher's own soldier: no other agent in its field
+                var launcher = (SandboxScenarioLauncherView)view;
+                launcher.btPath = "BT/Scenario/Move";
+                Object.DestroyImmediate(launcher.agentController.gameObject);
+            };
+            Resources.Register("Prefabs/Agents/Soldiers/SamFisher/SamFisher_Low", Resources.Load<GameObject>("Soldiers/Ranger"));
         }
 
         /// <summary>The spawn marker dragged to the position, then the team's button of the soldier's spawn button; the soldier once set up.</summary>
@@ -67,6 +79,16 @@ namespace Tests.Battle
             BattleTest.AddAudioSources();
             EngineLoop.RunFrames(10);
             StandaloneSoldierSpawnerView spawner = View<StandaloneSoldierSpawnerView>();
+            // the launcher's soldier runs its scenario, the spawner locked until it ends
+            SandboxScenarioLauncherView launcher = View<SandboxScenarioLauncherView>();
+            Agent source = Field<Agent>(launcher, "_agent");
+            Assert.Equal(TeamHelper.BLUE, source.team.name);
+            Toggle locked = Field<Toggle>(spawner, "_lockScenarioToggle");
+            launcher.Launch();
+            Assert.True(Model<SandboxModel>().scenarioRunning && locked.isOn);
+            RunUntil(() => !Model<SandboxModel>().scenarioRunning);
+            Assert.False(locked.isOn);
+            Assert.True(Vector3.Distance(new Vector3(0, 0, 2), source.actor.position) < 0.5f);
             // a ranger for Blue where the spawn marker stands, the marker dragged away, a grunt for Red
             var marker = Field<StandaloneTargetPositionMarkerBehaviour>(spawner, "_spawnMarker");
             StandaloneSoldierAgentCreationController ranger = Spawn(spawner, 101, "_blueButton", new Vector3(-8, 0, 0));
@@ -109,6 +131,16 @@ namespace Tests.Battle
             Assert.False(active.interactable);
             RunUntil(() => active.interactable);
             Assert.Equal(new List<string> { ranger.soldierConfig.abilityConfigs[0].btName }, abilities);
+            // its firing toggled on, then off: it stops shooting
+            int shots = 0;
+            ranger.weaponModule.shot.Bind(w => shots++);
+            Toggle firing = Field<Toggle>(spawner, "_firingToggle");
+            Tap(firing);
+            RunUntil(() => shots > 0);
+            Tap(firing);
+            shots = 0;
+            EngineLoop.RunFrames(120);
+            Assert.Equal(0, shots);
         }
     }
 }

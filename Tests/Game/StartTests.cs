@@ -172,7 +172,7 @@ namespace Tests.Game
             Assert.Equal("Warehouse", Model<ArenaModel>().arenaConfigs[(int)ArenaEnum.WAREHOUSE].scene);
             Assert.Equal(201u, Model<BattleModel>().soldierLoadoutIdToConfig[1].soldierProgression.soldierId);
             Assert.Equal(string.Empty, Model<DeviceParamsModel>().parameters["Fx_Library_Override_Root"]);
-            Assert.Equal(101u, InstantiateSandboxSoldierHelper.GetSoldierConfigFromPrefabPath("Soldiers/Ranger").id);
+            Assert.Equal(101u, InstantiateSandboxSoldierHelper.GetSoldierConfigFromPrefabPath("Prefabs/Agents/Soldiers/SamFisher/SamFisher_Low").id);
             Assert.Equal(80f, InstantiateSandboxSoldierHelper.GetWeaponFxConfig()[1].bulletSpeed);
         }
 

@@ -124,6 +124,7 @@ namespace CyneTor.View {
             _end = false;
 
             _agent.environment.updated.Bind(EnvUpdate);
+            Dispatcher.Dispatch(new SandboxScenarioEvent(SandboxScenarioEvent.START_SCENARIO, btPath));
         }
 
         void EnvUpdate(Environment env) {
