@@ -8,6 +8,7 @@ using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Type;
 using CyneTor.Type.FX;
+using CyneTor.UnityComponent.FX;
 using CyneTor.View;
 using CyneTor.UnityComponent;
 using Fentanor.AI.Controller;
@@ -111,6 +112,16 @@ namespace Tests.Battle
             return go;
         }
 
+        /// <summary>The FX library's prefabs, each with the fx behaviour of its name.</summary>
+        internal static void RegisterFxPrefabs()
+        {
+            foreach (string fx in new HashSet<string>(Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").prefabKeys))
+            {
+                Component prefab = Tests.Screens.ScreenTest.RegisterPrefab(typeof(AbstractFxBehaviour).Assembly.GetType("CyneTor.UnityComponent.FX." + fx + "FxBehaviour"), "prefabs_assets/Fx/" + fx);
+                foreach (MeshFilter mesh in prefab.GetComponentsInChildren<MeshFilter>(true)) mesh.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            }
+        }
+
         internal static void RegisterPrefabs()
         {
             GameObject marker = Prefab("Prefabs/SoldierMarker", go =>
@@ -132,19 +143,34 @@ namespace Tests.Battle
                 new GameObject("BulletRoot").transform.SetParent(go.transform, false);
                 go.AddComponent<SmartObjectController>().layer = "Weapon";
             });
-            // The supervisors: the cover finder, and the deployer that wakes the soldiers when the battle runs.
+            // The supervisors, referees of the battle scene's jobs: the cover finder, the deployer that wakes the soldiers when
+            // the battle runs, and the player's order supervisor, in the Blue team.
             Prefab("Supervisors/CoverFinder", go =>
             {
-                go.AddComponent<AgentController>().agentKey = "CoverFinder";
+                var agent = go.AddComponent<AgentController>();
+                agent.agentKey = "CoverFinder";
+                agent.jobIndex = 3;
                 go.AddComponent<OptimalCoverFinderPostAgentCreationController>();
             });
             Prefab("Supervisors/Deployer", go =>
             {
                 var agent = go.AddComponent<AgentController>();
                 agent.agentKey = "Deployer";
+                agent.jobIndex = 3;
                 agent.modules = AgentController.ModulesEnum.Blackboard | AgentController.ModulesEnum.Archetype;
                 agent.tagCard.archetype = "Archetype/Supervisor/DeployerArchetype";
             });
+            Prefab("Supervisors/OrderSupervisor", go =>
+            {
+                var agent = go.AddComponent<AgentController>();
+                agent.agentKey = "OrderSupervisor";
+                agent.jobIndex = 3;
+                agent.teamIndex = 1;
+                agent.modules = AgentController.ModulesEnum.Blackboard | AgentController.ModulesEnum.Archetype;
+                agent.tagCard.archetype = "Archetype/Supervisor/OrderSupervisorArchetype";
+                go.AddComponent<OrderSupervisorPostAgentCreationController>();
+            });
+            RegisterFxPrefabs();
             // the arenas' cover art, and a cover of the template scenes
             Prefab("Covers/Low", go => go.AddComponent<MeshRenderer>());
             Prefab("Covers/High", go => go.AddComponent<MeshRenderer>());

@@ -207,11 +207,16 @@ namespace Tests.Screens
         /// <summary>A prefab that the code loads from the resources by its path, built as the scenes' prefabs.</summary>
         protected static T RegisterPrefab<T>(string path) where T : Component
         {
+            return (T)RegisterPrefab(typeof(T), path);
+        }
+
+        internal static Component RegisterPrefab(System.Type type, string path)
+        {
             var holder = new GameObject("Prefabs", typeof(RectTransform));
             holder.SetActive(false);
-            Component made = Build(typeof(T), holder.transform, 0);
+            Component made = Build(type, holder.transform, 0);
             Resources.Register(path, made.gameObject);
-            return (T)made;
+            return made;
         }
 
         /// <summary>A GameObject under the parent with the component, its serialized fields filled.</summary>

@@ -19,31 +19,33 @@ namespace Tests.Services
     /// <summary>J13: the presentation services of the started game.</summary>
     public class PresentationTests : ServiceTest
     {
-        /// <summary>The explosion prefab that the default FX library names, as the inspector builds it: its particle systems.</summary>
-        private static void RegisterExplosionPrefab()
+        /// <summary>The parameters that SF_FxService hands to each kind of fx: radius, geometry, critical impact, position.</summary>
+        private static object[] FxParameters(FxEnum fx, Vector3 position)
         {
-            var prefab = new GameObject("GrenadeExplosion");
-            prefab.SetActive(false);
-            StandardExplosionFxBehaviour explosion = prefab.AddComponent<StandardExplosionFxBehaviour>();
-            foreach (string system in new[] { "_shockWaveSystem", "_smallFlameSystem", "_sphereSystem", "_blastSystem", "_smokeSystem", "_fragmentSystem", "_craterSystem", "_bigFlameSystem" })
+            switch (fx)
             {
-                var go = new GameObject(system);
-                go.transform.SetParent(prefab.transform);
-                typeof(StandardExplosionFxBehaviour).GetField(system, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(explosion, go.AddComponent<ParticleSystem>());
+                case FxEnum.ORDER_AIR_STRIKE_AREA: case FxEnum.HEAL_STATION: case FxEnum.GRENADE_AREA: case FxEnum.STICKY_BOMB_AREA: return new object[] { 2f };
+                case FxEnum.DRONE_STRIKE: return new object[] { position, 5f };
+                case FxEnum.SENTRY_AREA: case FxEnum.AIR_SUPPORT_AREA: return new object[] { 2f, 5f, Vector3.zero, Vector2.up, true };
+                case FxEnum.AIR_SUPPORT_SHADOW: case FxEnum.AIR_SUPPORT_IMPACT: return new object[] { 5f, Vector3.zero, Vector3.forward };
+                case FxEnum.SENTRY_BULLET: return new object[] { 1f, 5f };
+                case FxEnum.ORDER_AIR_STRIKE_EXPLOSION: case FxEnum.SMALL_EXPLOSION: case FxEnum.MEDIUM_EXPLOSION: case FxEnum.LARGE_EXPLOSION:
+                case FxEnum.EXPLOSIVE_ROUNDS: case FxEnum.GRENADE_STUN: return new object[] { position };
+                default: return new object[] { false };
             }
-            Resources.Register("prefabs_assets/Fx/GrenadeExplosion", prefab);
         }
 
         [Fact]
-        public void TheFxLibraryFromTheDataFolderFillsAPoolPerFxTypeWhoseEffectsAreReused()
+        public void EachFxOfTheLibraryComesOutOfItsPoolAtItsTargetAndEndsOnItsLifetime()
         {
-            RegisterExplosionPrefab();
+            Tests.Battle.BattleTest.RegisterFxPrefabs();
             StartGame();
             var go = new GameObject("Environment");
             go.SetActive(false);
             go.AddComponent<EnvironmentController>().teams = new List<Team> { new Team("Blue"), new Team("Red") };
             go.SetActive(true);
             var agentGo = new GameObject("Soldier");
+            agentGo.transform.position = new Vector3(3, 0, 4);
             agentGo.SetActive(false);
             var controller = agentGo.AddComponent<AgentController>();
             controller.modules = AgentController.ModulesEnum.Body;
@@ -51,16 +53,37 @@ namespace Tests.Services
             EngineLoop.Step();
             Agent agent = controller.agent;
 
+            // each fx played as the fx modules play it, for 0.6 s, on the agent or at the position that its node gives
             var effects = new InGameFxCollection(Service<SF_FxService>(), agent.environment);
-            AbstractInGameFxBehaviour explosion = effects.AddFxBehaviour(FxEnum.GRENADE_EXPLOSION, agent, agent);
-            Assert.IsType<StandardExplosionFxBehaviour>(explosion);
-            Assert.True(explosion.gameObject.activeSelf);
-            Assert.Null(effects.AddFxBehaviour(FxEnum.GRENADE_AREA, agent, agent));
-            Assert.Null(effects.AddFxBehaviour(FxEnum.SMALL_EXPLOSION, agent, agent));
+            var played = new Dictionary<FxEnum, AbstractInGameFxBehaviour>();
+            var ended = new Dictionary<FxEnum, float>();
+            var position = new Vector3(-2, 0, 1);
+            foreach (int type in Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").fxTypes)
+            {
+                AbstractInGameFxBehaviour fx = effects.AddFxBehaviour((FxEnum)type, agent, agent, 0.6f, FxParameters((FxEnum)type, position));
+                Assert.True(fx != null && fx.gameObject.activeSelf, (FxEnum)type + " not played");
+                fx.stopped.Bind(stopped => ended[stopped] = Time.time);
+                played[(FxEnum)type] = fx;
+            }
+            float start = Time.time;
+            EngineLoop.Step();
+            foreach (KeyValuePair<FxEnum, AbstractInGameFxBehaviour> fx in played)
+            {
+                Vector3 target = FxParameters(fx.Key, position) is object[] parameters && parameters.Length == 1 && parameters[0] is Vector3 ? position : agent.actor.position;
+                Assert.True(Vector3.Distance(target, fx.Value.transform.position) <= 1f, fx.Key + " at " + fx.Value.transform.position);
+            }
+            RunUntil(() => ended.Count == played.Count);
+            foreach (KeyValuePair<FxEnum, AbstractInGameFxBehaviour> fx in played)
+            {
+                // the drone strike lasts as its particles, the air support's impact its crater's duration more
+                float lifetime = fx.Key == FxEnum.DRONE_STRIKE || fx.Key == FxEnum.AIR_SUPPORT_IMPACT ? fx.Value.lifetime : 0.6f;
+                Assert.True(Mathf.Abs(ended[fx.Key] - start - lifetime) < 0.1f, fx.Key + " ended after " + (ended[fx.Key] - start) + " s");
+            }
 
+            // a played fx goes back to its pool and comes out of it again
             effects.RemoveFxBehaviour(FxEnum.GRENADE_EXPLOSION);
-            Assert.False(explosion.gameObject.activeSelf);
-            Assert.Same(explosion, effects.AddFxBehaviour(FxEnum.GRENADE_EXPLOSION, agent, agent));
+            Assert.False(played[FxEnum.GRENADE_EXPLOSION].gameObject.activeSelf);
+            Assert.Same(played[FxEnum.GRENADE_EXPLOSION], effects.AddFxBehaviour(FxEnum.GRENADE_EXPLOSION, agent, agent));
         }
 
         [Fact]

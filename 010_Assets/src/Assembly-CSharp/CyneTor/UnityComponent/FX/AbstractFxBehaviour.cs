@@ -22,7 +22,10 @@ namespace CyneTor.UnityComponent.FX
         
         public void Start()
         {
+            // the lifetime asked at the pool's first fetch outlasts the one that Initialize computes, as at the next fetches
+            float askedLifetime = lifetime;
             Initialize();
+            if (askedLifetime > 0) lifetime = askedLifetime;
             Reset();
 
             initialized = true;
