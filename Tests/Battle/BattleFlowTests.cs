@@ -1,9 +1,14 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using CyneTor.Enum;
 using CyneTor.Event;
 using CyneTor.Helper;
 using CyneTor.Model;
+using CyneTor.AiModule;
+using CyneTor.Type;
+using CyneTor.Type.FX;
 using CyneTor.Type.Enum;
 using CyneTor.UnityComponent;
 using CyneTor.View;
@@ -14,6 +19,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using ValmetecHistory.Event;
 using Xunit;
+using Timer = Fentanor.AI.Core.Msa.Timer;
 
 namespace Tests.Battle
 {
@@ -32,7 +38,8 @@ namespace Tests.Battle
             scenes[SceneHelper.BATTLE_SCENE_NAME] = new List<System.Type>
             {
                 typeof(EnvironmentController), typeof(BattleSceneSpawnView), typeof(EnvironmentAgentsInstantiateView),
-                typeof(PlayerSoldierSpawnerView), typeof(EnemySoldierSpawnerView), typeof(WaveScreenView)
+                typeof(PlayerSoldierSpawnerView), typeof(EnemySoldierSpawnerView), typeof(WaveScreenView),
+                typeof(LaunchOrderView), typeof(StartingOrderView), typeof(HoldOrderView), typeof(FireSupportOrderView), typeof(FocusOrderView), typeof(AgainOrderView)
             };
             SETUP[typeof(EnvironmentController)] = controller =>
             {
@@ -40,11 +47,12 @@ namespace Tests.Battle
                 ((EnvironmentController)controller).jobs = new List<Job> { new Job("Soldier"), new Job("Deployed"), new Job("Referee") };
                 ((EnvironmentController)controller).terrainReference = null;
             };
-            SETUP[typeof(EnvironmentAgentsInstantiateView)] = view => Set(view, "agents", new[] { Resources.Load<GameObject>("Supervisors/CoverFinder"), Resources.Load<GameObject>("Supervisors/Deployer") });
+            SETUP[typeof(EnvironmentAgentsInstantiateView)] = view => Set(view, "agents", new[] { Resources.Load<GameObject>("Supervisors/CoverFinder"), Resources.Load<GameObject>("Supervisors/Deployer"), Resources.Load<GameObject>("Supervisors/OrderSupervisor") });
             SETUP[typeof(WaveScreenView)] = view =>
             {
                 foreach (string duration in new[] { "_fadeDuration", "_screenDuration", "_endFightDuration" }) Set(view, duration, 0.5f);
             };
+            BESIDE[typeof(StartingOrderBehaviour)] = new[] { typeof(CanvasGroup) };
             SceneManager.sceneLoaded += (scene, mode) => BuildBattleScene(scene.name);
         }
 
@@ -84,7 +92,8 @@ namespace Tests.Battle
             battle.battleStateChanged.Bind(value =>
             {
                 Environment environment = EnvironmentManager.instance.GetEnvironment(0);
-                // the covers of the template with their art, then the troops of the wave: the player's team and the wave's loadouts
+                // the covers of the template with their art, then the troops of the wave: the player's team (and its order supervisor)
+                // and the wave's loadouts
                 if (value == BattleStateEnum.SOLDIER_SETUP) states.Add(value + " " + environment.GetSmartObjectsByLayer("Cover").FindAll(cover => cover.actor.transform.childCount == 1).Count);
                 else states.Add(value == BattleStateEnum.BATTLE_RUNNING ? value + " " + environment.GetTeamByName("Blue").agents.Count + "/" + environment.GetTeamByName("Red").agents.Count : value.ToString());
             });
@@ -93,7 +102,17 @@ namespace Tests.Battle
             bool synchronised = false;
             battle.missionSynchronised.Bind(() => synchronised = true);
 
-            // the mission chosen in the campaign's mission choice, then the team and the fight button of PickTeamOrderView
+            StartBattle();
+            RunUntil(() => synchronised);
+            EngineLoop.RunFrames(30);
+            Assert.Equal(new[] { "ARENA_SETUP", "SOLDIER_SETUP 4", "START_WAVE", "BATTLE_RUNNING 2/2", "END_WAVE", "CLEAN_WAVE", "BATTLE_END", "OUT_OF_BATTLE" }, states);
+            Assert.Equal(new List<bool> { battle.battleWon }, results);
+            Assert.Equal((int)ApplicationStateEnum.BATTLE_RESULT, state);
+        }
+
+        /// <summary>The mission chosen in the campaign's mission choice, then the team and the fight button of PickTeamOrderView.</summary>
+        private static void StartBattle()
+        {
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.PVE_MISSION_CHOICE));
             Dispatch(new CampaignEvent(CampaignEvent.UPDATE_CHAPTER, 5001));
             Dispatch(new CampaignEvent(CampaignEvent.UPDATE_MISSION, 5101));
@@ -104,12 +123,74 @@ namespace Tests.Battle
             Dispatch(new BattleEvent(BattleEvent.INITIALIZE_BATTLE));
             Dispatch(new NetworkEvent(NetworkEvent.MISSION_PREPARE));
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.DEPLOYMENT));
+        }
 
-            RunUntil(() => synchronised);
-            EngineLoop.RunFrames(30);
-            Assert.Equal(new[] { "ARENA_SETUP", "SOLDIER_SETUP 4", "START_WAVE", "BATTLE_RUNNING 1/2", "END_WAVE", "CLEAN_WAVE", "BATTLE_END", "OUT_OF_BATTLE" }, states);
-            Assert.Equal(new List<bool> { battle.battleWon }, results);
-            Assert.Equal((int)ApplicationStateEnum.BATTLE_RESULT, state);
+        /// <summary>
+        /// The orders that the player picked, tapped in battle: each takes effect on the soldiers while it runs and its order view
+        /// reacts; the death of a player's soldier shortens the cooldowns by the configured fraction; the battle scene closes cleanly.
+        /// </summary>
+        [Theory]
+        [InlineData(7001u, 7002u)]
+        [InlineData(1u, 3u)]
+        public void EachOrderTappedTakesEffectOnTheSoldiersWhileItRunsAndItsViewReacts(uint first, uint second)
+        {
+            StartToHub();
+            var console = new StringWriter();
+            TextWriter output = System.Console.Out;
+            System.Console.SetOut(console);
+            try
+            {
+                Dispatch(new PickOrderEvent(PickOrderEvent.PICK_ORDERS, GameModeEnum.CAMPAIGN, 0, first));
+                Dispatch(new PickOrderEvent(PickOrderEvent.PICK_ORDERS, GameModeEnum.CAMPAIGN, 1, second));
+                BattleModel battle = Model<BattleModel>();
+                OrdersModel orders = Model<OrdersModel>();
+                StartBattle();
+                RunUntil(() => battle.battleState == BattleStateEnum.BATTLE_RUNNING);
+                Environment environment = EnvironmentManager.instance.GetEnvironment(0);
+                Agent soldier = environment.GetTeamByName(TeamHelper.BLUE).agents.Find(agent => agent.job.name == JobHelper.SOLDIER);
+                Agent enemy = environment.GetTeamByName(TeamHelper.RED).agents[0];
+                // the fighters hold out while the orders run: healed at half health
+                foreach (Agent fighter in environment.GetJobByName(JobHelper.SOLDIER).agents) fighter.GetModule<HealthModule>().healthChanged.Bind(health => { if (health.healthRatio < 0.5f) health.SetHealth(health.maxHealth); });
+                StatModule stats = soldier.GetModule<StatModule>();
+                float armour = stats.stat.stats[(int)StatEnum.DAMAGE_REDUCTION], damage = stats.stat.stats[(int)StatEnum.BS_DMG];
+                // the soldier's canvas, as SoldierCanvasesView registers it
+                Dispatch(new CanvasEvent(CanvasEvent.CANVAS_ADDED, soldier.id, new GameObject("SoldierCanvas")));
+                List<LaunchOrderButton> buttons = Field<List<LaunchOrderButton>>(View<LaunchOrderView>(), "_launchOrderButtons");
+                for (int index = 0; index < 2; index++)
+                {
+                    string order = orders.GetConfigByIndex(index).eventKey;
+                    RunUntil(() => buttons[index].IsInteractable());
+                    // the ability that AGAIN makes ready again: the one that ended last
+                    Ability again = soldier.GetModule<AbilityModule>().abilities.Find(ability => ability.state == AbilityStateEnum.COOLINGDOWN);
+                    var reloaded = new List<string>();
+                    soldier.GetModule<AbilityModule>().abilityCooldownEnded.Bind((module, ability) => reloaded.Add(ability.btName));
+                    Click(buttons[index]);
+                    RunUntil(() => orders.GetOrderState(index) == OrderStateEnum.ACTIVE);
+                    EngineLoop.RunFrames(10);
+                    if (order == "HOLD") Assert.Equal((armour + 0.3f, true), (stats.stat.stats[(int)StatEnum.DAMAGE_REDUCTION], Field<IDictionary>(View<HoldOrderView>(), "_agentIdToScalingData").Contains(soldier.id)));
+                    if (order == "FIRESUPPORT") Assert.Equal((damage * 1.3f, true), (stats.stat.stats[(int)StatEnum.BS_DMG], Field<bool>(View<FireSupportOrderView>(), "_isActive")));
+                    if (order == "FOCUS") Assert.Equal((enemy, true), (soldier.GetModule<TargetModule>().targetAgent, Field<InGameFxCollection>(View<FocusOrderView>(), "_fxCollection").GetFxBehaviour(FxEnum.ORDER_FOCUSED_IMPACT_01) != null));
+                    if (order == "AGAIN") Assert.Equal((again.config.btName, soldier), (string.Join(",", reloaded), Field<Agent>(View<AgainOrderView>(), "_mainAgent")));
+                    RunUntil(() => orders.GetOrderState(index) == OrderStateEnum.COOLDOWN);
+                    EngineLoop.RunFrames(30);
+                    Assert.Equal((armour, damage), (stats.stat.stats[(int)StatEnum.DAMAGE_REDUCTION], stats.stat.stats[(int)StatEnum.BS_DMG]));
+                    Assert.False(Field<bool>(View<FireSupportOrderView>(), "_isActive") || Field<InGameFxCollection>(View<FocusOrderView>(), "_fxCollection").GetFxBehaviour(FxEnum.ORDER_FOCUSED_IMPACT_01) != null);
+                }
+
+                // the soldier's death: the running cooldown is a fraction of its length nearer its end
+                Timer cooldown = orders.GetTimer(1);
+                float elapsed = cooldown.totalTime;
+                soldier.GetModule<HealthModule>().Kill();
+                EngineLoop.RunFrames(2);
+                Assert.InRange(cooldown.totalTime - elapsed - orders.GetConfigByIndex(1).cooldown * orders.cooldownBoost, 0f, 0.1f);
+                // the game closes in battle, and the battle scene with it
+                EngineLoop.Reset();
+            }
+            finally
+            {
+                System.Console.SetOut(output);
+            }
+            Assert.DoesNotContain("[Exception]", console.ToString());
         }
     }
 }

@@ -118,7 +118,9 @@ namespace Tests.Battle
             foreach (string fx in new HashSet<string>(Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").prefabKeys))
             {
                 Component prefab = Tests.Screens.ScreenTest.RegisterPrefab(typeof(AbstractFxBehaviour).Assembly.GetType("CyneTor.UnityComponent.FX." + fx + "FxBehaviour"), "prefabs_assets/Fx/" + fx);
+                // the renderers that the engine gives meshes and particle systems
                 foreach (MeshFilter mesh in prefab.GetComponentsInChildren<MeshFilter>(true)) mesh.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                foreach (ParticleSystem particles in prefab.GetComponentsInChildren<ParticleSystem>(true)) particles.gameObject.AddComponent<ParticleSystemRenderer>().sharedMaterial = new Material((Shader)null);
             }
         }
 

@@ -220,7 +220,7 @@ namespace CyneTor.Type
         {
             _stateChanged.Dispose();
             _timerTicked.Dispose();
-            _timer.Dispose();
+            _timer?.Dispose();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace CyneTor.View
 
 		private void UnbindOrders()
 		{
-			if (!_ordersBound)
+			if (!_ordersBound || _ordersModel.selectedIds == null)
 			{
 				return;
 			}
