@@ -8,7 +8,9 @@ using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.AiModule;
 using CyneTor.Type;
+using CyneTor.Service;
 using CyneTor.Type.FX;
+using CyneTor.UnityComponent.FX;
 using CyneTor.Type.Enum;
 using CyneTor.UnityComponent;
 using CyneTor.View;
@@ -125,6 +127,82 @@ namespace Tests.Battle
             Dispatch(new ApplicationStateEvent(ApplicationStateEvent.CHANGE_STATE, (int)ApplicationStateEnum.DEPLOYMENT));
         }
 
+        /// <summary>The fighters hold out while a test looks at the battle: healed at half health.</summary>
+        private static void KeepFightersAlive(Environment environment)
+        {
+            foreach (Agent fighter in environment.GetJobByName(JobHelper.SOLDIER).agents) fighter.GetModule<HealthModule>().healthChanged.Bind(health => { if (health.healthRatio < 0.5f) health.SetHealth(health.maxHealth); });
+        }
+
+        /// <summary>The parameters that SF_FxService hands to each kind of fx: radius, geometry, critical impact, position.</summary>
+        private static object[] FxParameters(FxEnum fx, Vector3 position)
+        {
+            switch (fx)
+            {
+                case FxEnum.ORDER_AIR_STRIKE_AREA: case FxEnum.HEAL_STATION: case FxEnum.GRENADE_AREA: case FxEnum.STICKY_BOMB_AREA: return new object[] { 2f };
+                case FxEnum.DRONE_STRIKE: return new object[] { position, 5f };
+                case FxEnum.SENTRY_AREA: case FxEnum.AIR_SUPPORT_AREA: return new object[] { 2f, 5f, Vector3.zero, Vector2.up, true };
+                case FxEnum.AIR_SUPPORT_SHADOW: case FxEnum.AIR_SUPPORT_IMPACT: return new object[] { 5f, Vector3.zero, Vector3.forward };
+                case FxEnum.SENTRY_BULLET: return new object[] { 1f, 5f };
+                case FxEnum.ORDER_AIR_STRIKE_EXPLOSION: case FxEnum.SMALL_EXPLOSION: case FxEnum.MEDIUM_EXPLOSION: case FxEnum.LARGE_EXPLOSION:
+                case FxEnum.EXPLOSIVE_ROUNDS: case FxEnum.GRENADE_STUN: return new object[] { position };
+                default: return new object[] { false };
+            }
+        }
+
+        /// <summary>Each fx of the FX library, played in battle from an enemy on the player's soldier as the fx modules play them.</summary>
+        [Fact]
+        public void EachFxOfTheLibraryComesOutOfItsPoolAtItsTargetAndEndsOnItsLifetime()
+        {
+            StartToHub();
+            StartBattle();
+            RunUntil(() => Model<BattleModel>().battleState == BattleStateEnum.BATTLE_RUNNING);
+            Environment environment = EnvironmentManager.instance.GetEnvironment(0);
+            KeepFightersAlive(environment);
+            Agent agent = environment.GetTeamByName(TeamHelper.BLUE).agents.Find(soldier => soldier.job.name == JobHelper.SOLDIER);
+            Agent source = environment.GetTeamByName(TeamHelper.RED).agents[0];
+            var console = new StringWriter();
+            TextWriter output = System.Console.Out;
+            System.Console.SetOut(console);
+
+            // each fx played as the fx modules play it, for 0.6 s, from the enemy on the soldier or at the position that its node gives
+            var effects = new InGameFxCollection(Service<SF_FxService>(), environment);
+            var played = new Dictionary<FxEnum, AbstractInGameFxBehaviour>();
+            var ended = new Dictionary<FxEnum, float>();
+            var position = new Vector3(-2, 0, 1);
+            foreach (int type in Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").fxTypes)
+            {
+                AbstractInGameFxBehaviour fx = effects.AddFxBehaviour((FxEnum)type, source, agent, 0.6f, FxParameters((FxEnum)type, position));
+                Assert.True(fx != null && fx.gameObject.activeSelf, (FxEnum)type + " not played");
+                fx.stopped.Bind(stopped => ended[stopped] = Time.time);
+                played[(FxEnum)type] = fx;
+            }
+            float start = Time.time;
+            EngineLoop.Step();
+            System.Console.SetOut(output);
+            Assert.DoesNotContain("[Exception]", console.ToString());
+            foreach (KeyValuePair<FxEnum, AbstractInGameFxBehaviour> fx in played)
+            {
+                // an explosion at its node's position, a shot from its source's weapon, the others on their soldier
+                Vector3 target = FxParameters(fx.Key, position) is object[] parameters && parameters.Length == 1 && parameters[0] is Vector3 ? position
+                    : fx.Key == FxEnum.SENTRY_BULLET || fx.Value is AbstractAbilityShotFxBehaviour ? source.GetModule<WeaponFxModule>().GetWeaponBulletAnchor(WeaponSlotEnum.ACTIVE).transform.position : agent.actor.position;
+                Vector3 offset = fx.Value.transform.position - target;
+                offset.y = 0f;
+                Assert.True(offset.magnitude <= 1f, fx.Key + " at " + fx.Value.transform.position);
+            }
+            RunUntil(() => ended.Count == played.Count);
+            foreach (KeyValuePair<FxEnum, AbstractInGameFxBehaviour> fx in played)
+            {
+                // the drone strike lasts as its particles, the air support's impact its crater's duration more
+                float lifetime = fx.Key == FxEnum.DRONE_STRIKE || fx.Key == FxEnum.AIR_SUPPORT_IMPACT ? fx.Value.lifetime : 0.6f;
+                Assert.True(Mathf.Abs(ended[fx.Key] - start - lifetime) < 0.1f, fx.Key + " ended after " + (ended[fx.Key] - start) + " s");
+            }
+
+            // a played fx goes back to its pool and comes out of it again
+            effects.RemoveFxBehaviour(FxEnum.GRENADE_EXPLOSION);
+            Assert.False(played[FxEnum.GRENADE_EXPLOSION].gameObject.activeSelf);
+            Assert.Same(played[FxEnum.GRENADE_EXPLOSION], effects.AddFxBehaviour(FxEnum.GRENADE_EXPLOSION, agent, agent));
+        }
+
         /// <summary>
         /// The orders that the player picked, tapped in battle: each takes effect on the soldiers while it runs and its order view
         /// reacts; the death of a player's soldier shortens the cooldowns by the configured fraction; the battle scene closes cleanly.
@@ -149,8 +227,7 @@ namespace Tests.Battle
                 Environment environment = EnvironmentManager.instance.GetEnvironment(0);
                 Agent soldier = environment.GetTeamByName(TeamHelper.BLUE).agents.Find(agent => agent.job.name == JobHelper.SOLDIER);
                 Agent enemy = environment.GetTeamByName(TeamHelper.RED).agents[0];
-                // the fighters hold out while the orders run: healed at half health
-                foreach (Agent fighter in environment.GetJobByName(JobHelper.SOLDIER).agents) fighter.GetModule<HealthModule>().healthChanged.Bind(health => { if (health.healthRatio < 0.5f) health.SetHealth(health.maxHealth); });
+                KeepFightersAlive(environment);
                 StatModule stats = soldier.GetModule<StatModule>();
                 float armour = stats.stat.stats[(int)StatEnum.DAMAGE_REDUCTION], damage = stats.stat.stats[(int)StatEnum.BS_DMG];
                 // the soldier's canvas, as SoldierCanvasesView registers it

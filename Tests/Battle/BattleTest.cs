@@ -112,18 +112,6 @@ namespace Tests.Battle
             return go;
         }
 
-        /// <summary>The FX library's prefabs, each with the fx behaviour of its name.</summary>
-        internal static void RegisterFxPrefabs()
-        {
-            foreach (string fx in new HashSet<string>(Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").prefabKeys))
-            {
-                Component prefab = Tests.Screens.ScreenTest.RegisterPrefab(typeof(AbstractFxBehaviour).Assembly.GetType("CyneTor.UnityComponent.FX." + fx + "FxBehaviour"), "prefabs_assets/Fx/" + fx);
-                // the renderers that the engine gives meshes and particle systems
-                foreach (MeshFilter mesh in prefab.GetComponentsInChildren<MeshFilter>(true)) mesh.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-                foreach (ParticleSystem particles in prefab.GetComponentsInChildren<ParticleSystem>(true)) particles.gameObject.AddComponent<ParticleSystemRenderer>().sharedMaterial = new Material((Shader)null);
-            }
-        }
-
         internal static void RegisterPrefabs()
         {
             GameObject marker = Prefab("Prefabs/SoldierMarker", go =>
@@ -172,7 +160,14 @@ namespace Tests.Battle
                 agent.tagCard.archetype = "Archetype/Supervisor/OrderSupervisorArchetype";
                 go.AddComponent<OrderSupervisorPostAgentCreationController>();
             });
-            RegisterFxPrefabs();
+            // the FX library's prefabs, each with the fx behaviour of its name
+            foreach (string fx in new HashSet<string>(Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").prefabKeys))
+            {
+                Component prefab = Tests.Screens.ScreenTest.RegisterPrefab(typeof(AbstractFxBehaviour).Assembly.GetType("CyneTor.UnityComponent.FX." + fx + "FxBehaviour"), "prefabs_assets/Fx/" + fx);
+                // the renderers that the engine gives meshes and particle systems
+                foreach (MeshFilter mesh in prefab.GetComponentsInChildren<MeshFilter>(true)) mesh.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                foreach (ParticleSystem particles in prefab.GetComponentsInChildren<ParticleSystem>(true)) particles.gameObject.AddComponent<ParticleSystemRenderer>().sharedMaterial = new Material((Shader)null);
+            }
             // the arenas' cover art, and a cover of the template scenes
             Prefab("Covers/Low", go => go.AddComponent<MeshRenderer>());
             Prefab("Covers/High", go => go.AddComponent<MeshRenderer>());

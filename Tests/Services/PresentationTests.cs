@@ -6,11 +6,7 @@ using CyneTor.Type.Enum;
 using CyneTor.View;
 using ValmetecHistory.Event;
 using CyneTor.Service;
-using CyneTor.Type.FX;
-using CyneTor.UnityComponent.FX;
 using DeviceParams;
-using Fentanor.AI.Controller;
-using Fentanor.AI.Core.Msa;
 using UnityEngine;
 using Xunit;
 
@@ -19,73 +15,6 @@ namespace Tests.Services
     /// <summary>J13: the presentation services of the started game.</summary>
     public class PresentationTests : ServiceTest
     {
-        /// <summary>The parameters that SF_FxService hands to each kind of fx: radius, geometry, critical impact, position.</summary>
-        private static object[] FxParameters(FxEnum fx, Vector3 position)
-        {
-            switch (fx)
-            {
-                case FxEnum.ORDER_AIR_STRIKE_AREA: case FxEnum.HEAL_STATION: case FxEnum.GRENADE_AREA: case FxEnum.STICKY_BOMB_AREA: return new object[] { 2f };
-                case FxEnum.DRONE_STRIKE: return new object[] { position, 5f };
-                case FxEnum.SENTRY_AREA: case FxEnum.AIR_SUPPORT_AREA: return new object[] { 2f, 5f, Vector3.zero, Vector2.up, true };
-                case FxEnum.AIR_SUPPORT_SHADOW: case FxEnum.AIR_SUPPORT_IMPACT: return new object[] { 5f, Vector3.zero, Vector3.forward };
-                case FxEnum.SENTRY_BULLET: return new object[] { 1f, 5f };
-                case FxEnum.ORDER_AIR_STRIKE_EXPLOSION: case FxEnum.SMALL_EXPLOSION: case FxEnum.MEDIUM_EXPLOSION: case FxEnum.LARGE_EXPLOSION:
-                case FxEnum.EXPLOSIVE_ROUNDS: case FxEnum.GRENADE_STUN: return new object[] { position };
-                default: return new object[] { false };
-            }
-        }
-
-        [Fact]
-        public void EachFxOfTheLibraryComesOutOfItsPoolAtItsTargetAndEndsOnItsLifetime()
-        {
-            Tests.Battle.BattleTest.RegisterFxPrefabs();
-            StartGame();
-            var go = new GameObject("Environment");
-            go.SetActive(false);
-            go.AddComponent<EnvironmentController>().teams = new List<Team> { new Team("Blue"), new Team("Red") };
-            go.SetActive(true);
-            var agentGo = new GameObject("Soldier");
-            agentGo.transform.position = new Vector3(3, 0, 4);
-            agentGo.SetActive(false);
-            var controller = agentGo.AddComponent<AgentController>();
-            controller.modules = AgentController.ModulesEnum.Body;
-            agentGo.SetActive(true);
-            EngineLoop.Step();
-            Agent agent = controller.agent;
-
-            // each fx played as the fx modules play it, for 0.6 s, on the agent or at the position that its node gives
-            var effects = new InGameFxCollection(Service<SF_FxService>(), agent.environment);
-            var played = new Dictionary<FxEnum, AbstractInGameFxBehaviour>();
-            var ended = new Dictionary<FxEnum, float>();
-            var position = new Vector3(-2, 0, 1);
-            foreach (int type in Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").fxTypes)
-            {
-                AbstractInGameFxBehaviour fx = effects.AddFxBehaviour((FxEnum)type, agent, agent, 0.6f, FxParameters((FxEnum)type, position));
-                Assert.True(fx != null && fx.gameObject.activeSelf, (FxEnum)type + " not played");
-                fx.stopped.Bind(stopped => ended[stopped] = Time.time);
-                played[(FxEnum)type] = fx;
-            }
-            float start = Time.time;
-            EngineLoop.Step();
-            foreach (KeyValuePair<FxEnum, AbstractInGameFxBehaviour> fx in played)
-            {
-                Vector3 target = FxParameters(fx.Key, position) is object[] parameters && parameters.Length == 1 && parameters[0] is Vector3 ? position : agent.actor.position;
-                Assert.True(Vector3.Distance(target, fx.Value.transform.position) <= 1f, fx.Key + " at " + fx.Value.transform.position);
-            }
-            RunUntil(() => ended.Count == played.Count);
-            foreach (KeyValuePair<FxEnum, AbstractInGameFxBehaviour> fx in played)
-            {
-                // the drone strike lasts as its particles, the air support's impact its crater's duration more
-                float lifetime = fx.Key == FxEnum.DRONE_STRIKE || fx.Key == FxEnum.AIR_SUPPORT_IMPACT ? fx.Value.lifetime : 0.6f;
-                Assert.True(Mathf.Abs(ended[fx.Key] - start - lifetime) < 0.1f, fx.Key + " ended after " + (ended[fx.Key] - start) + " s");
-            }
-
-            // a played fx goes back to its pool and comes out of it again
-            effects.RemoveFxBehaviour(FxEnum.GRENADE_EXPLOSION);
-            Assert.False(played[FxEnum.GRENADE_EXPLOSION].gameObject.activeSelf);
-            Assert.Same(played[FxEnum.GRENADE_EXPLOSION], effects.AddFxBehaviour(FxEnum.GRENADE_EXPLOSION, agent, agent));
-        }
-
         [Fact]
         public void MusicIsMixedInAtTheStoredVolumeAndFollowsTheVolumeSetting()
         {
