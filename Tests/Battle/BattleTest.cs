@@ -8,6 +8,7 @@ using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Type;
 using CyneTor.Type.FX;
+using CyneTor.UnityComponent.FX;
 using CyneTor.View;
 using CyneTor.UnityComponent;
 using Fentanor.AI.Controller;
@@ -132,11 +133,13 @@ namespace Tests.Battle
                 new GameObject("BulletRoot").transform.SetParent(go.transform, false);
                 go.AddComponent<SmartObjectController>().layer = "Weapon";
             });
-            // The supervisors (referees, the battle scene's third job): the cover finder, and the deployer that wakes the soldiers when the battle runs.
+            // The supervisors, referees of the battle scene's jobs: the cover finder, the deployer that wakes the soldiers when
+            // the battle runs, and the player's order supervisor, in the Blue team.
             Prefab("Supervisors/CoverFinder", go =>
             {
-                go.AddComponent<AgentController>().agentKey = "CoverFinder";
-                go.GetComponent<AgentController>().jobIndex = 3;
+                var agent = go.AddComponent<AgentController>();
+                agent.agentKey = "CoverFinder";
+                agent.jobIndex = 3;
                 go.AddComponent<OptimalCoverFinderPostAgentCreationController>();
             });
             Prefab("Supervisors/Deployer", go =>
@@ -147,6 +150,24 @@ namespace Tests.Battle
                 agent.modules = AgentController.ModulesEnum.Blackboard | AgentController.ModulesEnum.Archetype;
                 agent.tagCard.archetype = "Archetype/Supervisor/DeployerArchetype";
             });
+            Prefab("Supervisors/OrderSupervisor", go =>
+            {
+                var agent = go.AddComponent<AgentController>();
+                agent.agentKey = "OrderSupervisor";
+                agent.jobIndex = 3;
+                agent.teamIndex = 1;
+                agent.modules = AgentController.ModulesEnum.Blackboard | AgentController.ModulesEnum.Archetype;
+                agent.tagCard.archetype = "Archetype/Supervisor/OrderSupervisorArchetype";
+                go.AddComponent<OrderSupervisorPostAgentCreationController>();
+            });
+            // the FX library's prefabs, each with the fx behaviour of its name
+            foreach (string fx in new HashSet<string>(Resources.Load<FxLibrary>("gamedata_assets/FX/DefaultFxLibrary").prefabKeys))
+            {
+                Component prefab = Tests.Screens.ScreenTest.RegisterPrefab(typeof(AbstractFxBehaviour).Assembly.GetType("CyneTor.UnityComponent.FX." + fx + "FxBehaviour"), "prefabs_assets/Fx/" + fx);
+                // the renderers that the engine gives meshes and particle systems
+                foreach (MeshFilter mesh in prefab.GetComponentsInChildren<MeshFilter>(true)) mesh.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                foreach (ParticleSystem particles in prefab.GetComponentsInChildren<ParticleSystem>(true)) particles.gameObject.AddComponent<ParticleSystemRenderer>().sharedMaterial = new Material((Shader)null);
+            }
             // the arenas' cover art, and a cover of the template scenes
             Prefab("Covers/Low", go => go.AddComponent<MeshRenderer>());
             Prefab("Covers/High", go => go.AddComponent<MeshRenderer>());

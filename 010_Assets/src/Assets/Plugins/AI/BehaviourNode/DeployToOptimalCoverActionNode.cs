@@ -49,11 +49,8 @@ namespace CyneTor.AiScripts.BehaviourNode
         {
             var blueTeamAgents = AccessData<AgentSet>(GetParametersSymbol(0));
             var redTeamAgents = AccessData<AgentSet>(GetParametersSymbol(1));
-            if (_battleModel == null)
-            {
-                _battleModel = currentAgent.environment.GetModel<BattleModel>();
-                _arenaModel = currentAgent.environment.GetModel<ArenaModel>();
-            }
+            _battleModel = currentAgent.environment.GetModel<BattleModel>();
+            _arenaModel = currentAgent.environment.GetModel<ArenaModel>();
             _coverUsed.Clear();
             _agentIdToCoverIndex.Clear();
             _coverIndexToAgentId.Clear();
