@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CyneTor.Enum;
+using CyneTor.Event;
 using CyneTor.Helper;
 using CyneTor.Model;
 using CyneTor.Tool;
@@ -152,6 +153,9 @@ namespace Tests.Screens
         public void LanguageButtonRestartsTheGameInFrenchWithoutAnError()
         {
             StartToHub();
+            // an order picked, which the restart clears with the context
+            Dispatch(new OrderEvent(OrderEvent.INIT_SELECTION));
+            Dispatch(new PickOrderEvent(PickOrderEvent.PICK_ORDERS, GameModeEnum.CAMPAIGN, 0, 7001u));
             // the settings' French button, also a tutorial element as the HUB's buttons are
             var french = new GameObject("French");
             french.SetActive(false);

@@ -144,12 +144,6 @@ namespace Fentanor.AI.Core.Msa.Module
             return GetRunningFSMNames().Contains(fsmKey);
         }
 
-        public FSMGraph GetFSMGraph(string fsmKey)
-        {
-            BehaviourBrain.FsmBehaviour behaviour = Find(_brain.fsmBehaviours, fsmKey);
-            return behaviour != null ? behaviour.graph : null;
-        }
-
         public void Run(string fsmKey, FSMGraph graph = null)
         {
             if (IsFSMRunning(fsmKey)) return;

@@ -49,8 +49,7 @@ namespace CyneTor.View
 		private void OnDestroy()
 		{
 			isObsolete = true;
-			// not while its context is torn down
-			if (!string.IsNullOrEmpty(_key) && context == RenleTia.ContextHandler.GetInstance().CurrentContext)
+			if (!string.IsNullOrEmpty(_key))
 			{
 				Dispatcher.Dispatch(new RegisterTutorialEvent(RegisterTutorialEvent.FORGET, _key, this));
 			}
