@@ -27,7 +27,12 @@ namespace Fentanor.AI.FSM.Action.Data {
 
         public override void Evaluate() {
             Agent agent = AccessData<Agent>(GetParametersSymbol(0));
-            agent.GetModule<BlackboardModule>().data.Set<T>(AccessData<string>(GetParametersSymbol(1)), AccessData<T>(GetParametersSymbol(2)));
+            BlackboardModule blackboardModule = agent.GetModule<BlackboardModule>();
+            if(blackboardModule == null) {
+                blackboardModule = new BlackboardModule();
+                agent.AddModule<BlackboardModule>(blackboardModule);
+            }
+            blackboardModule.data.Set<T>(AccessData<string>(GetParametersSymbol(1)), AccessData<T>(GetParametersSymbol(2)));
         }
     }
 
