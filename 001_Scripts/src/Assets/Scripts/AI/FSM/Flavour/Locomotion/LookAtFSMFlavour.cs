@@ -29,9 +29,9 @@ namespace Fentanor.AI.FSM.Flavour.Locomotion
         }
         public void CompleteLookAtHandler (LocomotionModule locomotion)
         {
-            _agentIdToLocomotion[currentAgent.id].lookedAt.Unbind(CompleteLookAtHandler);
+            locomotion.lookedAt.Unbind(CompleteLookAtHandler);
 
-            Terminate();
+            TerminateFor(locomotion.owner);
         }
         public override AbstractFSMFlavour Clone()
         {
