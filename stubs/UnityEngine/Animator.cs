@@ -148,7 +148,7 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        /// <summary>The clip played in place of the original clip of that name (the original when none is set).</summary>
+        /// <summary>The clip played in place of the original clip of that name (the original when none is set; setting null restores it).</summary>
         public AnimationClip this[string name]
         {
             get
@@ -156,7 +156,11 @@ namespace UnityEngine
                 if (_overrides.TryGetValue(name, out AnimationClip clip)) return clip;
                 return System.Array.Find(original, c => c != null && c.name == name);
             }
-            set { _overrides[name] = value; }
+            set
+            {
+                if (value == null) _overrides.Remove(name);
+                else _overrides[name] = value;
+            }
         }
 
         private AnimationClip[] original

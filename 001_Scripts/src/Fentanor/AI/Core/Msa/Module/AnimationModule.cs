@@ -120,6 +120,18 @@ namespace Fentanor.AI.Core.Msa.Module
             _overrides[animatorId].TryGetValue(animationName, out previous);
             if (clip == null) _overrides[animatorId].Remove(animationName);
             else _overrides[animatorId][animationName] = clip;
+            Animator animator = _animationCollection.animatorWrappers[animatorId].animator;
+            if (animator != null && animator.runtimeAnimatorController != null)
+            {
+                AnimatorOverrideController controller = animator.runtimeAnimatorController as AnimatorOverrideController;
+                if (controller == null)
+                {
+                    controller = new AnimatorOverrideController();
+                    controller.runtimeAnimatorController = animator.runtimeAnimatorController;
+                    animator.runtimeAnimatorController = controller;
+                }
+                controller[animationName] = clip;
+            }
             return previous;
         }
 
