@@ -169,6 +169,7 @@ namespace Fentanor.AI.Core.Msa.Module
                     int next = parent.Next(index, result, out ending);
                     if (next >= 0)
                     {
+                        if (run.terminated) return;
                         run.childIndex[parent] = next;
                         if (next <= index) run.yield = true;
                         Enter(parent.children[next], agent, run);
