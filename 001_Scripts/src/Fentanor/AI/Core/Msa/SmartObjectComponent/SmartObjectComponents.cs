@@ -11,6 +11,8 @@ namespace Fentanor.AI.Core.Msa.SmartObjectComponent
     {
         private AnimationOverwritter _overwritter = null;
 
+        private Dictionary<uint, List<List<UnityEngine.AnimationClip>>> _originalClips = new Dictionary<uint, List<List<UnityEngine.AnimationClip>>>();
+
         public AnimationSmartObjectComponent(AnimationOverwritter overwritter)
         {
             _overwritter = overwritter;
@@ -27,6 +29,7 @@ namespace Fentanor.AI.Core.Msa.SmartObjectComponent
         {
             AnimationModule animation = agent.GetModule<AnimationModule>();
             if (animation == null) return;
+            List<List<UnityEngine.AnimationClip>> saved = new List<List<UnityEngine.AnimationClip>>();
             for (int i = 0; i < _overwritter.animatorOverwritter.Count; i++)
             {
                 AnimatorOverwritter overwritter = _overwritter.animatorOverwritter[i];
@@ -35,16 +38,23 @@ namespace Fentanor.AI.Core.Msa.SmartObjectComponent
                 {
                     overwritter.originalClip.Add(animation.OverrideClip(overwritter.animatorId, overwritter.animationName[j], overwritter.animationClip[j]));
                 }
+                saved.Add(new List<UnityEngine.AnimationClip>(overwritter.originalClip));
             }
+            _originalClips[agent.id] = saved;
         }
 
         public override void Deactivate(Agent agent)
         {
             AnimationModule animation = agent.GetModule<AnimationModule>();
             if (animation == null) return;
+            List<List<UnityEngine.AnimationClip>> saved;
+            if (!_originalClips.TryGetValue(agent.id, out saved)) return;
+            _originalClips.Remove(agent.id);
             for (int i = 0; i < _overwritter.animatorOverwritter.Count; i++)
             {
                 AnimatorOverwritter overwritter = _overwritter.animatorOverwritter[i];
+                overwritter.originalClip.Clear();
+                if (i < saved.Count) overwritter.originalClip.AddRange(saved[i]);
                 for (int j = 0; j < overwritter.originalClip.Count && j < overwritter.animationName.Count; j++)
                 {
                     animation.OverrideClip(overwritter.animatorId, overwritter.animationName[j], overwritter.originalClip[j]);
