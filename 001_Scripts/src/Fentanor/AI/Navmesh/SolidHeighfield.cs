@@ -197,7 +197,7 @@ namespace Fentanor.AI.Navmesh
                 {
                     List<SolidSpan> spans = _matrix[i, j].spans;
                     spans.Sort((a, b) => a.floor.CompareTo(b.floor));
-                    for (int k = spans.Count - 1; k > 0; k--)
+                    for (int k = 1; k < spans.Count; k++)
                     {
                         SolidSpan below = spans[k - 1], above = spans[k];
                         if (above.floor - below.ceil >= _solidSpanDelta) continue;
@@ -207,7 +207,7 @@ namespace Fentanor.AI.Navmesh
                             below.walkable = above.walkable;
                             below.normalDot = above.normalDot;
                         }
-                        spans.RemoveAt(k);
+                        spans.RemoveAt(k--);
                     }
                 }
             }
