@@ -66,6 +66,15 @@ namespace UnityEngine
             get { return keys.Count; }
         }
 
+        /// <summary>Adds the key in its place by time; gives its index.</summary>
+        public int AddKey(Keyframe key)
+        {
+            int index = keys.FindIndex(k => k.time > key.time);
+            if (index == -1) index = keys.Count;
+            keys.Insert(index, key);
+            return index;
+        }
+
         /// <summary>The straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

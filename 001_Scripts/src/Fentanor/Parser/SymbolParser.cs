@@ -64,7 +64,7 @@ namespace Fentanor.Parser
             {
                 List<float> v = json.ToFloatList("curve");
                 var curve = new AnimationCurve();
-                for (int i = 0; i + 1 < v.Count; i += 2) curve.keys.Add(new Keyframe(v[i], v[i + 1]));
+                for (int i = 0; i + 1 < v.Count; i += 2) curve.AddKey(new Keyframe(v[i], v[i + 1]));
                 type = typeof(AnimationCurve);
                 return curve;
             }
