@@ -126,7 +126,7 @@ namespace Fentanor.AI.Controller
 
 
 
-			AgentController[] obstacles =  obstaclesRoot.GetComponentsInChildren<AgentController>();
+			AgentController[] obstacles =  obstaclesRoot != null ? obstaclesRoot.GetComponentsInChildren<AgentController>() : new AgentController[0];
 
 
 			
@@ -134,8 +134,8 @@ namespace Fentanor.AI.Controller
 			{
 				Transform tr = obstacles[i].gameObject.transform;
 				
-				if(tr.position.x > transform.position.x - size*scale/2 && tr.position.x < transform.position.x + size*scale/2
-				   && tr.position.z > transform.position.z - size*scale/2 && tr.position.z < transform.position.z + size*scale/2)
+				if(tr.position.x > - size*scale/2 && tr.position.x < size*scale/2
+				   && tr.position.z > - size*scale/2 && tr.position.z < size*scale/2)
 				{
 					
 					int xP = Mathf.RoundToInt( tr.position.x/scale )+size/2;
