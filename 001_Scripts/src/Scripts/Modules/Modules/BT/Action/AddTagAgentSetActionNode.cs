@@ -37,13 +37,13 @@ namespace Fentanor.AI.BT.Action{
         public override void Interrupt(){
             AgentSet agentSet = AccessData<AgentSet>(GetParametersSymbol(1));
             foreach(Agent agent in agentSet.agents){
-                _agentIdToArchetype[agent.id].RemoveTag(AccessData<string>(GetParametersSymbol(0)));
+                if(_agentIdToArchetype.ContainsKey(agent.id) && _agentIdToArchetype[agent.id] != null) _agentIdToArchetype[agent.id].RemoveTag(AccessData<string>(GetParametersSymbol(0)));
             }
         }
         public override void Terminate(){
             AgentSet agentSet = AccessData<AgentSet>(GetParametersSymbol(1));
             foreach(Agent agent in agentSet.agents){
-                _agentIdToArchetype[agent.id].RemoveTag(AccessData<string>(GetParametersSymbol(0)));
+                if(_agentIdToArchetype.ContainsKey(agent.id) && _agentIdToArchetype[agent.id] != null) _agentIdToArchetype[agent.id].RemoveTag(AccessData<string>(GetParametersSymbol(0)));
             }
         }
     }
