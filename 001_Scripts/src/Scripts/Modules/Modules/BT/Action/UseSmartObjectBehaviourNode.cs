@@ -18,7 +18,7 @@ namespace Fentanor.AI.BT.Action{
         public override void Step(){
             bool layerExist = AccessData<bool>(GetParametersSymbol(1));
             SmartObject smartObject = AccessData<SmartObject>(GetParametersSymbol(0));
-            if(smartObject != null) _agentIdToSmartModule[currentAgent.id].Use(AccessData<SmartObject>(GetParametersSymbol(0)),layerExist? AccessData<string>(GetParametersSymbol(1)) : null);
+            if(smartObject != null) _agentIdToSmartModule[currentAgent.id].Use(AccessData<SmartObject>(GetParametersSymbol(0)),layerExist? AccessData<string>(GetParametersSymbol(2)) : null);
         }
         public override bool Complete(){
             return true;
