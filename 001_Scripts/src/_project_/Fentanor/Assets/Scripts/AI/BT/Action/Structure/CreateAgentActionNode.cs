@@ -83,7 +83,7 @@ namespace Fentanor.AI.BT.Action.Structure
                 }
                 return true;
             }
-            return false;
+            return _agentToComplete[currentAgent.id];
         }
 
         #endregion
