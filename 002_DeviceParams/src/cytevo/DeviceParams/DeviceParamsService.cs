@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Valmetec.Service;
 using Valmetec.Network;
 using RenleTia;
@@ -121,7 +122,7 @@ namespace DeviceParams
                     case "float":
                     {
                         float value;
-                        if(float.TryParse(parameter.Value, out value))
+                        if(float.TryParse(parameter.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                         {
                             dictionary.Add(parameter.Key, value);
                         }
