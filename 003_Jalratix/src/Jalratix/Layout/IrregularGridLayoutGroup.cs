@@ -143,7 +143,7 @@ namespace Jalratix.Layout
                     expectedWidth   += parent.children[i].cell.width + spacing.x;
 
             availableWidth          = parent.cell.width - expectedWidth;
-            availableHeight         = (rectTransform.rect.size.y - 2 * padding.vertical) - (parent.cell.y + parent.cell.height + (parent.parent != null ? spacing.y : 0));
+            availableHeight         = (rectTransform.rect.size.y - padding.vertical) - (parent.cell.y + parent.cell.height + (parent.parent != null ? spacing.y : 0));
 
             return currentCell.width <= availableWidth && currentCell.height <= availableHeight;
         }
@@ -157,7 +157,7 @@ namespace Jalratix.Layout
 
         private void SetCellsAlongAxis(int axis)
         {
-            float height                = rectTransform.rect.size.y - 2 * padding.vertical; 
+            float height                = rectTransform.rect.size.y - padding.vertical; 
 
             float availableWidth        = 0;
             float availableHeight       = 0;
@@ -195,8 +195,8 @@ namespace Jalratix.Layout
 
                 } while(current != null);
 
-                SetChildAlongAxis(rectChildren[i], 0, padding.horizontal + cell.x, cell.width);
-                SetChildAlongAxis(rectChildren[i], 1, padding.vertical   + cell.y, cell.height);
+                SetChildAlongAxis(rectChildren[i], 0, padding.left + cell.x, cell.width);
+                SetChildAlongAxis(rectChildren[i], 1, padding.top  + cell.y, cell.height);
             }
         }
 
