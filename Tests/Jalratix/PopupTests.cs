@@ -114,5 +114,26 @@ namespace Tests.Jalratix
             Assert.False(overlay1.root.activeSelf);
             Assert.Equal(new[] { 20, 21, 10 }, changed);
         }
+
+        [Fact]
+        public void ASequencePushedWhileAnotherShowsWaitsForItsEnd()
+        {
+            var background = new GameObject("Background").AddComponent<TestBackground>();
+            background.backgroundId = 1;
+            background.root = Root(background);
+            TestOverlay overlay1 = Overlay(1), overlay2 = Overlay(2);
+            TestPopup first = Popup(10), second = Popup(20);
+            EngineLoop.Step();
+
+            PopupManager.instance.PushSequence(1, 1, 1, 10);
+            EngineLoop.Step();
+            PopupManager.instance.PushSequence(2, 5, 2, 20);
+            EngineLoop.Step();
+            Assert.True(first.root.activeSelf && overlay1.root.activeSelf);
+            Assert.False(second.root.activeSelf);
+
+            first.currentSequence.StopSequence();
+            Assert.True(second.root.activeSelf && overlay2.root.activeSelf);
+        }
     }
 }

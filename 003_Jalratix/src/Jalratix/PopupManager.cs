@@ -88,7 +88,7 @@ namespace Jalratix
 			sequence.firstPopupId = firstPopupId;
 			_popupSequences.Enqueue(sequence);
 
-			if (_popupSequences.Count == 1)
+			if (_popupSequences.Count == 1 && _currentSequence == null)
 				StartCoroutine(DequeueSequences());
 		}
 
@@ -111,6 +111,7 @@ namespace Jalratix
 			}
 			else
 			{
+				_currentSequence = null;
 				HideCurrentOverlay();
 			}
 		}
