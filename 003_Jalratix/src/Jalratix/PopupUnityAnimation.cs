@@ -39,11 +39,13 @@ namespace Jalratix
 		public void Show()
 		{
 			SetTrigger(TRIGGER_SHOW);
+			_showStarted.Execute();
 		}
 
 		public void Hide()
 		{
 			SetTrigger(TRIGGER_HIDE);
+			_hideStarted.Execute();
 		}
 
 		public void Skip()
