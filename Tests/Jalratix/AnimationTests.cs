@@ -51,6 +51,9 @@ namespace Tests.Jalratix
             EngineLoop.RunFrames(40);
             Assert.Equal(1f, group.alpha);
             Assert.Equal(1, shown);
+            // a skip once shown keeps the panel shown
+            animator.Skip();
+            Assert.True(go.activeSelf);
         }
     }
 }

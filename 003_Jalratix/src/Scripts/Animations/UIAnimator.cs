@@ -186,8 +186,9 @@ namespace Jalratix
 		public void SkipAnimations()
 		{
 			int i = (_isAnimationPlaying[0]) ? 0 : 1;
+			bool isHiding = (i == 1 && _isAnimationPlaying[1]);
 			StopAnimations(i);
-			if(i == 1)
+			if(isHiding)
 				gameObject.SetActive(false);
 		}
 
