@@ -8,6 +8,7 @@ namespace Zaltazo.Logger {
     private static List<LogProvider> _logProviders = new List<LogProvider>();
     private static Dictionary<string, LogProvider> _keyToLogProvider = new Dictionary<string, LogProvider>();
     private static HashSet<string> threadedProvider = new HashSet<string>();
+    private static readonly object _logLock = new object();
     public static float lastTime = 0;
     public static bool storeMessage = true;
     public static Signal<LogMessage> logMessageReceived = new Signal<LogMessage>();
@@ -66,6 +67,7 @@ namespace Zaltazo.Logger {
     }
 
     public static void PushLogMessage(string providerKey, LogMessage logMessage) {
+      lock (_logLock) {
       if (!_keyToLogProvider.ContainsKey(providerKey)) {
         RegisterProvider(providerKey);
       }
@@ -81,6 +83,7 @@ namespace Zaltazo.Logger {
       if (storeMessage) _keyToLogProvider[providerKey].AddMessage(logMessage);
       logMessageReceived.Execute(logMessage);
       lastTime = logMessage.timeSinceStartup;
+      }
     }
 
     public static void PushLog(string providerKey, string logType, string title, string message, bool includeStackTrace = false) {
