@@ -55,7 +55,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void HookFiresOnceWhenItsConditionHoldsAndNotForUnboundIds()
+        public void HookFiresOnceWhenItsConditionHoldsAlsoForUnboundIds()
         {
             StartProxy<ScoreContextProxy>();
             int hooked = 0;
@@ -64,10 +64,10 @@ namespace Tests.Framework
 
             current.dispatcher.Dispatch(new ScoreEvent(12345, 1));
             current.dispatcher.Dispatch(new ScoreEvent(ScoreEvent.ADD, 1));
-            Assert.Equal(0, hooked);
+            Assert.Equal(100, hooked);
             current.dispatcher.Dispatch(new ScoreEvent(ScoreEvent.ADD, 2));
             current.dispatcher.Dispatch(new ScoreEvent(ScoreEvent.ADD, 3));
-            Assert.Equal(1, hooked);
+            Assert.Equal(101, hooked);
         }
 
         [Fact]

@@ -129,7 +129,7 @@ namespace Valmetec.EventDispatcher
                 _keyToAddController[k].Clear();
             }
 
-            if (!_keyToController.ContainsKey(key))
+            if (!_keyToController.ContainsKey(key) && !_keyToHookcallback.ContainsKey(key))
             {
                 return;
             }
@@ -161,7 +161,7 @@ namespace Valmetec.EventDispatcher
                 }
             }
 
-            List<AbstractController> controllers = _keyToController[key];
+            List<AbstractController> controllers = _keyToController.ContainsKey(key) ? _keyToController[key] : new List<AbstractController>();
             for (int i = 0; i < controllers.Count; ++i)
             {
                 AbstractController controller = controllers[i];
