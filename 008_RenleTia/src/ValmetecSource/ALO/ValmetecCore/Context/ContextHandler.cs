@@ -74,6 +74,10 @@ namespace RenleTia
                 if (context.slaves.Count > 0)
                 {
                     _currentContext = context.slaves[0];
+                    for (int i = 1; i < context.slaves.Count; i++)
+                    {
+                        _currentContext.AddSlaveContext(context.slaves[i]);
+                    }
                 }
             }
             else
