@@ -79,6 +79,7 @@ namespace ValmetecLang.Model
 		public void Clean()
 		{
 			_fileToKeyToText.Clear();
+			_fileToId.Clear();
 		}
 
 		public Language GetLang()
