@@ -70,6 +70,7 @@ namespace Tests.Battle
                 Assert.Contains(agent + "shield 50", events);
             }
             Assert.True(events.IndexOf("ranger status INVINCIBLE True") < events.IndexOf("ranger status ended INVINCIBLE"));
+            Assert.False(ranger.GetModule<ArchetypeModule>().HasTag("INVINCIBLE"));
         }
     }
 }

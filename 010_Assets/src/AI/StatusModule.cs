@@ -85,6 +85,7 @@ namespace CyneTor.AiModule
 
             _statuses[statuEnum].Dispose();
             _statuses.Remove(statuEnum);
+            GetModuleFromAgent(owner, _agentIdToArchetypeModule).RemoveTag(statuEnum.ToString());
             _statusEnded.Execute(this, statuEnum);
         }
 
