@@ -147,7 +147,7 @@ namespace CyneTor.AI.PostInitController
             {
                 weaponSmartObjectController.smartObjectCreated.Bind(WeaponCreatedHandler);
             }
-            else
+            else if (weaponSmartObjectController != null)
             {
                 WeaponCreatedHandler(weaponSmartObjectController.smartObject);
             }
@@ -157,7 +157,7 @@ namespace CyneTor.AI.PostInitController
             {
                 animationOverrider.smartObjectCreated.Bind(AgentOverrideCreatedHandler);
             }
-            else
+            else if (animationOverrider != null)
             {
                 AgentOverrideCreatedHandler(animationOverrider.smartObject);
             }
