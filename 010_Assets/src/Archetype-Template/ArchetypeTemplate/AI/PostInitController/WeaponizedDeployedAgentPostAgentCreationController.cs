@@ -36,7 +36,7 @@ namespace CyneTor.AI.PostInitController
             {
                 activeAbilityWeapon.smartObjectCreated.Bind(WeaponCreatedHandler);
             }
-            else
+            else if (activeAbilityWeapon != null)
             {
                 WeaponCreatedHandler(activeAbilityWeapon.smartObject);
             }
