@@ -46,10 +46,14 @@ public class AnimatedPanBehaviour : MonoBehaviour
                 _animator.SetFloat(SPEED, (_invertAxis ? -newmouseX : newmouseX) * _speed * (1000.0f)); // 1000 because we take the normalized value
                 _oldPosX = (int)Input.GetTouch(0).position.x;
             }
-            else if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 _animator.SetFloat(SPEED, 0.0f); // touch released, so the pan stops
             }
+        }
+        else
+        {
+            _animator.SetFloat(SPEED, 0.0f); // no single touch, so the pan stops
         }
     }
 }
