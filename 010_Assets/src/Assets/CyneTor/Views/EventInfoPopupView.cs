@@ -106,7 +106,7 @@ namespace CyneTor.View
                     }
                     if(!itemAlreadyInside)
                     {
-                        _possibleRewards.Add(_lootTableModel.lootTableIdToLootTable[_possibleLootTableIds[i]].singleLootRewards[j]);
+                        _possibleRewards.Add(LootReward.Clone(_lootTableModel.lootTableIdToLootTable[_possibleLootTableIds[i]].singleLootRewards[j]));
                     }
                 }
             }
