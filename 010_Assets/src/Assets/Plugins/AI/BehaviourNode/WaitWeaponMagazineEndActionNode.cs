@@ -48,7 +48,7 @@ namespace CyneTor.AI.BehaviourNode
         private void OnMagazineEmpty(WeaponModule weaponModule)
         {
             weaponModule.magazineEmpty.Unbind(OnMagazineEmpty);
-            _agentIdToCompletion[currentAgent.id] = true;
+            _agentIdToCompletion[weaponModule.owner.id] = true;
         }
     }
 }
