@@ -54,7 +54,7 @@ namespace CyneTor.AiScripts.PostInitController
         public bool IsTargetInsideCoverCurrentAgentArea
             (Agent current, Agent target, SmartObject cover)
         {
-            ulong key = (current.id << 0 | target.id << 16 | cover.id);
+            ulong key = ((ulong)current.id << 32 | (ulong)target.id << 16 | cover.id);
 
             if (!_curentTargetCoverKeyToBehindDate.ContainsKey(key) ||
                 Time.realtimeSinceStartup > _curentTargetCoverKeyToBehindDate[key] + _dataTimeLime)
