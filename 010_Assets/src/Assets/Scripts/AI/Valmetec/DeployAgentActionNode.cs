@@ -44,7 +44,7 @@ namespace CyneTor.AI.BehaviourNode {
             DeployedAgentPostAgentCreationController postController =
                 _deployedAgentGo.GetComponent<DeployedAgentPostAgentCreationController>();
 
-            if (HasData<bool>(GetParametersSymbol(1))) {
+            if (HasData<bool>(GetParametersSymbol(1)) && AccessData<bool>(GetParametersSymbol(1))) {
                 postController.team = currentAgent.team;
             }
 
