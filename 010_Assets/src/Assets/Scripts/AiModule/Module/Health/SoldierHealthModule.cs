@@ -220,6 +220,10 @@ namespace CyneTor.AiModule
         #region DamageReflection
         public void AddDamageReflection(float duration, float reflectionPercentage)
         {
+            if (_damageReflection != null)
+            {
+                OnDamageReflectionEnded(_damageReflection);
+            }
             _damageReflection = new DamageReflection(base.owner, duration, reflectionPercentage);
             _damageReflection.ended.Bind(OnDamageReflectionEnded);
 
