@@ -118,6 +118,7 @@ namespace CyneTor.AiScripts.BehaviourNode
             if (fxType == _fxType)
             {
                 bool foundEvent = false;
+                bool pending = false;
 
                 foreach (KeyValuePair<uint, List<EndedFxCount>> endedFxCountsForCurrentAgent in _agentIdToEndedFxCount)
                 {
@@ -128,20 +129,20 @@ namespace CyneTor.AiScripts.BehaviourNode
                     {
                         EndedFxCount tmp = endedFxCounts[i];
 
-                        if (tmp.agentId == fxModule.owner.id)
+                        if (tmp.agentId == fxModule.owner.id && tmp.current < tmp.total)
                         {
                             tmp.current++;
                             endedFxCounts[i] = tmp;
-                            fxModule.fxEnded.Unbind(OnFxEnded);
                             foundEvent = true;
-                            break;
+                            if (tmp.current < tmp.total) {
+                                pending = true;
+                            }
                         }
                     }
+                }
 
-                    if (foundEvent) {
-                        _agentIdToEndedFxCount[endedFxCountsForCurrentAgent.Key] = endedFxCounts;
-                        break;
-                    }
+                if (foundEvent && !pending) {
+                    fxModule.fxEnded.Unbind(OnFxEnded);
                 }
             }
         }
