@@ -291,6 +291,10 @@ namespace CyneTor.AiModule
 
         private void WeaponShotHandler(WeaponModule weaponModule)
         {
+            if (_muzzleFlashAnimator == null)
+            {
+                return;
+            }
             _muzzleFlashAnimator.gameObject.SetActive(true);
             _muzzleFlashWatcher = _muzzleFlashAnimator.GetBehaviour<Fentanor.AI.Core.Msa.Module.Animation.StateMachineWatcher>();
             if (!_muzzleFlashWatcher.stateUpdate.HasCallback(OnStateUpdated))
@@ -311,7 +315,7 @@ namespace CyneTor.AiModule
 
         private void WeaponReloadHandler(WeaponModule a)
         {
-            if (_weaponModule.isReloading)
+            if (_weaponModule.isReloading && _muzzleFlashAnimator != null)
             {
                 _muzzleFlashAnimator.gameObject.SetActive(false);
             }
@@ -319,7 +323,7 @@ namespace CyneTor.AiModule
 
         private void WeaponActivationHandler(WeaponModule a, bool active)
         {
-            if (!active)
+            if (!active && _muzzleFlashAnimator != null)
             {
                 _muzzleFlashAnimator.gameObject.SetActive(false);
             }
