@@ -345,6 +345,7 @@ namespace CyneTor.AiModule
                 _reloadTimer.Stop();
                 _reloadTimer = null;
             }
+            _isReloading = false;
         }
 
         public override System.Type Type()
