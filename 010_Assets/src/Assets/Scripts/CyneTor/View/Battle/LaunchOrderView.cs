@@ -365,6 +365,8 @@ namespace CyneTor.View
                 _launchOrderButtons[i].released.Unbind(OnButtonReleased);
                 _launchOrderButtons[i].clicked.Unbind(OnButtonClick);
 
+                _ordersModel.GetOrderLocked(i).Unbind(OnOrderLocked);
+                _ordersModel.GetOrderShowed(i).Unbind(OnOrderShowed);
                 _ordersModel.GetOrderStateChange(i).Unbind(OnOrderStateChanged);
                 _ordersModel.GetOrderTimerTicked(i).Unbind(OnOrderTimerTicked);
                 _ordersModel.GetOrderTimerStopped(i).Unbind(OnOrderTimerStopped);
