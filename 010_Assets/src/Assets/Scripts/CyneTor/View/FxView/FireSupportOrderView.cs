@@ -64,6 +64,7 @@ namespace CyneTor.View {
                 _mainAgent = null;
                 _assistingAgents.Clear();
                 _assistingAgentCount = 0;
+                _assistingPositions.Clear();
                 _agentIdToScalingData.Clear();
 
                 _mainAgent = orderFxModule.owner;
