@@ -19,9 +19,8 @@ namespace CyneTor.View {
         }
 
         public override void InitializationComplete() {
-            if(_battleModel.battleState != BattleStateEnum.START_WAVE) {
-                _battleModel.battleStateChanged.Bind(OnBattleStateChanged);
-            } else {
+            _battleModel.battleStateChanged.Bind(OnBattleStateChanged);
+            if(_battleModel.battleState == BattleStateEnum.START_WAVE) {
                 OnBattleStateChanged(BattleStateEnum.START_WAVE);
             }
         }
