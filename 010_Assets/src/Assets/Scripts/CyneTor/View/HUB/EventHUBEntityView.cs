@@ -215,7 +215,7 @@ namespace CyneTor.View {
 
     void OnItemQuantityChanged(uint pointItemId, float pointQuantity) {
       EventConfig config = GetFirstEvent();
-      if(config != null) {
+      if(config != null && config.pointItemId == pointItemId) {
         var rewardConfig = config.eventStepRewardConfigs[config.eventStepRewardConfigs.Count - 1];
         UpdateCompletion(pointQuantity / rewardConfig.pointValue);
       }
