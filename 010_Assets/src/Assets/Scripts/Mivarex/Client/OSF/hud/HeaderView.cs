@@ -136,7 +136,7 @@ namespace CyneTor.View
 				case ApplicationStateEnum.SOLDIER_SHEET:
 					_root.SetActive(true);
 					RefreshButtonState(HeaderButtonStatuts.DEFAULT);
-					_tilePool.EndOfRefresh(0);
+					InitCurrencyTiles(_applicationStateToCurrencyIds[(ApplicationStateEnum)state]);
 					break;
 				case ApplicationStateEnum.SOLDIER_SHEET_ACTIVATE_POPUP:
 					_root.SetActive(true);
