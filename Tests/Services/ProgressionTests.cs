@@ -98,6 +98,15 @@ namespace Tests.Services
             player.itemIdToRefillSecondSpent[ItemIdHelper.ENERGY_ID] = 1;
             EngineLoop.RunFrames(2 * 60);
             Assert.Equal(60, player.GetItemQuantity(ItemIdHelper.ENERGY_ID));
+
+            // a frame three periods long (the game back from the background) gives the three refills
+            player.RemoveItems(ItemIdHelper.ENERGY_ID, 5);
+            float fixedStep = Time.fixedDeltaTime;
+            EngineLoop.frameDuration = Time.fixedDeltaTime = 3 * 360;
+            EngineLoop.Step();
+            EngineLoop.frameDuration = 1f / 60f;
+            Time.fixedDeltaTime = fixedStep;
+            Assert.Equal(58, player.GetItemQuantity(ItemIdHelper.ENERGY_ID));
         }
 
         [Fact]

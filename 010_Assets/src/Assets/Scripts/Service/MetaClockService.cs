@@ -107,20 +107,25 @@ namespace CyneTor.Service
             {
                 _playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] -= deltaTime;
 
-                if (_playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] <= 0)
+                while (_playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] <= 0)
                 {
                     if (_refillableItemsIds[i] == ItemIdHelper.ENERGY_ID)
                     {
-                        _playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] = (int) _constantModel.idToConstant[ConstantIdHelper.PVE_ENERGY_REGEN];
+                        _playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] += (int) _constantModel.idToConstant[ConstantIdHelper.PVE_ENERGY_REGEN];
                     }
                     else if (_refillableItemsIds[i] == ItemIdHelper.RED_KEY_ID || _refillableItemsIds[i] == ItemIdHelper.BLUE_KEY_ID)
                     {
-                        _playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] = (int)_constantModel.idToConstant[ConstantIdHelper.EVENT_ENERGY_REGEN];
+                        _playerModel.itemIdToRefillSecondSpent[_refillableItemsIds[i]] += (int)_constantModel.idToConstant[ConstantIdHelper.EVENT_ENERGY_REGEN];
                     }
                     
                     if (_playerModel.GetItemQuantity(_refillableItemsIds[i]) < ItemHelper.GetItemCap(_playerModel, _constantModel, _refillableItemsIds[i]))
                     {
                         _playerModel.AddItems(_refillableItemsIds[i], 1);
+                    }
+
+                    if (_refillableItemsIds[i] != ItemIdHelper.ENERGY_ID && _refillableItemsIds[i] != ItemIdHelper.RED_KEY_ID && _refillableItemsIds[i] != ItemIdHelper.BLUE_KEY_ID)
+                    {
+                        break;
                     }
                 }
             }
