@@ -106,6 +106,8 @@ namespace CyneTor.UnityComponent.InGame
 
         private SoldierAbilityGaugeBehaviour _gaugeBehaviour;
 
+        private List<Material> _ownedMaterials;
+
         private void Start()
         {
             {
@@ -156,6 +158,33 @@ namespace CyneTor.UnityComponent.InGame
             _image.material.SetVector(ShaderModel.healthBar_size, _size);
           
             _position = transform.localPosition;
+
+            _ownedMaterials = new List<Material>
+            {
+                _burstFxImage.material,
+                _damageFxImage.material,
+                _healFxImage.material,
+                _shieldFxImage.material,
+                _image.material
+            };
+        }
+
+        private void OnDestroy()
+        {
+            if (_ownedMaterials == null)
+            {
+                return;
+            }
+
+            for (int i = 0; i < _ownedMaterials.Count; ++i)
+            {
+                if (_ownedMaterials[i] != null)
+                {
+                    Destroy(_ownedMaterials[i]);
+                }
+            }
+
+            _ownedMaterials = null;
         }
 
         public void Init(float hpMax, float startHp, List<Boundary> boundaries)
