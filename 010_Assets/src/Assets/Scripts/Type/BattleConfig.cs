@@ -53,6 +53,7 @@ namespace CyneTor.Type
 			this.name = other.name;
 			this.power = other.power;
 			this.templateSceneName = other.templateSceneName;
+			this.isBossBattle = other.isBossBattle;
 
 			this.waves = new List<List<int>>();
 			this.statuses = new List<List<int>>();
