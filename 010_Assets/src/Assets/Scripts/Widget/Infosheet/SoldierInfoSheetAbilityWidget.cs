@@ -67,7 +67,10 @@ namespace CyneTor.Widget
 
             _description.transform.parent.localPosition = Vector3.zero;
 
-            _cap.gameObject.SetActive(!isAbilityUnlocked);
+            if (_cap != null)
+            {
+                _cap.gameObject.SetActive(!isAbilityUnlocked);
+            }
 
             _lockWidget.SetLockFeedback(isSoldierLocked);
         }
