@@ -259,7 +259,10 @@ namespace CyneTor.View
 
 		private void EnvionmentAddedHandler(int layerId)
 		{
+			if (EnvironmentManager.instance.GetEnvironment(0) == null)
+				return;
 			EnvironmentManager.instance.environmentAdded.Unbind(EnvionmentAddedHandler);
+			EnvironmentReady();
 		}
 
 		private void EnvironmentReady()
@@ -407,7 +410,7 @@ namespace CyneTor.View
 
 		private void SetTargetAgentClickHandler()
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			var nextTargetAgent = _spawnMarker.GetNextAgent();
@@ -455,7 +458,7 @@ namespace CyneTor.View
 
 		private void ClickOnKill()
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			_selectedSoldier.archetypeModule.AddTag(TagHelper.KILLED);
@@ -484,7 +487,7 @@ namespace CyneTor.View
 			if (_locked)
 				return;
 			
-			if (_selectedSoldier.archetypeModule.HasTag(TagHelper.KILLED))
+			if (_selectedSoldier != null && _selectedSoldier.archetypeModule.HasTag(TagHelper.KILLED))
 			{
 
 				_selectedSoldier.healthModule.DeltaHealth(_selectedSoldier.statModule.stat.bsHp, _selectedSoldier.agent.id,_selectedSoldier.agent.team.name, false);
@@ -526,7 +529,7 @@ namespace CyneTor.View
 
 		private void ToggleStrafe(bool selected)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			if (!_agentIdToStrafeToggle.ContainsKey(_selectedSoldier.agentId) || selected != _agentIdToStrafeToggle[_selectedSoldier.agentId])
@@ -539,7 +542,7 @@ namespace CyneTor.View
 		
 		private void ToggleFiring(bool selected)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			if (!_agentIdToFiringToggle.ContainsKey(_selectedSoldier.agentId) || _agentIdToFiringToggle[_selectedSoldier.agentId] != selected)
@@ -558,7 +561,7 @@ namespace CyneTor.View
 
 		private void ToggleImmortal(bool selected)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			if (!_agentIdToImmortalToggle.ContainsKey(_selectedSoldier.agentId) || _agentIdToImmortalToggle[_selectedSoldier.agentId] != selected)
@@ -570,7 +573,7 @@ namespace CyneTor.View
 
 		private void ToggleActiveAbility()
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			_selectedSoldier.StartActiveAbility();
@@ -579,7 +582,7 @@ namespace CyneTor.View
 
 		private void TogglePassiveAbility(bool value)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			if (!_agentIdToPassiveAbilityToggle.ContainsKey(_selectedSoldier.agentId) || _agentIdToPassiveAbilityToggle[_selectedSoldier.agentId] != value)
@@ -598,7 +601,7 @@ namespace CyneTor.View
 
 		private void ToggleLoopActiveAbility(bool value)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			_agentIdToLoopActiveAbilityToggle[_selectedSoldier.agentId] = value;
@@ -611,7 +614,7 @@ namespace CyneTor.View
 
 		private void ToggleLoopPassiveAbility(bool value)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			_agentIdToLoopPassiveAbilityToggle[_selectedSoldier.agentId] = value;
@@ -619,7 +622,7 @@ namespace CyneTor.View
 
 		private void SliderOnHealth(float value)
 		{
-			if (_locked)
+			if (_locked || _selectedSoldier == null)
 				return;
 			
 			if (EventSystem.current != null
@@ -776,12 +779,19 @@ namespace CyneTor.View
 
 			foreach (var i in targetedSoldiers)
 			{
-				_agentIdToTarget[i].archetypeModule.RemoveTag(TagHelper.HAS_TARGET);
-				_agentIdToTarget[i].archetypeModule.RemoveTag(TagHelper.HAS_TARGET_IN_RANGE);
-				_agentIdToTarget[i].archetypeModule.RemoveTag(TagHelper.FIRING);
-				_agentIdToTarget[i].archetypeModule.RemoveTag(TagHelper.CAN_SHOOT);
+				StandaloneSoldierAgentCreationController targeting;
+				if (_agentIdToStandaloneSoldier.TryGetValue(i, out targeting) && targeting != null)
+				{
+					targeting.archetypeModule.RemoveTag(TagHelper.HAS_TARGET);
+					targeting.archetypeModule.RemoveTag(TagHelper.HAS_TARGET_IN_RANGE);
+					targeting.archetypeModule.RemoveTag(TagHelper.FIRING);
+					targeting.archetypeModule.RemoveTag(TagHelper.CAN_SHOOT);
+				}
 				_agentIdToFiringToggle[i] = false;
-				_agentIdToTarget[i].targetModule.SetTargetAgent(null);
+				if (targeting != null)
+				{
+					targeting.targetModule.SetTargetAgent(null);
+				}
 				_agentIdToTarget.Remove(i);
 			}
 		}
