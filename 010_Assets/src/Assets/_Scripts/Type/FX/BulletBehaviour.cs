@@ -42,7 +42,7 @@ namespace CyneTor.Type.FX
             Vector3[] vertices = null;
             Vector2[] uvs = null;
             int[] indices = null;
-            if (_meshFilter.mesh == null)
+            if (_meshFilter.sharedMesh == null)
             {
                 // create mesh into mesh filter
                 mesh = new Mesh();
