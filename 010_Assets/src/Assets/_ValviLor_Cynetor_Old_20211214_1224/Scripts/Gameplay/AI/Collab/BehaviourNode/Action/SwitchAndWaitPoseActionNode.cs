@@ -52,7 +52,7 @@ namespace CyneTor.AI.BehaviourNode
         {
             animationModule.poseChanged.Unbind(PoseChangedHandler);
 
-            _agentIdToPoseSwitched[currentAgent.id] = true;
+            _agentIdToPoseSwitched[animationModule.owner.id] = true;
         }
 
         private void AnimationEndedByNormalizedTime(AnimationModule animationModule, int hash, string animName)
