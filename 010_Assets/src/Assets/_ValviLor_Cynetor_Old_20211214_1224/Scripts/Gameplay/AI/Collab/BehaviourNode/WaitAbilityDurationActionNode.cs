@@ -54,8 +54,15 @@ namespace CyneTor.AI.BehaviourNode
 
         private void OnAbilityDurationEnded(Fentanor.AI.Core.Msa.Timer timer)
         {
-            _agentIdToTimer[currentAgent.id].stopped.Unbind(OnAbilityDurationEnded);
-            _agentIdToCompletion[currentAgent.id] = true;
+            foreach (KeyValuePair<uint, Fentanor.AI.Core.Msa.Timer> pair in _agentIdToTimer)
+            {
+                if (ReferenceEquals(pair.Value, timer))
+                {
+                    pair.Value.stopped.Unbind(OnAbilityDurationEnded);
+                    _agentIdToCompletion[pair.Key] = true;
+                    break;
+                }
+            }
         }
     }
 }
