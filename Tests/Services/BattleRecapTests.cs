@@ -37,7 +37,7 @@ namespace Tests.Services
             go.SetActive(true);
         }
 
-        /// <summary>A soldier agent of a team (1 Blue, 2 Red) with the modules that the soldier's creation adds and its config on the blackboard.</summary>
+        /// <summary>A soldier agent of a team (1 Blue, 2 Red) with the modules that the soldier's creation adds and its config on the blackboard (none for id 0, as a sentry).</summary>
         private static Agent Soldier(uint soldierId, int team)
         {
             var go = new GameObject("Soldier" + soldierId);
@@ -51,7 +51,7 @@ namespace Tests.Services
             agent.AddModule(new HealthModule(100f));
             agent.AddModule(new StatusModule());
             agent.AddModule(new ArchetypeModule(new Archetype()));
-            agent.GetModule<BlackboardModule>().Set(BlackboardHelper.SOLDIER, Model<SoldiersModel>().soldierConfigs[soldierId]);
+            if (soldierId != 0) agent.GetModule<BlackboardModule>().Set(BlackboardHelper.SOLDIER, Model<SoldiersModel>().soldierConfigs[soldierId]);
             return agent;
         }
 
@@ -121,6 +121,18 @@ namespace Tests.Services
 
             Fight(1f, false);
             Assert.Equal(0, _battle.missionObjective);
+        }
+
+        [Fact]
+        public void AUnitWithoutRecapHitAndKilledCountsForItsAttackerOnly()
+        {
+            StartBattle();
+            Agent ranger = Soldier(101, 1), enemy = Soldier(201, 2), sentry = Soldier(0, 2);
+            Hit(sentry, ranger, -50f);
+            sentry.GetModule<HealthModule>().Kill();
+            Fight(10f, true);
+            CharacterRecap alex = _battle.alliesCharacterRecaps.Find(recap => recap.soldierConfig.id == 101);
+            Assert.Equal((50f, 1), (alex.damage, alex.kill));
         }
     }
 }
