@@ -245,7 +245,7 @@ namespace CyneTor.AI.Watcher {
                 }
             }
 
-            _watchingAgents.Clear();
+            _watchingAgents.Remove(agent);
         }
     }
 
