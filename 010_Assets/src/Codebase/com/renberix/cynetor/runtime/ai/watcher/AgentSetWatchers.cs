@@ -113,7 +113,7 @@ namespace CyneTor.AI.Watcher {
             }
             else if (healthModule.healthRatio < _healthRatioThreshold)
             {
-                if (!_triggerAboveThreshold && !_agentIdToAgentList[currentAgent.id].Contains(healthModule.owner))
+                if (!_triggerAboveThreshold && healthModule.healthRatio > 0 && !_agentIdToAgentList[currentAgent.id].Contains(healthModule.owner))
                 {
                     _agentIdToAgentList[currentAgent.id].Add(healthModule.owner);
                     CheckAgentCountThreshold(currentAgent);
