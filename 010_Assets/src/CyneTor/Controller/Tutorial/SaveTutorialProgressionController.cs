@@ -25,7 +25,8 @@ namespace CyneTor.Controller
 			{
 				tutorialKeys = tutorialKeys + tutorialKey + ",";
 			}
-			tutorialKeys = tutorialKeys.Substring(0, tutorialKeys.Length - 1);
+			if (tutorialKeys.Length > 0)
+				tutorialKeys = tutorialKeys.Substring(0, tutorialKeys.Length - 1);
 			PlayerPrefs.SetString("Tutorials", tutorialKeys);
 		}
 
