@@ -126,8 +126,11 @@ namespace CyneTor.View
 
 		public override void InitializationComplete()
 		{
-			_applicationStateHistoryModel.applicationStateChanged.Bind(ApplicationStateChangedHandler);
-			ApplicationStateChangedHandler(_applicationStateHistoryModel.currentStateId);
+			if (_applicationStateHistoryModel != null)
+			{
+				_applicationStateHistoryModel.applicationStateChanged.Bind(ApplicationStateChangedHandler);
+				ApplicationStateChangedHandler(_applicationStateHistoryModel.currentStateId);
+			}
 
 			_environment = EnvironmentManager.instance.GetEnvironment(0);
 
