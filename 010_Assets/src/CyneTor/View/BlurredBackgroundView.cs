@@ -29,6 +29,14 @@ namespace CyneTor.View
 			OnLastBackgroundChanged(_backgroundModel.lastBackgroundState);
 		}
 
+		private void OnDestroy()
+		{
+			if (_backgroundModel != null)
+			{
+				_backgroundModel.lastBackgroundChanged.Unbind(OnLastBackgroundChanged);
+			}
+		}
+
 		private void OnLastBackgroundChanged(int state)
 		{
 			var newBackground = state != (int)ApplicationStateEnum.NONE ? _backgroundModel.GetBackground((ApplicationStateEnum)state) : null;
