@@ -236,6 +236,8 @@ namespace Tests.Game
             Assert.True(Push(new NetworkEvent(NetworkEvent.EVENT_PLAY)));
             Assert.Equal((4, 10), (Items(BLUE_KEY), Items(TOKEN_102)));
 
+            // simulated while another mission of the event is selected, the mission counts its own tries
+            Dispatch(new EventMissionSelectEvent(EventEvent.SELECT_MISSION, 6602));
             Assert.True(Push(new EventSimulateEvent(EventEvent.SIMULATE_MISSION, 6601, 2)));
             Assert.Equal((2, 3, 3), (Items(BLUE_KEY), Items(ItemIdHelper.SIMULATE_CURRENCY_ID), _player.missionIdToDailyTry[6601]));
             Assert.False(Push(new EventSimulateEvent(EventEvent.SIMULATE_MISSION, 6601, 1)));

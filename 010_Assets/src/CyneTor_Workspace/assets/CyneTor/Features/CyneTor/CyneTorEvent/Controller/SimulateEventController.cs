@@ -48,7 +48,7 @@ namespace CyneTor.Controller
 		{
 			_playerModel.RemoveItems(_missionConfig.entryPrice.itemId, _missionConfig.entryPrice.amount * _playerModel.simulatedMissionCount);
 			_playerModel.RemoveItems(_missionConfig.simulationPrice.itemId, _missionConfig.simulationPrice.amount * _playerModel.simulatedMissionCount);
-			_playerModel.missionIdToDailyTry[_eventModel.currentMissionConfig.missionId] += _playerModel.simulatedMissionCount;
+			_playerModel.missionIdToDailyTry[_missionConfig.missionId] += _playerModel.simulatedMissionCount;
 			_playerModel.missionIdToDailyCompletion[_missionConfig.missionId] += _playerModel.simulatedMissionCount;
 			base.NetworkActivitySuccess();
 
