@@ -49,7 +49,7 @@ namespace CyneTor.AI.BehaviourNode
         private void ApplyCriticalEffect()
         {
             this.GetModuleFromAgent(this.currentAgent, out StatModule module1);
-            if (module1 == null && this._damageType != DamageTypeEnum.TRUE_DAMAGE)
+            if (module1 == null || this._damageType == DamageTypeEnum.TRUE_DAMAGE)
                 return;
             this._modifier *= module1.stat.bsCritBonus;
             this._damageType = this._damageType == DamageTypeEnum.NORMAL ? DamageTypeEnum.NORMAL_CRITICAL : DamageTypeEnum.ABILITY_CRITICAL;
