@@ -22,7 +22,7 @@ namespace CyneTor.Helper
 
         public static string CreateLine(string key, float value, bool lastLine = false)
         {
-            return "\"" + key + "\" : " + value + (!lastLine ? "," + WriterHelper.EOL : string.Empty);
+            return "\"" + key + "\" : " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + (!lastLine ? "," + WriterHelper.EOL : string.Empty);
         }
 
         public static string CreateLine(string key, uint value, bool lastLine = false)
