@@ -87,7 +87,7 @@ namespace CyneTor.Helper
             {
                 if (soldierConfig.abilityConfigs[i].mode == AbilityModeEnum.ACTIVE)
                 {
-                    feedbackController.characterAbilitySprite = Resources.Load<Sprite>("Assets/Assets/Resources/" + soldierConfig.abilityConfigs[i].spritePath);
+                    feedbackController.characterAbilitySprite = Resources.Load<Sprite>(soldierConfig.abilityConfigs[i].spritePath);
                     break;
                 }
             }
