@@ -237,9 +237,9 @@ namespace CyneTor.AI.BehaviourNode
                 return 0f;
             }
 
-            //If we are too far from the out of cover, return zero immediately.
+            //If we are too far from or too close to the out of cover, return zero immediately.
             float distanceToOutOfCover = _coverFinder.GetDistance(outOfCover.smartObject, currentAgent);
-            if (distanceToOutOfCover > _agentIdToMaxSelfDistance[currentAgent.id])
+            if (distanceToOutOfCover > _agentIdToMaxSelfDistance[currentAgent.id] || distanceToOutOfCover < _agentIdToMinSelfDistance[currentAgent.id])
             {
                 return 0f;
             }
