@@ -132,6 +132,7 @@ namespace CyneTor.View
 
 				if (soldierProgression == null)
 				{
+					_troopConfigSize--;
 					continue;
 				}
 
