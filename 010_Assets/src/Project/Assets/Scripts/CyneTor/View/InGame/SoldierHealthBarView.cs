@@ -171,7 +171,7 @@ namespace CyneTor.View.InGame
 			{
 				if (_shieldModule.shield > 0)
 				{
-					_healthBarBehaviour.Damage(-shield.currentValue);
+					_healthBarBehaviour.Shield(-shield.currentValue);
 				}
 				else
 				{
