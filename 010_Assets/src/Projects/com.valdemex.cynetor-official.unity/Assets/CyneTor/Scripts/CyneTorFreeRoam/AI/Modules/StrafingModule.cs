@@ -132,6 +132,8 @@ namespace CyneTor.AiModule
 		public void SetWantSprint(bool wantSprint)
 		{
 			_wantStraf = false;
+			UpdateStraf();
+			UpdateAim();
 			_ownerAnimator.SetBool(AnimatorHelper.BOOL_SPRINT, wantSprint);
 
 			if (wantSprint)
