@@ -45,7 +45,7 @@ namespace CyneTor.AI.BehaviourNode
             bool percentage = ParametersExist(1) && HasData<bool>(GetParametersSymbol(1)) ?
                 AccessData<bool>(GetParametersSymbol(1)) : false;
 
-            UpdateData(GetOutputSymbol(0), percentage ? healthModule.health : healthModule.health / healthModule.maxHealth);
+            UpdateData(GetOutputSymbol(0), percentage ? healthModule.health / healthModule.maxHealth : healthModule.health);
 
             return true;
         }
