@@ -46,7 +46,7 @@ namespace CyneTor.AI.BehaviourNode
 
             StatusEnum status = (AccessData<AbstractEnumSymbol>(GetParametersSymbol(1)) as StatusSymbolEnum).CurrentEnum;
 
-            if (statModule.IsImmuneToStatus(status))
+            if (!statModule.IsImmuneToStatus(status))
             {
                 Fail();
                 return false;
