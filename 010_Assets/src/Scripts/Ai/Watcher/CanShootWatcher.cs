@@ -84,6 +84,11 @@ namespace CyneTor.AI.Watcher
 			{
 				locomotionModule.paceChanged.Unbind(PaceChangedHandler);
 			}
+			WeaponModule weaponModule = agent.GetModule<WeaponModule>();
+			if (weaponModule != null && weaponModule.weaponActivationChanged.HasCallback(WeaponActivationChangedHandler))
+			{
+				weaponModule.weaponActivationChanged.Unbind(WeaponActivationChangedHandler);
+			}
 		}
 	}
 }
