@@ -44,6 +44,7 @@ namespace CyneTor.AI.Watcher
 			if (smartObjectModule.GetCurrentSmartObject(SMART_OBJECT_COVER) != null)
 			{
 				AddTag(smartObjectModule.owner, TagHelper.AT_COVER);
+				smartObjectModule.used.Bind(SmartObjectUsedHandler);
 			}
 			else
 			{
