@@ -91,7 +91,7 @@ namespace CyneTor.View
                     SetWaveText(_battleModel.waveIndex);
                 ChangeState(WaveScreenStateEnum.WAIT_FOR_FIGHT_END, _endFightDuration);
             }
-            else if (battleState == BattleStateEnum.START_WAVE && !_timer.isRunning)
+            else if (battleState == BattleStateEnum.START_WAVE && (_timer == null || !_timer.isRunning))
             {
                 ChangeState(WaveScreenStateEnum.FADING_OUT, _fadeDuration, WaveScreenEvent.WAVE_SCREEN_ENDED);
             }
