@@ -61,6 +61,7 @@ namespace CyneTor.Widget
                 {
                     _tweenGauge.from = _completionGauge.fillAmount;
                     _tweenGauge.to = objectifFilled;
+                    _tweenGauge.PlayForward(true);
                 }
                 else
                 {
