@@ -87,6 +87,11 @@ namespace CyneTor.AI.Watcher
             {
                 var targetModule = GetModuleFromAgent<TargetModule>(monitoredAgent, _agentIdToTargetModule);
 
+                if (targetModule == null)
+                {
+                    continue;
+                }
+
                 Agent targetAgent = targetModule.targetAgent;
 
                 if (targetAgent != null)
@@ -155,7 +160,7 @@ namespace CyneTor.AI.Watcher
                 agent.moduleAdded.Unbind(ModuleAddedHandler);
             }
 
-            if (module.targetAgentChanged.HasCallback(TargetAgentChangedHandler))
+            if (module != null && module.targetAgentChanged.HasCallback(TargetAgentChangedHandler))
             {
                 module.targetAgentChanged.Unbind(TargetAgentChangedHandler);
             }
