@@ -56,7 +56,10 @@ namespace CyneTor.AI.Watcher
             {
                 if (_watchedAgentIdToWatchingAgentsId[module.owner.id].Contains(_watchingAgents[i].id))
                 {
-                    _watchingAgentIdToOccurrence[_watchingAgents[i].id] = new List<uint>();
+                    if (!_watchingAgentIdToOccurrence.ContainsKey(_watchingAgents[i].id))
+                    {
+                        _watchingAgentIdToOccurrence[_watchingAgents[i].id] = new List<uint>();
+                    }
                 }
             }
         }
@@ -68,7 +71,7 @@ namespace CyneTor.AI.Watcher
                 module.healthChanged.Unbind(OnHealthChanged);
             }
 
-            if (!_watchedAgentIdToWatchingAgentsId.ContainsKey(module.owner.id)) return;
+            if (module == null || !_watchedAgentIdToWatchingAgentsId.ContainsKey(module.owner.id)) return;
 
             for (int i = 0, length = _watchingAgents.Count; i < length; i++)
             {
