@@ -62,7 +62,7 @@ namespace CyneTor.AI.Watcher
                 agent.moduleAdded.Unbind(ModuleAddedHandler);
             }
 
-            if (agent.GetModule<WeaponModule>().magazineEmpty.HasCallback(MagazineEmptyHandler))
+            if (agent.GetModule<WeaponModule>() != null && agent.GetModule<WeaponModule>().magazineEmpty.HasCallback(MagazineEmptyHandler))
             {
                 agent.GetModule<WeaponModule>().magazineEmpty.Unbind(MagazineEmptyHandler);
             }
