@@ -126,6 +126,19 @@ namespace CyneTor.AI.Watcher
 
         public override void Dispose(Agent agent)
         {
+            Clear();
+
+            if (agent.moduleAdded.HasCallback(OnModuleAdded))
+            {
+                agent.moduleAdded.Unbind(OnModuleAdded);
+            }
+
+            OrderModule orderModule = agent.GetModule<OrderModule>();
+
+            if (orderModule != null && orderModule.mainAgentChanged.HasCallback(OnMainAgentChanged))
+            {
+                orderModule.mainAgentChanged.Unbind(OnMainAgentChanged);
+            }
             
         }
     }
