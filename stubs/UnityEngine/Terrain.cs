@@ -66,6 +66,11 @@ namespace UnityEngine
             get { return keys.Count; }
         }
 
+        public Keyframe this[int index]
+        {
+            get { return keys[index]; }
+        }
+
         /// <summary>Adds the key in its place by time; gives its index.</summary>
         public int AddKey(Keyframe key)
         {

@@ -90,7 +90,10 @@ namespace CyneTor.UnityComponent.FX
       {
         while (acc < _distance)
         {
-          acc += ((_bulletWarpOverTimeBehaviour.xSpeedMax * _bulletWarpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_bulletWarpOverTimeBehaviour.xSpeedMax * _bulletWarpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          var step = ((_bulletWarpOverTimeBehaviour.xSpeedMax * _bulletWarpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_bulletWarpOverTimeBehaviour.xSpeedMax * _bulletWarpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          if (step <= 0f && iterations * INCREMENT_VALUE >= CurveEnd(_bulletWarpOverTimeBehaviour.xSpeedCurve))
+            break;
+          acc += step;
           iterations++;
         }
         _bulletWarpOverTimeBehaviour.startingScaleX = _distance / DIST_REF;
@@ -103,7 +106,10 @@ namespace CyneTor.UnityComponent.FX
       {
         while (acc < _distance)
         {
-          acc += ((_bulletWarpOverTimeBehaviour.ySpeedMax * _bulletWarpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_bulletWarpOverTimeBehaviour.ySpeedMax * _bulletWarpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          var step = ((_bulletWarpOverTimeBehaviour.ySpeedMax * _bulletWarpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_bulletWarpOverTimeBehaviour.ySpeedMax * _bulletWarpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          if (step <= 0f && iterations * INCREMENT_VALUE >= CurveEnd(_bulletWarpOverTimeBehaviour.ySpeedCurve))
+            break;
+          acc += step;
           iterations++;
         }
         _bulletWarpOverTimeBehaviour.startingScaleY = _distance / DIST_REF;
@@ -124,6 +130,11 @@ namespace CyneTor.UnityComponent.FX
       _alphaOverTimeBehaviour.delay = 0f;
 
       return _bulletWarpOverTimeBehaviour.lifetime;
+    }
+
+    private static float CurveEnd(AnimationCurve curve)
+    {
+      return curve.length > 0 ? curve[curve.length - 1].time : 0f;
     }
 
     public override void Pause()
