@@ -84,7 +84,10 @@ namespace CyneTor.UnityComponent.FX
       {
         while (acc < _distance)
         {
-          acc += ((_warpOverTimeBehaviour.xSpeedMax * _warpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_warpOverTimeBehaviour.xSpeedMax * _warpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          var step = ((_warpOverTimeBehaviour.xSpeedMax * _warpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_warpOverTimeBehaviour.xSpeedMax * _warpOverTimeBehaviour.xSpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          if (IsStalled(step, (iterations + 1) * INCREMENT_VALUE, _warpOverTimeBehaviour.xSpeedCurve))
+            break;
+          acc += step;
           iterations++;
         }
         _warpOverTimeBehaviour.startingScaleX = _distance / DIST_REF;
@@ -94,7 +97,10 @@ namespace CyneTor.UnityComponent.FX
       {
         while (acc < _distance)
         {
-          acc += ((_warpOverTimeBehaviour.ySpeedMax * _warpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_warpOverTimeBehaviour.ySpeedMax * _warpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          var step = ((_warpOverTimeBehaviour.ySpeedMax * _warpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations) * INCREMENT_VALUE)) + (_warpOverTimeBehaviour.ySpeedMax * _warpOverTimeBehaviour.ySpeedCurve.Evaluate((iterations + 1) * INCREMENT_VALUE))) * INCREMENT_VALUE * .5f;
+          if (IsStalled(step, (iterations + 1) * INCREMENT_VALUE, _warpOverTimeBehaviour.ySpeedCurve))
+            break;
+          acc += step;
           iterations++;
         }
         _warpOverTimeBehaviour.startingScaleY = _distance / DIST_REF;
@@ -105,6 +111,11 @@ namespace CyneTor.UnityComponent.FX
       _warpOverTimeBehaviour.delay = 0f;
 
       return _warpOverTimeBehaviour.lifetime;
+    }
+
+    private static bool IsStalled(float step, float time, AnimationCurve curve)
+    {
+      return step <= 0f && (curve.length == 0 || time >= curve[curve.length - 1].time);
     }
 
     public override void Pause()
