@@ -28,7 +28,7 @@ namespace CyneTor.Helper
         public static readonly string TARGET_COVER              = "TargetCover";
         public static readonly string TARGET_COVER_POSITION     = "TargetCoverPosition";
         public static readonly string ACTIVE_ABILITY_WEAPON     = "ActiveAbilityWeapon";
-        public static readonly string PASSIVE_ABILITY_WEAPON    = "ActiveAbilityWeapon";
+        public static readonly string PASSIVE_ABILITY_WEAPON    = "PassiveAbilityWeapon";
         public static readonly string BATTLE_WEAPON             = "BattleWeapon";
         public static readonly string HISTORICS                 = "Historics";
         public static readonly string ASSISTING_AGENTS          = "AssistingAgents";
