@@ -7,7 +7,7 @@ namespace CyneTor.Helper
     {
         public static readonly string COVER_TEMPLATE_PATH = "Assets/Scenes/Additive/Gameplay/";
         public static readonly string FILE_PATTERN = "Template_*.unity";
-        public static readonly List<string> COVER_TEMPLATE_PATH_ARRAY = new List<string>(Directory.GetFiles(COVER_TEMPLATE_PATH, FILE_PATTERN));
+        public static readonly List<string> COVER_TEMPLATE_PATH_ARRAY = new List<string>(Directory.Exists(COVER_TEMPLATE_PATH) ? Directory.GetFiles(COVER_TEMPLATE_PATH, FILE_PATTERN) : new string[0]);
 
         public static List<string> COVER_TEMPLATE_NAME_ARRAY
         {
