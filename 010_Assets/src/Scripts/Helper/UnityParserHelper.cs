@@ -27,7 +27,7 @@ namespace CyneTor.Helper
                 match.Success;
                 match = match.NextMatch())
             {
-                retList.Add(float.Parse(match.Value));
+                retList.Add(float.Parse(match.Value, System.Globalization.CultureInfo.InvariantCulture));
             }
 
             return retList;
