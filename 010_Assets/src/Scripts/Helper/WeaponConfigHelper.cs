@@ -61,7 +61,7 @@ namespace CyneTor.Helper
             {
                 rangeCurve.keys[0].value, rangeCurve.keys[1].time, rangeCurve.keys[1].value,
                 rangeCurve.keys[2].time,
-                rangeCurve.keys[2].value
+                rangeCurve.keys[3].value
             };
         }
     }
