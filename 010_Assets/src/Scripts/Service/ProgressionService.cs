@@ -196,6 +196,7 @@ namespace CyneTor.Service
 
             ComputeSoldierLastUnlockablesByMetric(UpgradeMetricEnum.SOLDIER_LEVEL, soldierProgression, CheckSoldierLevel);
             ComputeSoldierLastUnlockablesByMetric(UpgradeMetricEnum.SOLDIER_RANK, soldierProgression, CheckSoldierRank);
+            ComputeSoldierLastUnlockablesByMetric(UpgradeMetricEnum.SOLDIER_GRADE, soldierProgression, CheckSoldierGrade);
 
             var unlockablesCount = _soldierIdToLastUnlockables[soldierProgression.soldierId].Count;
             if (unlockablesCount > 0)
