@@ -402,6 +402,7 @@ namespace CyneTor.View
                     enterButtonText,
                     (index) => OnSelectEvent(eventConfig.eventId));
                 _eventTileInModification.enterButton.SetState((int)SF_StandardButton.UI_STATE.LOCK, enterButtonText, null);
+                _eventTileInModification.infoButton.onClick.RemoveAllListeners();
                 _eventTileInModification.infoButton.onClick.AddListener((index) => OnEventInfo(eventConfig.eventId));
                 if (now < eventConfig.startingTime)
                 {
@@ -451,8 +452,8 @@ namespace CyneTor.View
                     int quantity = store.quantities[index];
                     ItemTypeEnum currency = store.currencies[index];
 
-                    bool enoughSold = _storeModel.bundleStore.stock[i] > 0;
-                    bool enoughFunds = _playerModel.GetItemQuantity(ItemIdHelper.itemTypeToItemId[_storeModel.bundleStore.currencies[i]]) >= price;
+                    bool enoughSold = store.stock[index] > 0;
+                    bool enoughFunds = _playerModel.GetItemQuantity(ItemIdHelper.itemTypeToItemId[currency]) >= price;
 
                     _storeTileInModification = _storeTilePool.GetTile(nbDisplays);
                     _storeTileInModification.SetCommon(store.id, index, 
@@ -460,7 +461,7 @@ namespace CyneTor.View
                         _itemsModel.itemIdToItemConfig[itemId].name, "#Special Tag");
                     _storeTileInModification.SetTileFull(enoughSold && enoughFunds,
                         price, _loadAssetService.LoadAsset(AssetBundlesHelper.UI_ASSETS,
-                        _itemsModel.itemIdToItemConfig[ItemIdHelper.itemTypeToItemId[_storeModel.bundleStore.currencies[i]]].iconPath, AssetType.SPRITE) as Sprite);
+                        _itemsModel.itemIdToItemConfig[ItemIdHelper.itemTypeToItemId[currency]].iconPath, AssetType.SPRITE) as Sprite);
                     switch (store.storeTypeEnum)
                     {
                         case StoreTypeEnum.BUNDLE:
