@@ -119,7 +119,10 @@ namespace CyneTor.View
 				int fileIndex = _langService.LoadFileFromName(_comingSoonTranslationTuple.file);
 				string text = _langService.GetText(fileIndex, _comingSoonTranslationTuple.key);
 
-				_lockedLabel.text = text.ToUpper();
+				if(_lockedLabel != null)
+				{
+					_lockedLabel.text = text.ToUpper();
+				}
 			}
 		}
 
@@ -185,7 +188,10 @@ namespace CyneTor.View
 				int fileIndex = _langService.LoadFileFromName(_playerLevelRequirementTranslationTuple.file);
 				StringBuilder sb = new StringBuilder(_langService.GetText(fileIndex, _playerLevelRequirementTranslationTuple.key));
 				sb = sb.Replace("{:PlayerLevel}", levelData.value.ToString());
-				_lockedLabel.text = sb.ToString().ToUpper();
+				if(_lockedLabel != null)
+				{
+					_lockedLabel.text = sb.ToString().ToUpper();
+				}
 			}
 		}
 
