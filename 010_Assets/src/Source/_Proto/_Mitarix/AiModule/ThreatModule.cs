@@ -242,7 +242,7 @@ namespace CyneTor.AiModule
             }
 
             Agent originAgent = _owner.environment.GetAgentById(healthModule.lastOriginAgentId);
-            if (originAgent == null || originAgent.team.name == _owner.team.name || originAgent.job.name != CyneTor.Helper.JobHelper.SOLDIER)
+            if (originAgent == null || originAgent.team.name == _owner.team.name || originAgent.job == null || originAgent.job.name != CyneTor.Helper.JobHelper.SOLDIER)
             {
                 // No threat if the origin agent is from the same team as us or is not a soldier!
                 return;
@@ -281,12 +281,14 @@ namespace CyneTor.AiModule
                 _threats.Remove(healthModule.owner.id);
                 _killedAgentIdRemoved.Add(healthModule.owner.id);
                 UnbindAgent(healthModule.owner);
+                if (!healthModule.resurrected.HasCallback(ResurectedHandler)) healthModule.resurrected.Bind(ResurectedHandler);
                 ThreatUpdatedHandler(null);
             }
         }
 
         private void ResurectedHandler(HealthModule healthModule)
         {
+            _killedAgentIdRemoved.Remove(healthModule.owner.id);
             BindAgent(healthModule.owner);
         }
 
@@ -356,6 +358,10 @@ namespace CyneTor.AiModule
         private void ShieldAddedHandler(ShieldModule shieldModule, Shield shield)
         {
             Agent originAgent = _owner.environment.GetAgentById(shieldModule.lastOriginAgentId);
+            if (originAgent == null)
+            {
+                return;
+            }
 
             if (!_threats.ContainsKey(shieldModule.lastOriginAgentId))
             {
@@ -443,6 +449,8 @@ namespace CyneTor.AiModule
 
             if(_damageRollingTimer != null) _damageRollingTimer.Dispose();
             if(_healRollingTimer != null) _healRollingTimer.Dispose();
+
+            UnbindAgents();
 
             foreach(Threat t in _threats.Values)
             {
