@@ -63,6 +63,12 @@ namespace CyneTor.AI.Watcher
             {
                 agent.moduleAdded.Unbind(ModuleAddedHandler);
             }
+
+            ShieldModule shieldModule = agent.GetModule<ShieldModule>();
+            if (shieldModule != null && shieldModule.shieldAdded.HasCallback(ShieldAddedHandler))
+            {
+                shieldModule.shieldAdded.Unbind(ShieldAddedHandler);
+            }
         }
     }
 }
