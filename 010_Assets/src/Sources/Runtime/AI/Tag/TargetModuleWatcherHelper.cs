@@ -89,6 +89,11 @@ namespace CyneTor.AI.Watcher
             if (targetModule != null)
             {
                 UnbindSavedTarget(targetModule.targetAgent);
+
+                if (targetModule.targetAgentChanged.HasCallback(TargetAgentChangedHandler))
+                {
+                    targetModule.targetAgentChanged.Unbind(TargetAgentChangedHandler);
+                }
             }
 
             if (_agent.moduleAdded.HasCallback(TargetModuleAddedHandler))
