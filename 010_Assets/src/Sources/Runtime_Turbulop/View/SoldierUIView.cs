@@ -237,7 +237,15 @@ namespace CyneTor.View  {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             _currentSoldierSceneIsLoading = false;
 
-            SoldierUIData soldierUIData = _soldierIdToData[_playerModel.selectedSoldierId];
+            uint loadedSoldierId = _playerModel.selectedSoldierId;
+            foreach(KeyValuePair<uint, SoldierUIData> pair in _soldierIdToData) {
+                if(pair.Value.soldierConfig.editorName == scene.name) {
+                    loadedSoldierId = pair.Key;
+                    break;
+                }
+            }
+
+            SoldierUIData soldierUIData = _soldierIdToData[loadedSoldierId];
             soldierUIData.soldierAnimToSoldierPositions = new Dictionary<int, Transform>();
             GameObject[] rootGos = scene.GetRootGameObjects();
             int rootGosCount = rootGos.Length;
@@ -252,8 +260,10 @@ namespace CyneTor.View  {
                 }
             }
 
-            _soldierIdToData[_playerModel.selectedSoldierId] = soldierUIData;
-            OnSoldierInstantiated();
+            _soldierIdToData[loadedSoldierId] = soldierUIData;
+            if(loadedSoldierId == _currentSoldierId) {
+                OnSoldierInstantiated();
+            }
         }
 
         private void InstantiateSoldier(SoldierConfig soldierConfig) {
@@ -367,7 +377,7 @@ namespace CyneTor.View  {
         }
 
         private void UpdateSoldierPosition(SoldierUIData data, int animId) {
-            if(data.soldierAnimToSoldierPositions.ContainsKey(animId)) {
+            if(data.soldierAnimToSoldierPositions != null && data.soldierAnimToSoldierPositions.ContainsKey(animId)) {
                 data.soldierRoot.transform.SetParent(data.soldierAnimToSoldierPositions[animId]);
                 data.soldierRoot.transform.localPosition = Vector3.zero;
                 data.soldierRoot.transform.localRotation = Quaternion.identity;
@@ -390,7 +400,7 @@ namespace CyneTor.View  {
             OnWeaponChanged(_currentSoldierId);
 
             UpdateSoldierPosition(data, AnimatorHelper.SOLDIERSHEET_STAND_ANIM);
-            if(data.soldierAnimToSoldierPositions.ContainsKey(AnimatorHelper.SOLDIERSHEET_STAND_ANIM)) {
+            if(data.soldierAnimToSoldierPositions != null && data.soldierAnimToSoldierPositions.ContainsKey(AnimatorHelper.SOLDIERSHEET_STAND_ANIM)) {
                 _cameraAnimator.transform.SetParent(data.soldierAnimToSoldierPositions[AnimatorHelper.SOLDIERSHEET_STAND_ANIM]);
                 _cameraAnimator.transform.localPosition = Vector3.zero;
                 _cameraAnimator.transform.localRotation = Quaternion.identity;
@@ -488,7 +498,7 @@ namespace CyneTor.View  {
                         _oldPosX = (int) Input.GetTouch(0).position.x;
                     }
                 }
-                else if(touch.phase == TouchPhase.Canceled) {
+                else if(touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended) {
                     if (_isPressed) {
                         _cameraAnimator.SetFloat(SPEED, 0);
                         _isPressed = false;
