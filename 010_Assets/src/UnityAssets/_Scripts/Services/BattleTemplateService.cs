@@ -81,8 +81,9 @@ namespace CyneTor.Service
 		{
 			if (_arenaModel == null)
 			{
+				List<CoverMonoBehaviour> pendingCovers = new List<CoverMonoBehaviour>(covers);
 				_coverToInstantiate.Clear();
-				_coverToInstantiate.AddRange(covers);
+				_coverToInstantiate.AddRange(pendingCovers);
 				return;
 			}
 
