@@ -66,7 +66,8 @@ namespace CyneTor.UnityComponent.FX
 
             if (_isDirty)
             {
-                Vector3[] vertices = mesh.vertices;
+                mesh.Clear();
+                Vector3[] vertices = new Vector3[_inc * 5 + 5 + 1];
                 int vertexCpt = 0;
                 vertices[vertexCpt++] = Vector3.zero;
                 for (int i = 0; i < _inc + 1; i++)
@@ -83,7 +84,7 @@ namespace CyneTor.UnityComponent.FX
                 }
                 mesh.vertices = vertices;
 
-                Vector2[] uvs = mesh.uv;
+                Vector2[] uvs = new Vector2[_inc * 5 + 5 + 1];
                 vertexCpt = 0;
                 uvs[vertexCpt++] = new Vector2(0f, 0f);
                 for (int i = 0; i < _inc + 1; i++)
@@ -97,7 +98,7 @@ namespace CyneTor.UnityComponent.FX
 
                 mesh.uv = uvs;
 
-                int[] triangles = mesh.triangles;
+                int[] triangles = new int[_inc * 15];
                 vertexCpt = 0;
                 for (int i = 0; i < _inc; i++)
                 {
