@@ -10,6 +10,9 @@ namespace CyneTor.UnityComponent.FX
         [SerializeField]
         private ParticleSystem _craterParticleSystem;
 
+        private float _defaultLifetime;
+        private float _resetLifetime = float.NaN;
+
         public override void Initialize()
         {
 
@@ -17,8 +20,13 @@ namespace CyneTor.UnityComponent.FX
 
         public override void Reset()
         {
-            float defaultParticleLifetime = lifetime;
-            lifetime += _craterParticleSystem.main.duration;
+            if (lifetime != _resetLifetime)
+            {
+                _defaultLifetime = lifetime;
+            }
+            float defaultParticleLifetime = _defaultLifetime;
+            lifetime = defaultParticleLifetime + _craterParticleSystem.main.duration;
+            _resetLifetime = lifetime;
             base.Reset();
             _speed = length / defaultParticleLifetime;
             gameObject.SetActive(true);
