@@ -55,6 +55,10 @@ namespace CyneTor.AI.BehaviourNode
         {
             HealthModule target1 = _agentIdToHealthModule[a1.id];
             HealthModule target2 = _agentIdToHealthModule[a2.id];
+            if (target2.health == target1.health)
+            {
+                return 0;
+            }
             if (target2.health > target1.health)
             {
                 return -1;
@@ -66,6 +70,10 @@ namespace CyneTor.AI.BehaviourNode
         {
             HealthModule target1 = _agentIdToHealthModule[a1.id];
             HealthModule target2 = _agentIdToHealthModule[a2.id];
+            if (target2.healthRatio == target1.healthRatio)
+            {
+                return 0;
+            }
             if (target2.healthRatio > target1.healthRatio)
             {
                 return -1;
