@@ -39,7 +39,7 @@ namespace CyneTor.AI.BehaviourNode
             ThreatModule threatModule = _agentIdToThreatModule[reference.id];
             if (!threatModule.threats.ContainsKey(a1.id))
             {
-                return 1;
+                return threatModule.threats.ContainsKey(a2.id) ? 1 : 0;
             }
             if (!threatModule.threats.ContainsKey(a2.id))
             {
@@ -49,7 +49,7 @@ namespace CyneTor.AI.BehaviourNode
             {
                 return -1;
             }
-            return 1;
+            return threatModule.threats[a1.id].threat < threatModule.threats[a2.id].threat ? 1 : 0;
         }
 
         public override void Step()
