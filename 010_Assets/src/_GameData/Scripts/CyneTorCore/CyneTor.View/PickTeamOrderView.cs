@@ -448,6 +448,11 @@ namespace CyneTor.View
 				currentTeamSelection.selectedOrderIds = defaultConfig;
 			}
 
+			if (_currentLeader != 0 && !_team.ContainsKey(_currentLeader))
+			{
+				SetFirstPotentialLeader();
+			}
+
 			RefreshOrderIcon(_playerModel.selectedGameModeEnum, currentTeamSelection.selectedOrderIds);
 		}
 
