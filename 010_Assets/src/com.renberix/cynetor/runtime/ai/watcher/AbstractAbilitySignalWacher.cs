@@ -41,7 +41,7 @@ namespace CyneTor.AI.Watcher
 
         protected void OnAbilitySignalTriggered(AbilityModule module, AbilityConfig config)
         {
-            if (config.type != _abilityWatched)
+            if (_abilityWatched != Enum.AbilityTypeEnum.ALL && config.type != _abilityWatched)
             {
                 return;
             }
