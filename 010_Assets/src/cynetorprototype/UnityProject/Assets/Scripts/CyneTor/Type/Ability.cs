@@ -12,6 +12,8 @@ namespace CyneTor.Type
         private Timer _timer;
         private float _bsCooldown;
         private float _firstTimeModifier;
+        private bool _isCooldown;
+        private float _cooldownModifier = 1.0f;
 
         public CyneTor.Enum.AbilityStateEnum state;
 
@@ -51,12 +53,13 @@ namespace CyneTor.Type
         {
             _bsCooldown = baseCooldown;
 
-            if (_timer == null)
+            if (_timer == null || !_isCooldown)
             {
                 return;
             }
-            _timer.SetTotalTime((_config.cooldownDuration * (1.0f - _bsCooldown) * _timer.totalTime) / _timer.time);
-            _timer.SetTime(_config.cooldownDuration * (1.0f - _bsCooldown));
+            float cooldown = _config.cooldownDuration * (1.0f - _bsCooldown) * _cooldownModifier;
+            _timer.SetTotalTime((cooldown * _timer.totalTime) / _timer.time);
+            _timer.SetTime(cooldown);
         }
 
         public void StartTimer(bool isCooldown)
@@ -69,10 +72,13 @@ namespace CyneTor.Type
             {
                 _timer.Start();
             }
-            float timerDuration = isCooldown ? _config.cooldownDuration : _config.channelDuration;
+            _isCooldown = isCooldown;
+            _cooldownModifier = 1.0f;
+            float timerDuration = isCooldown ? _config.cooldownDuration * (1.0f - _bsCooldown) : _config.channelDuration;
             if (isCooldown && _config.mode == AbilityModeEnum.ACTIVE && usageCount <= 0)
             {
                 timerDuration = timerDuration * _firstTimeModifier;
+                _cooldownModifier = _firstTimeModifier;
             }
             _timer.SetTime(timerDuration);
         }
