@@ -55,12 +55,14 @@ namespace CyneTor.AI.BehaviourNode
                 log = (AbilityLog)_gameLoggerModel.data.all[_logs[i]];
                 if (log.isStashed)
                 {
+                    log = null;
                     continue;
                 }
 
                 Agent agent = _environment.GetAgentById(log.sourceId);
                 if (agent == null)
                 {
+                    log = null;
                     continue;
                 }
 
