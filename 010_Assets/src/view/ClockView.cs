@@ -64,8 +64,9 @@ namespace CyneTor.View
                     _timer.looped.Unbind(OnTimerLooped);
                 }
                 
-                _timer.Dispose();
                 _timer.Stop();
+                _timer.Dispose();
+                _timer = null;
             }
         }
 
