@@ -52,6 +52,14 @@ namespace CyneTor.View
                 _soldierUICamera.RenderDontRestore();
             }
         }
+
+        private void OnDestroy()
+        {
+            if (_applicationStateHistoryModel != null && _applicationStateHistoryModel.applicationStateChanged.HasCallback(ApplicationStateChangedHandler))
+            {
+                _applicationStateHistoryModel.applicationStateChanged.Unbind(ApplicationStateChangedHandler);
+            }
+        }
         #endregion
     }
 }
