@@ -52,8 +52,8 @@ namespace CyneTor.AI.BehaviourNode
 
         void WriteInBlackboard(Agent agent, string key, T value)
         {
-            BlackboardModule blackboardModule = null;
-            GetModuleFromAgent(agent, out blackboardModule);
+            BlackboardModule blackboardModule = agent.GetModule<BlackboardModule>();
+            if (blackboardModule == null) agent.AddModule<BlackboardModule>(blackboardModule = new BlackboardModule());
             blackboardModule.data.Set(key, value);
         }
     }
