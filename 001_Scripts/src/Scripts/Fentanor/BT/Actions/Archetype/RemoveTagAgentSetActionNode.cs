@@ -40,7 +40,7 @@ namespace Fentanor.AI.BT.Action
             {
                 if (_agentIdToArchetype.ContainsKey(q.id))
                 {
-                    _agentIdToArchetype[q.id].RemoveTag(base.AccessData<string>(GetParametersSymbol(0)));
+                    if (_agentIdToArchetype[q.id] != null) _agentIdToArchetype[q.id].RemoveTag(base.AccessData<string>(GetParametersSymbol(0)));
                 }
                 else
                 {
