@@ -123,7 +123,7 @@ namespace CyneTor.View
                             _oldPosX = (int)Input.GetTouch(0).position.x;
                         }
                     }
-                    else if (Input.GetTouch(0).phase == TouchPhase.Ended)
+                    else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                     {
                         if (_down)
                         {
