@@ -60,9 +60,8 @@ namespace CyneTor.View.InGame
 		{
 			_camera = _cameraModel.GetCamera(CameraEnum.BATTLE);
 			
-			if (_battleModel.battleState != BattleStateEnum.START_WAVE) {
-				_battleModel.battleStateChanged.Bind(OnBattleStateChanged);
-			} else {
+			_battleModel.battleStateChanged.Bind(OnBattleStateChanged);
+			if (_battleModel.battleState == BattleStateEnum.START_WAVE) {
 				OnBattleStateChanged(BattleStateEnum.START_WAVE);
 			}
 		}
