@@ -251,9 +251,9 @@ namespace CyneTor.AI.BehaviourNode
                 return 0f;
             }
 
-            //If we are too far from the cover, return zero immediately.
+            //If we are too far from or too close to the cover, return zero immediately.
             float distanceToCover = _coverFinder.GetDistance(cover.cover, currentAgent);
-            if (distanceToCover > _agentIdToMaxSelfDistance[currentAgent.id])
+            if (distanceToCover > _agentIdToMaxSelfDistance[currentAgent.id] || distanceToCover < _agentIdToMinSelfDistance[currentAgent.id])
             {
                 return 0f;
             }
