@@ -65,6 +65,7 @@ namespace CyneTor.AI.Watcher
             if (agent.GetModule<WeaponModule>() != null && agent.GetModule<WeaponModule>().magazineEmpty.HasCallback(MagazineEmptyHandler))
             {
                 agent.GetModule<WeaponModule>().magazineEmpty.Unbind(MagazineEmptyHandler);
+                agent.GetModule<WeaponModule>().reloaded.Unbind(ReloadedHandler);
             }
         }
     }
