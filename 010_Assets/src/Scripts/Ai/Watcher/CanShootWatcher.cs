@@ -80,7 +80,7 @@ namespace CyneTor.AI.Watcher
 			{
 				agent.moduleAdded.Unbind(ModuleAddedHandler);
 			}
-			if (locomotionModule.paceChanged.HasCallback(PaceChangedHandler))
+			if (locomotionModule != null && locomotionModule.paceChanged.HasCallback(PaceChangedHandler))
 			{
 				locomotionModule.paceChanged.Unbind(PaceChangedHandler);
 			}
