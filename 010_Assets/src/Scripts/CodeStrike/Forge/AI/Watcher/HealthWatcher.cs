@@ -66,6 +66,10 @@ namespace CyneTor.AI.Watcher
             {
                 agent.moduleAdded.Unbind(ModuleAddedHandler);
             }    
+            if (agent.GetModule<HealthModule>() != null && agent.GetModule<HealthModule>().healthChanged.HasCallback(HealthChangedHandler))
+            {
+                agent.GetModule<HealthModule>().healthChanged.Unbind(HealthChangedHandler);
+            }
         }
     }
 }
