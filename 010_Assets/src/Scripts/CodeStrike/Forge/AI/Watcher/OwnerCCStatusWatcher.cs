@@ -72,6 +72,12 @@ namespace CyneTor.AI.Watcher
         public override void Dispose(Agent agent)
         {
             if (agent.moduleAdded.HasCallback(OnModuleAdded)) agent.moduleAdded.Unbind(OnModuleAdded);
+            StatusModule module = agent.GetModule<StatusModule>();
+            if (module != null && module.statusAdded.HasCallback(OnStatusAddedOrUpdated))
+            {
+                module.statusAdded.Unbind(OnStatusAddedOrUpdated);
+                module.statusUpdated.Unbind(OnStatusAddedOrUpdated);
+            }
         }
     }
 }
