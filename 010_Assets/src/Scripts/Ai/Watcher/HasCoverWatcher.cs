@@ -77,6 +77,12 @@ namespace CyneTor.AI.Watcher
 			{
 				agent.moduleAdded.Unbind(ModuleAddedHandler);
 			}
+			SmartObjectModule smartObjectModule = agent.GetModule<SmartObjectModule>();
+			if (smartObjectModule != null && smartObjectModule.used.HasCallback(SmartObjectUsedHandler))
+			{
+				smartObjectModule.used.Unbind(SmartObjectUsedHandler);
+				smartObjectModule.ceased.Unbind(SmartObjectCeasedHandler);
+			}
 		}
 	}
 }
