@@ -72,6 +72,14 @@ namespace CyneTor.AI.Watcher {
         }
 
         // Dispose
-        public override void Dispose(Agent agent){}
+        public override void Dispose(Agent agent)
+        {
+            if (agent.moduleAdded.HasCallback(OnModuleAdded)) agent.moduleAdded.Unbind(OnModuleAdded);
+            var abilityModule = agent.GetModule<AbilityModule>();
+            if (abilityModule == null || !abilityModule.abilityReady.HasCallback(OnAbilityReady)) return;
+            abilityModule.abilityReady.Unbind(OnAbilityReady);
+            abilityModule.abilityInterrupted.Unbind(OnAbilityEnded);
+            abilityModule.abilityEnded.Unbind(OnAbilityEnded);
+        }
     }
 }
