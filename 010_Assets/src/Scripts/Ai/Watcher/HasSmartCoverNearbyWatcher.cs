@@ -70,6 +70,7 @@ namespace CyneTor.AI.Watcher
 			}
 			foreach (Agent agent in _agents)
 			{
+				if (agent.GetModule<TargetModule>() == null) continue;
 				SmartObject weapon = agent.GetModule<SmartObjectModule>().GetCurrentSmartObject("Weapon");
 				Agent target = agent.GetModule<TargetModule>().targetAgent;
 				float range = weapon.data.Get<float>(BlackboardHelper.RANGE);
