@@ -114,7 +114,7 @@ namespace CyneTor.AiModule
             _lastRawDamage = -Mathf.Min(0, deltaHealth);
             //Handle Deployed edge case
             Agent originAgent = base.owner.environment.GetAgentById(originAgentId);
-            if(originAgent != null && originAgent.job.name == JobHelper.DEPLOYED)
+            if(originAgent != null && originAgent.job != null && originAgent.job.name == JobHelper.DEPLOYED)
             {
                 FamilyModule originFamilyModule = this.GetModuleFromAgent(originAgent, _agentIdToFamilyModule);
                 if (originFamilyModule != null && originFamilyModule.parentId != uint.MaxValue)
@@ -135,7 +135,7 @@ namespace CyneTor.AiModule
             else if (deltaHealth < 0)//any damages
             {
                 //Canalyze any damage reflection to the damage on the target
-                if(_damageReflection != null && originAgent != null && originAgent.job.name != JobHelper.DEPLOYED)
+                if(_damageReflection != null && originAgent != null && (originAgent.job == null || originAgent.job.name != JobHelper.DEPLOYED))
                 {
                     float reflectDamage = deltaHealth * _damageReflection.percentage;
                     deltaHealth -= reflectDamage;
