@@ -3,6 +3,7 @@ namespace CyneTor.View
     using Valmetec.View;
     using UnityEngine;
 	using ValmetecHistory.Model;
+	using CyneTor.Type.Enum;
 
 	public class BattlePlayerView : AbstractView
     {
@@ -29,7 +30,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int applicationState)
         {
-            _root.SetActive(applicationState == 8);
+            _root.SetActive(applicationState == (int)ApplicationStateEnum.BATTLE);
         }
 
     }

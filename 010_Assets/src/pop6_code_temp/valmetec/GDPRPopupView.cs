@@ -2,6 +2,7 @@ using Valmetec.View;
 using CyneTor.Type;
 using CyneTor.Widget;
 using UnityEngine;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -61,7 +62,7 @@ namespace CyneTor.View
 
         private void RefreshAll()
         {
-            if(_applicationStateHistoryModel.currentStateId == 0)
+            if(_applicationStateHistoryModel.currentStateId == (int)ApplicationStateEnum.FIRST_TIME_LAUNCH)
             {
                 _cancelButton.gameObject.SetActive(false);
                 _checkBoxWidget.SetCheckBox(true);

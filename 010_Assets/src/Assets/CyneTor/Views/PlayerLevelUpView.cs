@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -84,7 +85,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if(state == 13)
+            if(state == (int)ApplicationStateEnum.PLAYER_LEVEL_UP)
             {
                 _currentResultState = LEVEL_UP_STATE.TITLE;
 

@@ -8,6 +8,7 @@ using CyneTor.Model;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -74,7 +75,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int applicationState)
         {
-            _root.gameObject.SetActive(applicationState == 8);
+            _root.gameObject.SetActive(applicationState == (int)ApplicationStateEnum.BATTLE);
         }
 
         private void BattleStateChangedHandler(BattleStateEnum battleState)

@@ -16,6 +16,7 @@ namespace CyneTor.View  {
     using UnityEngine.Events;
     using UnityEngine.SceneManagement;
     using Object = UnityEngine.Object;
+    using CyneTor.Type.Enum;
 
     /// <summary>
     ///     Singleton class.
@@ -136,7 +137,7 @@ namespace CyneTor.View  {
         }
 
         private void ApplicationStateChangedHandler(int state) {
-            if (state == 4 || state == 5) {
+            if (state == (int)ApplicationStateEnum.SOLDIER_SHEET || state == (int)ApplicationStateEnum.SOLDIER_SHEET_ACTIVATE_POPUP) {
                 _playerModel.currentSoldierChanged.Bind(CurrentSoldierChangedHandler);
                 CurrentSoldierChangedHandler(_playerModel.selectedSoldierId);
 

@@ -8,6 +8,7 @@ namespace CyneTor.View
 	
 	using CyneTor.Service;
     using UnityEngine;
+    using CyneTor.Type.Enum;
 
     [RequireComponent(typeof(Camera))]
     public class BlurHUBBackgroundView : AbstractView
@@ -45,7 +46,7 @@ namespace CyneTor.View
 
         private void OnApplicationStateChanged(int state)
         {
-            if(state == 2)
+            if(state == (int)ApplicationStateEnum.HUB)
             {
                 if(isActiveAndEnabled)
                 {

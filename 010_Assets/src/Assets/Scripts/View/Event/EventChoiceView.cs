@@ -16,6 +16,7 @@ using CyneTor.Extension;
 using System.Collections.Generic;
 using ValmetecLang.Model;
 using CyneTor.Model;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -97,7 +98,7 @@ namespace CyneTor.View
 
 		private void ApplicationStateChangedHandler(int state)
 		{
-			if (state == 9)
+			if (state == (int)ApplicationStateEnum.EVENT_CHOICE)
 			{
 				_root.SetActive(true);
 				_eventModel.eventInfoUpdated.Bind(EventInfoUpdated);

@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using CyneTor.Widget;
 using ValmetecLang.Model;
 using ValmetecLang.Service;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -164,7 +165,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if (state == 14)
+            if (state == (int)ApplicationStateEnum.REWARD_BATTLE_PVE)
             {
                 _timer = new Timer(3.0f, false);
                 _timer.stopped.Bind(OnTimerStoped);  

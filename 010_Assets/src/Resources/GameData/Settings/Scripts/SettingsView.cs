@@ -10,6 +10,7 @@ using CyneTor.Tool;
 using CyneTor.Widget;
 using ValmetecHistory.Model;
 using RenleTia;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -91,7 +92,7 @@ namespace CyneTor.View
 
 		private void ApplicationStateChangedHandler(int state)
 		{
-			if(state == 19)
+			if(state == (int)ApplicationStateEnum.SETTINGS)
 			{
 				_root.SetActive(true);
 			}

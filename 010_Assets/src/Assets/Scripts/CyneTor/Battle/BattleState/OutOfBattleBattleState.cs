@@ -7,6 +7,7 @@ using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Model;
 using Fentanor.AI.Core.Msa;
+using CyneTor.Type.Enum;
 using Timer = Valmetec.Type.Timer;
 
 namespace CyneTor.Type
@@ -40,7 +41,7 @@ namespace CyneTor.Type
         public override void Start()
         {
             base.Start();
-            if (_applicationStateHistoryModel.currentStateId == 8)
+            if (_applicationStateHistoryModel.currentStateId == (int)ApplicationStateEnum.BATTLE)
             {
                 _completion |= APPLICATION_STATE_BATTLE;
             }
@@ -82,7 +83,7 @@ namespace CyneTor.Type
 
         private void OnApplicationStateChange(int value)
         {
-            if (value == 8)
+            if (value == (int)ApplicationStateEnum.BATTLE)
             {
                 Evaluate(APPLICATION_STATE_BATTLE);
             }

@@ -13,6 +13,7 @@ using ValmetecLang.Model;
 using ValmetecHistory.Model;
 using CyneTor.Enum;
 using CyneTor.Type;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -71,8 +72,8 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int applicationStateId)
         {
-            if (applicationStateId == 19 || 
-                applicationStateId == 8)
+            if (applicationStateId == (int)ApplicationStateEnum.SETTINGS || 
+                applicationStateId == (int)ApplicationStateEnum.BATTLE)
             {
                 RefreshAll();
             }

@@ -10,6 +10,7 @@ using CyneTor.Type;
 using CyneTor.Event;
 using CyneTor.Model;
 using CyneTor.Helper;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -63,7 +64,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if(state == 17) 
+            if(state == (int)ApplicationStateEnum.STORE_CONTENT) 
             {
                 _root.SetActive(true);
                 RefreshAll();

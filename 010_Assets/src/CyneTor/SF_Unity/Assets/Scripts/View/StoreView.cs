@@ -10,6 +10,7 @@ using CyneTor.Type;
 using CyneTor.Event;
 using CyneTor.Model;
 using CyneTor.Helper;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -74,7 +75,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if(state == 16) 
+            if(state == (int)ApplicationStateEnum.STORE) 
             {
                 _root.SetActive(true);
                 RefreshAll();

@@ -16,6 +16,7 @@ using CyneTor.Type;
 using CyneTor.Widget;
 using UnityEngine;
 using UnityEngine.UI;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -227,12 +228,12 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if (state == 4)
+            if (state == (int)ApplicationStateEnum.SOLDIER_SHEET)
             {
                 RefreshAll();
                 _root.SetActive(true);
             }
-            else if (state == 5)
+            else if (state == (int)ApplicationStateEnum.SOLDIER_SHEET_ACTIVATE_POPUP)
             {
                 RefreshAll();
                 _root.SetActive(true);
@@ -603,7 +604,7 @@ namespace CyneTor.View
         #region handlers
         private void SoldierUnlockablesReachedHandler(uint soldierId, List<UnlockableTypeEnum> unlockables)
         {
-            if (_applicationStateHistoryModel.currentStateId != 4 || soldierId != _playerModel.selectedSoldierId)
+            if (_applicationStateHistoryModel.currentStateId != (int)ApplicationStateEnum.SOLDIER_SHEET || soldierId != _playerModel.selectedSoldierId)
             {
                 return;
             }

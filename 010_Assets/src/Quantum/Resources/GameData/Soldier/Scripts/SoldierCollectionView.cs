@@ -16,6 +16,7 @@ using ValmetecLang.Service;
 using ValmetecLang.Model;
 using ZalroZa;
 using RenleTia;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -91,7 +92,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if (state == 3)
+            if (state == (int)ApplicationStateEnum.SOLDIER_COLLECTION)
             {
                 _root.SetActive(true);
 
@@ -100,7 +101,7 @@ namespace CyneTor.View
                 Dispatcher.Dispatch(new FilterPlayerSoldiersEvent(FilterPlayerSoldiersEvent.FILTER_COLLECTION, _playerModel.soldierCollectionFilterLayerIds, _playerModel.soldierCollectionFilterLock));
                 RefreshAll();
             }
-            else if (state == 2)
+            else if (state == (int)ApplicationStateEnum.HUB)
             {
                 _root.SetActive(false);
                 ResetSoldierCollection();

@@ -43,7 +43,7 @@ namespace CyneTor.Type
         public Material highlightMaterial
         {
             get { return _highlightMaterial; }
-            set { _highlightMaterial = value; if (_currentStateId == 9) _imageComponents[0].material = _highlightMaterial;}
+            set { _highlightMaterial = value; if (_currentStateId == (int)StateEnum.HighlightCTA) _imageComponents[0].material = _highlightMaterial;}
         }
 
         public override void InitButton()
@@ -65,7 +65,7 @@ namespace CyneTor.Type
         protected override void OnStateChanged()
         {
             base.OnStateChanged();
-            if (_currentStateId == 9)
+            if (_currentStateId == (int)StateEnum.HighlightCTA)
                 _imageComponents[0].material = _highlightMaterial;
             else
                 _imageComponents[0].material = null;

@@ -17,7 +17,7 @@ namespace CyneTor.Type
         public Material highlightMaterial
         {
             get { return _highlightMaterial; }
-            set { _highlightMaterial = value; if (_currentStateId == 9) _imageComponents[0].material = _highlightMaterial;}
+            set { _highlightMaterial = value; if (_currentStateId == (int)StateEnum.HighlightCTA) _imageComponents[0].material = _highlightMaterial;}
         }
 
         public override void InitButton()
@@ -66,12 +66,12 @@ namespace CyneTor.Type
         protected override void OnStateChanged()
         {
             base.OnStateChanged();
-            if (_currentStateId == 6)
+            if (_currentStateId == (int)ButtonStateEnum.NOT_ENOUGH)
                 _textComponents[1].color = CustomColorHelper.PUR_RED;
             else
                 _textComponents[1].color = CustomColorHelper.PUR_BLACK;
 
-            if (_currentStateId == 9)
+            if (_currentStateId == (int)StateEnum.HighlightCTA)
                 _imageComponents[0].material = _highlightMaterial;
             else
                 _imageComponents[0].material = null;

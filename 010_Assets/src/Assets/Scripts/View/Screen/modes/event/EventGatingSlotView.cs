@@ -26,6 +26,7 @@ using CyneTor.Helper;
 using CyneTor.Service;
 using CyneTor.Tool;
 using Jalratix;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -112,11 +113,11 @@ namespace CyneTor.View
 		{
 			_noGatingText.gameObject.SetActive(true);
 
-			if(_applicationStateHistoryModel.currentStateId == 9)
+			if(_applicationStateHistoryModel.currentStateId == (int)ApplicationStateEnum.EVENT_CHOICE)
 			{
 				_noGatingText.color = CustomColorHelper.DISABLE_GREY;
 			}
-			else if(_applicationStateHistoryModel.currentStateId == 11)
+			else if(_applicationStateHistoryModel.currentStateId == (int)ApplicationStateEnum.EVENT_MISSION_CHOICE)
 			{
 				_noGatingText.color = CustomColorHelper.TILE_LIGHTER;
 			}
@@ -208,7 +209,7 @@ namespace CyneTor.View
 
 					gatingInfoBuilder.Append(KeywordHelper.PLUS);
 
-					if(_applicationStateHistoryModel.currentStateId == 11)
+					if(_applicationStateHistoryModel.currentStateId == (int)ApplicationStateEnum.EVENT_MISSION_CHOICE)
 					{
 						gatingInfoBuilder.Append(missionConfig.gatingConfigs[i].bonusStatPercent.ToString() + KeywordHelper.PERCENT);
 					}

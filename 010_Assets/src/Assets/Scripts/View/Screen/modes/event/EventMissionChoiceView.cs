@@ -28,6 +28,7 @@ using CyneTor.Enum;
 using CyneTor.Helper;
 using CyneTor.Service;
 using Jalratix;
+using CyneTor.Type.Enum;
 
 namespace CyneTor.View
 {
@@ -122,7 +123,7 @@ namespace CyneTor.View
 
         private void ApplicationStateChangedHandler(int state)
         {
-            if (state == 11)
+            if (state == (int)ApplicationStateEnum.EVENT_MISSION_CHOICE)
             {
                 _root.SetActive(true);
                 InitTargetMission();
@@ -414,7 +415,7 @@ namespace CyneTor.View
 
         private void OnItemQuantitiesChanged(uint id, float delta)
         {
-            if(_applicationStateHistoryModel.currentStateId == 11 && _carrouselWidget.IsDetailedTileOpen())
+            if(_applicationStateHistoryModel.currentStateId == (int)ApplicationStateEnum.EVENT_MISSION_CHOICE && _carrouselWidget.IsDetailedTileOpen())
             {
                 RefreshDetailedTile();
             }
