@@ -183,7 +183,7 @@ namespace CyneTor.View
 			string info = string.Empty;
 			if (eventConfig.meta == EventMetaEnum.MISSIONS)
 			{
-				int completionPercentage = Mathf.FloorToInt(((float)ComputeMissionCounts(eventConfig.missionIds) / (float)eventConfig.missionIds.Count) * (float)100);
+				int completionPercentage = Mathf.FloorToInt(((float)ComputeMissionCounts(eventConfig.missionIds) / (float)eventConfig.missionIds.Count) * 100f);
 
 				StringBuilder sb = new StringBuilder();
 

@@ -104,10 +104,10 @@ namespace CyneTor.View
 			_constantModel = WaitModel<ConstantModel>();
 
 			_backButton.InitButton();
-			_backButton.SetState((int)0, OnBackButtonClick);
+			_backButton.SetState(0, OnBackButtonClick);
 
 			_hubButton.InitButton();
-			_hubButton.SetState((int)0, OnHubButtonClick);
+			_hubButton.SetState(0, OnHubButtonClick);
 
 			_tilePool.Init();
 
