@@ -48,24 +48,24 @@ namespace CyneTor.AI.BehaviourNode
 
         private void ApplyCriticalEffect()
         {
-            this.GetModuleFromAgent(this.currentAgent, out StatModule module1);
-            if (module1 == null || this._damageType == DamageTypeEnum.TRUE_DAMAGE)
+            this.GetModuleFromAgent(this.currentAgent, out StatModule statModule);
+            if (statModule == null || this._damageType == DamageTypeEnum.TRUE_DAMAGE)
                 return;
-            this._modifier *= module1.stat.bsCritBonus;
+            this._modifier *= statModule.stat.bsCritBonus;
             this._damageType = this._damageType == DamageTypeEnum.NORMAL ? DamageTypeEnum.NORMAL_CRITICAL : DamageTypeEnum.ABILITY_CRITICAL;
         }
 
         protected override void ModifyHealthToHealthModule(HealthModule targetHealthModule, Fentanor.AI.Core.Msa.Agent targetAgent, float deltaHealth)
         {
-            this.GetModuleFromAgent(this.currentAgent, out StatModule module1);
-            this.GetModuleFromAgent(this.currentAgent, out WeaponModule module2);
+            this.GetModuleFromAgent(this.currentAgent, out StatModule statModule);
+            this.GetModuleFromAgent(this.currentAgent, out WeaponModule weaponModule);
             this.ApplyConditionalDamages(ref deltaHealth, targetAgent);
             if (this._duration <= 0f)
             {
                 if (this._damageType == DamageTypeEnum.NORMAL || this._damageType == DamageTypeEnum.NORMAL_CRITICAL)
-                    targetHealthModule.DeltaHealth(-deltaHealth, this._damageType, this.currentAgent.id, this.currentAgent.team.name, this._isAoe, module1.stat.bsDmg, module2.weapon.armorPenetration * (1f + module1.stat.weaponArmorPenetration));
+                    targetHealthModule.DeltaHealth(-deltaHealth, this._damageType, this.currentAgent.id, this.currentAgent.team.name, this._isAoe, statModule.stat.bsDmg, weaponModule.weapon.armorPenetration * (1f + statModule.stat.weaponArmorPenetration));
                 else if (this._damageType == DamageTypeEnum.ABILITY || this._damageType == DamageTypeEnum.ABILITY_CRITICAL)
-                    targetHealthModule.DeltaHealth(-deltaHealth, this._damageType, this.currentAgent.id, this.currentAgent.team.name, this._isAoe, module1.stat.bsSkillDmg);
+                    targetHealthModule.DeltaHealth(-deltaHealth, this._damageType, this.currentAgent.id, this.currentAgent.team.name, this._isAoe, statModule.stat.bsSkillDmg);
                 else
                     targetHealthModule.DeltaHealth(-deltaHealth, this._damageType, this.currentAgent.id, this.currentAgent.team.name, this._isAoe);
             }
