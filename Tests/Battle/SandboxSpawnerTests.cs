@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests.Battle
 {
-    /// <summary>The sandbox's user actions through its spawner view (J18).</summary>
+    /// <summary>The sandbox's user actions through its spawner view.</summary>
     public class SandboxSpawnerTests : ScreenTest
     {
         public SandboxSpawnerTests()

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>Finding an item, the campaign's missions and chapters, the team and orders before a battle (J6, J7, J9).</summary>
+    /// <summary>Finding an item, the campaign's missions and chapters, the team and orders before a battle.</summary>
     public class CampaignTests : ScreenTest
     {
         public CampaignTests()

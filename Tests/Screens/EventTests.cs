@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>The events: the event list, an event's missions, the info popup (J8).</summary>
+    /// <summary>The events: the event list, an event's missions, the info popup.</summary>
     public class EventTests : ScreenTest
     {
         public EventTests()

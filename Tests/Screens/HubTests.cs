@@ -21,7 +21,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>The HUB, the header and the navigation between the states (J2, J3).</summary>
+    /// <summary>The HUB, the header and the navigation between the states.</summary>
     public class HubTests : ScreenTest
     {
         public HubTests()

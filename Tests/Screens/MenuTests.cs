@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>The objectives, the store and the settings (J12, J13, J14).</summary>
+    /// <summary>The objectives, the store and the settings.</summary>
     public class MenuTests : ScreenTest
     {
         public MenuTests()

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>The busy indicator and the network errors popup (J17).</summary>
+    /// <summary>The busy indicator and the network errors popup.</summary>
     public class NetworkTests : ScreenTest
     {
         public NetworkTests()

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>The presentation shared by the screens: music and sounds, loading, tooltips, backgrounds, lighting, materials, badges (J16).</summary>
+    /// <summary>The presentation shared by the screens: music and sounds, loading, tooltips, backgrounds, lighting, materials, badges.</summary>
     public class PresentationTests : ScreenTest
     {
         public PresentationTests()

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>The soldier collection and the soldier sheet with its popups (J4, J5).</summary>
+    /// <summary>The soldier collection and the soldier sheet with its popups.</summary>
     public class SoldierTests : ScreenTest
     {
         public SoldierTests()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>A tutorial shown in the HUB on the soldiers button, ended by its tap (J15).</summary>
+    /// <summary>A tutorial shown in the HUB on the soldiers button, ended by its tap.</summary>
     public class TutorialTests : ScreenTest
     {
         public TutorialTests()

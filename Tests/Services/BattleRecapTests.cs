@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Tests.Services
 {
-    /// <summary>J9: the observers log the soldiers' modules; the recap service sums the logs up when the battle ends.</summary>
+    /// <summary>The observers log the soldiers' modules; the recap service sums the logs up when the battle ends.</summary>
     public class BattleRecapTests : ServiceTest
     {
         private BattleModel _battle;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Services
 {
-    /// <summary>J13: the presentation services of the started game.</summary>
+    /// <summary>The presentation services of the started game.</summary>
     public class PresentationTests : ServiceTest
     {
         [Fact]

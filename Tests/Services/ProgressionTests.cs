@@ -11,7 +11,7 @@ using UPGRADE = CyneTor.Service.CheckSoldierUpgradeService.UPGRADE_TYPE;
 
 namespace Tests.Services
 {
-    /// <summary>J5: the progression and economy services of the started game.</summary>
+    /// <summary>The progression and economy services of the started game.</summary>
     public class ProgressionTests : ServiceTest
     {
         private const uint RANGER = 101, MEDIC = 102, MEDIC_TOKEN = 1102;

@@ -14,7 +14,7 @@ using StandardConfirmationPopup = CyneTor.Type.StandardConfirmationPopup;
 
 namespace Tests.Services
 {
-    /// <summary>J11: the rating service's question and questionnaire prompts, with the popups of the PopUps scene.</summary>
+    /// <summary>The rating service's question and questionnaire prompts, with the popups of the PopUps scene.</summary>
     public class RatingTests : ScreenTest
     {
         private const uint SURVEY_MISSION = 3347621423, QUESTION_MISSION = 2362192620;

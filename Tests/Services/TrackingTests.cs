@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Services
 {
-    /// <summary>J12: the tracking service sends the game's signals to the RennoVio stand-in.</summary>
+    /// <summary>The tracking service sends the game's signals to the RennoVio stand-in.</summary>
     public class TrackingTests : ServiceTest
     {
         private static JObject Last(string name)
