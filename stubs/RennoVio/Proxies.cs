@@ -1,4 +1,4 @@
-// Stand-in for the RennoVio native SDK: the proxy classes of the SDK that the SWIG wrappers of 007_APIC name,
+// Stand-in for the RennoVio native SDK: the proxy classes of the SDK that the SWIG wrappers in src/RennoVio name,
 // in SWIG's shape (a handle on a native object, owned or not), with only the members that are called.
 using System;
 using System.Runtime.InteropServices;

@@ -1,4 +1,4 @@
-// Stand-in for the RennoVio native SDK library ("rennovio") behind the SWIG wrappers of 007_APIC: no DllImport;
+// Stand-in for the RennoVio native SDK library ("rennovio") behind the SWIG wrappers in src/RennoVio: no DllImport;
 // the native objects (strings, vectors, the remote-log level map, async results) live in managed memory and
 // are reached through a table of handles, as the wrappers reach native memory through pointers.
 using System;
