@@ -44,13 +44,9 @@ namespace CyneTor.AI.Watcher
 			if (smartObjectModule.GetCurrentSmartObject(SMART_OBJECT_COVER) != null)
 			{
 				AddTag(smartObjectModule.owner, TagHelper.AT_COVER);
-				smartObjectModule.used.Bind(SmartObjectUsedHandler);
-			}
-			else
-			{
-				smartObjectModule.used.Bind(SmartObjectUsedHandler);
 			}
 
+			smartObjectModule.used.Bind(SmartObjectUsedHandler);
 			smartObjectModule.ceased.Bind(SmartObjectCeasedHandler);
 
 		}
