@@ -232,6 +232,9 @@ namespace Tests.Game
             Dispatch(new PickOrderEvent(PickOrderEvent.PICK_ORDERS, GameModeEnum.EVENT, 1, 7002));
             Dispatch(new BattleEvent(BattleEvent.INITIALIZE_BATTLE));
             Assert.True(Push(new NetworkEvent(NetworkEvent.EVENT_PREPARE)));
+            // tracked with the event mission's own time limit
+            KeyValuePair<string, string> started = global::RennoVio.RennovioManager.Instance.sentEvents.FindLast(e => e.Key == "BATTLE_PVE_START");
+            Assert.Equal(240, (int)Newtonsoft.Json.Linq.JObject.Parse(started.Value)["battle_time_limit"]);
             EndBattle(1);
             Assert.True(Push(new NetworkEvent(NetworkEvent.EVENT_PLAY)));
             Assert.Equal((4, 10), (Items(BLUE_KEY), Items(TOKEN_102)));

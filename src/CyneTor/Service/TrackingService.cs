@@ -579,7 +579,7 @@ namespace CyneTor.Service
                 new Newtonsoft.Json.Linq.JProperty("battle_pve_mission", missionId),
                 new Newtonsoft.Json.Linq.JProperty("battle_pve_battle", battleId.ToString()),
                 new Newtonsoft.Json.Linq.JProperty("battle_pve_find_item", _itemLocatorModel.lastItemIdSearched != 0),
-                new Newtonsoft.Json.Linq.JProperty("battle_time_limit", (int)_campaignModel.currentMissionConfig.timeOut)
+                new Newtonsoft.Json.Linq.JProperty("battle_time_limit", (int)(_playerModel.selectedGameModeEnum == GameModeEnum.CAMPAIGN ? _campaignModel.currentMissionConfig.timeOut : _eventModel.currentMissionConfig.timeOut))
             );
 
             for (int i = 0; i < troopIds.Count; i++)
