@@ -42,6 +42,16 @@ namespace Tests.Fentanor
             Assert.Equal(3, Get<int>(agent, "loops"));
             Assert.Null(loop.GetCurrentNode(agent));
             Assert.Equal(BehaviourState.Break, loop.root.state);
+
+            // an agent without a parent fails the node that asks for it, and the tree goes on
+            var orphan = new BehaviourTree();
+            orphan.AddNode(new global::CyneTor.AI.BehaviourNode.GetParentAgentActionNode());
+            orphan.root = orphan.nodes[0];
+            orphan.InitializeAgent(agent);
+            orphan.Update(agent);
+            orphan.Update(agent);
+            Assert.Null(orphan.GetCurrentNode(agent));
+            Assert.Equal(BehaviourState.FAILED, orphan.root.state);
         }
 
         [Fact]

@@ -42,6 +42,7 @@ namespace CyneTor.AI.BehaviourNode
                 UpdateData(GetOutputSymbol(0), familyModule.parent);
                 return true;
             }
+            Fail();
             return false;
         }
     }
