@@ -46,6 +46,25 @@ namespace Tests.Fentanor
         }
 
         [Fact]
+        public void ADynamicMoveFollowsATargetThatDriftsLessThanItsDeltaEachStep()
+        {
+            CreateEnvironment();
+            AgentController leader = CreateAgent("Leader", new Vector3(0, 0, 4));
+            AgentController follower = CreateAgent("Follower", Vector3.zero);
+            EngineLoop.Step();
+            Set(follower.agent, "leader", leader.agent);
+            follower.agent.AddModule(new FsmModule(new BehaviourBrain()));
+            follower.agent.GetModule<FsmModule>().Run("follow", global::Fentanor.Parser.FSMParser.ParseFSM(Json.Parser.JSON.CreateFromText(
+                "{ \"initial\": 0, \"states\": [ { \"name\": \"follow\", \"action\": \"Locomotion/Move [Dynamic]\", \"params\": [{ \"var\": \"leader\" }, { \"float\": 1 }] } ] }")));
+            for (int i = 0; i < 240; i++)
+            {
+                leader.agent.actor.position += new Vector3(0.01f, 0, 0);
+                EngineLoop.Step();
+            }
+            Assert.True(follower.agent.actor.position.x > 1f);
+        }
+
+        [Fact]
         public void SentinelPicksFiltersWritesAndMailsTheAgentItSees()
         {
             Environment environment = CreateEnvironment();

@@ -40,8 +40,8 @@ namespace Fentanor.AI.FSM
 		            _agentIdToLocomotionModule[currentAgent.id].Restore();
 		            _agentIdToLocomotionModule[currentAgent.id].MoveTo(targetPosition);            
 		        }
+		        _agentToLastDestination[currentAgent.id] = targetPosition;
 		    }
-		    _agentToLastDestination[currentAgent.id] = targetPosition;
 		}
     
 			private Dictionary<uint, Vector3>		_agentToLastDestination	= new Dictionary<uint, Vector3>();
