@@ -81,7 +81,7 @@ namespace Fentanor.Parser
         }
 
         /// <summary>
-        /// The prototype registered under the key, cloned.
+        /// The prototype registered under the key; its callers clone it.
         /// </summary>
         public static T Get<T>(string key) where T : class
         {
